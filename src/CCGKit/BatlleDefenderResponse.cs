@@ -1,0 +1,7 @@
+namespace CCGKit
+{
+  public class BatlleDefenderResponse : BaseResponse
+  {
+    public BattleData BattleData { get; set; }
+  }
+}

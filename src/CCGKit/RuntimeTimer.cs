@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DG.Tweening;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace CCGKit
+{
+    /// <summary>
+    /// A countdown registered with GameController, ticked by DoTick.
+    /// </summary>
+    public class RuntimeTimer
+    {
+        public Action<long, long> onValueChanged;
+        private long _time = 0;
+        public string ID;
+
+        public long TimeRemain
+        {
+            get
+            {
+                return _time;
+            }
+            set
+            {
+                long oldTime = _time;
+                // Values below zero clamp to 0, so the timer stops at zero.
+                _time = value > 0 ? value : 0;
+                if (onValueChanged != null && oldTime != _time)
+                {
+                    // Listeners get the raw new value, which can be negative although the stored
+                    // time is clamped.
+                    onValueChanged.Invoke(oldTime, value);
+                }
+            }
+        }
+
+        public void DoTick()
+        {
+            TimeRemain = _time - 1;
+        }
+
+        public RuntimeTimer(long time, string id)
+        {
+            ID = id;
+            TimeRemain = time;
+            // Only the first timer with a given ID is registered; later ones with that ID are
+            // never ticked by the game loop.
+            if (GameController.Instance.InGameTimers.Find(x => x.ID == this.ID) == null)
+            {
+                GameController.Instance.InGameTimers.Add(this);
+            }
+        }
+
+        ~RuntimeTimer()
+        {
+            if (GameController.Instance.InGameTimers.Contains(this))
+            {
+                GameController.Instance.InGameTimers.Remove(this);
+            }
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using CCGKit;
+using UnityEngine;
+
+public class ComicsSceneLoader : MonoBehaviour
+{
+    private GameObject go;
+    private void Start()
+    {
+        // Item1 is the comic prefab and Item2 the localisation passed to the scene.
+        var sceneAndLoc = GameController.Instance.graphics.GetComics();
+        GameObject comicsScene = Instantiate(sceneAndLoc.Item1, transform.parent);
+        var cScene = comicsScene.GetComponentInChildren<ComicsScene>();
+        cScene.Localisation = sceneAndLoc.Item2;
+        cScene.StartComics();
+        go = comicsScene;
+    }
+
+    private void OnDestroy()
+    {
+        // The comic is parented to this object's parent, so it is destroyed here explicitly.
+        Destroy(go);
+    }
+
+    void Update()
+    {
+        
+    }
+}
