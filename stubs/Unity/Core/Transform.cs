@@ -126,6 +126,11 @@ namespace UnityEngine
             corners[0] = p + new Vector3(r.xMin, r.yMin); corners[1] = p + new Vector3(r.xMin, r.yMax);
             corners[2] = p + new Vector3(r.xMax, r.yMax); corners[3] = p + new Vector3(r.xMax, r.yMin);
         }
+        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
+        {
+            SetSizeWithCurrentAnchors(edge == Edge.Left || edge == Edge.Right ? Axis.Horizontal : Axis.Vertical, size);
+        }
         public enum Axis { Horizontal, Vertical }
+        public enum Edge { Left, Right, Top, Bottom }
     }
 }

@@ -9,11 +9,15 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
     public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
+    public enum UnityEventCallState { Off, EditorAndRuntime, RuntimeOnly }
+
     public abstract class UnityEventBase
     {
         internal readonly List<Delegate> listeners = new List<Delegate>();
         public void RemoveAllListeners() { listeners.Clear(); }
         public int GetPersistentEventCount() { return 0; }
+        /// <summary>There are no listeners wired in an editor, so there is nothing to switch.</summary>
+        public void SetPersistentListenerState(int index, UnityEventCallState state) { }
         protected void Call(params object[] args)
         {
             foreach (Delegate d in listeners.ToArray())
