@@ -4,8 +4,6 @@ using CCGKit;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Priririo_Main.Scripts.Scenes;
-using OpenExchange.Patterns.Observing;
 
 /// <summary>
 /// Arena listing scene; merges arenas from the server into the player's list before showing tabs.

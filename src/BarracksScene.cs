@@ -1,12 +1,9 @@
-using Priririo_Main.Models;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using CCGKit;
 using System;
-using OpenExchange.Patterns.Observing;
 using UnityEngine.SceneManagement;
-using Priririo_Main.Scripts.Classes.Achievements;
 using CCGKit.GUI;
 
 /// <summary>

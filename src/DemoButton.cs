@@ -1,5 +1,4 @@
 using System;
-using Net;
 using UnityEngine;
 
 public class DemoButton : MonoBehaviour

@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using TMPro;
-using CodeControl;
-using StartUpScripts;
 
 
 public class LevelMaps_Canvas : BaseScene

@@ -1,6 +1,4 @@
 using DG.Tweening;
-using DG.Tweening.Plugins;
-using DG.Tweening.Plugins.Core.PathCore;
 using UnityEngine;
 
 public class Page6 : MonoBehaviour

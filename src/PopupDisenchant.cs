@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Assets.__Game.Scripts.Local_Player;
 using CCGKit;
 using CCGKit.GUI;
 using TMPro;

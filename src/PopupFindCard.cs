@@ -1,5 +1,4 @@
 using CCGKit;
-using DeckUI;
 using Priririo_Main.Scripts.GUI;
 using TMPro;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CCGKit;
-using Priririo_Main.Scripts.Battle;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

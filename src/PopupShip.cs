@@ -1,10 +1,8 @@
 using CCGKit;
-using Stores;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Networking;
-using UpdateNamespace;
 using DG.Tweening;
 using System.Security.Cryptography;
 

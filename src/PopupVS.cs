@@ -1,4 +1,3 @@
-using OpenExchange.Patterns.Observing;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,7 +1,6 @@
 using CCGKit;
 using DG.Tweening;
 using Priririo_Main.Scripts.GUI;
-using OpenExchange.Patterns.Observing;
 using System;
 using System.Collections.Generic;
 using TMPro;

@@ -1,6 +1,4 @@
 using CCGKit;
-using CCGKit.Encoder;
-using Stores;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Networking;

@@ -1,8 +1,7 @@
 using CCGKit;
-using Stores;
+using Shop = CCGKit.Shop;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.U2D;
 using TMPro;
 
 /// <summary>

@@ -1,9 +1,8 @@
 using CCGKit;
-using Stores;
+using Shop = CCGKit.Shop;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.U2D;
 using TMPro;
 using Priririo_Main;
 

@@ -1,7 +1,5 @@
-using Assets;
 using CCGKit;
 using DG.Tweening;
-using Stores;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;

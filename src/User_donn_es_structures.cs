@@ -62,7 +62,7 @@ public class LoginData : RequestData
     {
         timeZone = TimeZone.CurrentTimeZone.StandardName;
         Type = type;
-        if (type == LoginType.LIGHT)
+        if (type == LoginType.FAST)
         {
             this.email = null;
             this.passHash = null;

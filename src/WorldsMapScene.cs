@@ -1,10 +1,8 @@
 using CCGKit;
-using Stores;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using TMPro;
-using Assets;
 using DG.Tweening;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Assets;
 using CCGKit;
 using System.Linq;
 using TMPro;

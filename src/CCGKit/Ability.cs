@@ -1,5 +1,4 @@
 using UnityEngine;
-using Movements;
 using DG.Tweening;
 
 namespace CCGKit

@@ -6,7 +6,6 @@ using CCGKit.GUI;
 using UnityEngine.Events;
 using System;
 using CCGKit.Priririo_Main.Scripts.GUI;
-using CCGKit.Priririo_Main.Scripts.Managers;
 
 namespace CCGKit
 {

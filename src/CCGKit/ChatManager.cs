@@ -6,7 +6,6 @@ using FullSerializer;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using UnityEngine.SocialPlatforms;
 using System.Collections;
 using System.Text.RegularExpressions;
 using TMPro;

@@ -102,7 +102,7 @@ namespace CCGKit
         {
             var act = Player.Instance.config.resouceTypes.Find(x => x.Type == resourceData.Type);
             // act is dereferenced before any null test, so a type absent from config throws here.
-            if (act.ResourceType != ResourceType.Card)
+            if (act.ResourceType != ResourceType.CARD)
             {
                 this.id = act.ItemTypeId;
                 this.name = act.Name[Player.Instance.config.Localisation];

@@ -1,17 +1,5 @@
 namespace CCGKit
 {
-    /// <summary>
-    /// Only HEALTH and ATTACK are enumerated; other stats use string names.
-    /// </summary>
-    public enum StatType
-    {
-        HEALTH,
-        ATTACK
-    }
-}
-
-namespace CCGKit
-{
     public class StatData
     {
         public string name;

@@ -19,6 +19,8 @@ namespace CCGKit
         WinStricks,
         ArenaseriesBonusExpaired,
         UniqueCardsCollecterd,
-        BlessedTime
+        BlessedTime,
+        HEALTH,
+        ATTACK
     }
 }

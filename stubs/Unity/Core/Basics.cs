@@ -55,12 +55,12 @@ namespace UnityEngine
 
     public static class Application
     {
-        /// <summary>The data folder: the environment variable GAME_DATA_DIR, else ./gamedata.</summary>
+        /// <summary>The data folder: the start program's setting, else the environment variable GAME_DATA_DIR, else ./gamedata.</summary>
         public static string persistentDataPath
         {
             get
             {
-                string path = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+                string path = EngineHost.DataFolder ?? Environment.GetEnvironmentVariable("GAME_DATA_DIR");
                 if (string.IsNullOrEmpty(path)) path = Path.Combine(Directory.GetCurrentDirectory(), "gamedata");
                 Directory.CreateDirectory(path);
                 return path;

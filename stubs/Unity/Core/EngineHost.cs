@@ -15,6 +15,8 @@ namespace UnityEngine
         public static Type SceneType;
         /// <summary>The folder of the game's data files that Resources.Load reads as TextAssets.</summary>
         public static string ResourcesFolder = "Resources";
+        /// <summary>The data folder (PlayerPrefs, the device id, the bundle cache); null: GAME_DATA_DIR.</summary>
+        public static string DataFolder;
         public static Action<string> LogSink;
         internal static int pendingLoads;
         internal static bool quitRequested;

@@ -32,9 +32,18 @@ namespace UnityEngine
                     yield return f;
         }
 
+        /// <summary>A serialized UnityEvent is never null in the engine.</summary>
+        public static void FillEvents(Component c)
+        {
+            foreach (FieldInfo f in Fields(c.GetType()).Where(IsSerialized))
+                if (typeof(UnityEventBase).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && !f.FieldType.ContainsGenericParameters && f.GetValue(c) == null)
+                    f.SetValue(c, Activator.CreateInstance(f.FieldType));
+        }
+
         public static void Fill(Component c, int depth)
         {
             if (depth > Depth || c is Transform) return;
+            FillEvents(c);
             foreach (FieldInfo f in Fields(c.GetType()).Where(IsSerialized))
             {
                 Type ft = f.FieldType;
@@ -95,7 +104,10 @@ namespace UnityEngine
                 copy = CopyTree(source, map);
                 foreach (var pair in map.ToList())
                     if (pair.Key is Component from && !(from is Transform))
+                    {
                         CopyFields(from, (Object)pair.Value, map);
+                        Filler.FillEvents((Component)pair.Value);
+                    }
             }
             finally { Engine.building = wasBuilding; }
             copy.name = source.name + "(Clone)";

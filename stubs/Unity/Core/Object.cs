@@ -133,6 +133,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             c.Attach(this);
             components.Add(c);
+            Filler.FillEvents(c);
             if (blank) Filler.Fill(c, 1);
             Engine.UpdateLife(this, before);
             return c;

@@ -1,0 +1,56 @@
+using System;
+using UnityEngine.SceneManagement;
+
+namespace CCGKit
+{
+    /// <summary>
+    /// Runs the tutorial steps that dialog messages start: the barracks open in tutorial mode, with
+    /// the tab bar left hidden, on the stash with the given card picked.
+    /// </summary>
+    public sealed class TutorPlayer
+    {
+        private TutorPlayer() { }
+
+        private static readonly TutorPlayer instance = new TutorPlayer();
+
+        public static TutorPlayer Instance
+        {
+            get { return instance; }
+        }
+
+        /// <summary>
+        /// Stash step: the card is shown and To Reserve acts on it.
+        /// </summary>
+        public void StartTutorStash(RuntimeResource card)
+        {
+            OpenStash(card, stash => { });
+        }
+
+        /// <summary>
+        /// Disenchant step: as the stash step, then the card's disenchant popup opens as Sell opens
+        /// it.
+        /// </summary>
+        public void StartTutorDisenchant(RuntimeResource card)
+        {
+            OpenStash(card, stash => stash.SellButton.onClick.Invoke());
+        }
+
+        /// <summary>
+        /// The flag is set from LoadScene's callback, which runs when the barracks become the current
+        /// scene and so before their Start reads it.
+        /// </summary>
+        private void OpenStash(RuntimeResource card, Action<StashManager> step)
+        {
+            GameController.Instance.LoadScene<BarracksScene>("BarracksScene", LoadSceneMode.Single, barracks =>
+            {
+                barracks.tutorMode = true;
+                barracks.Stash.SetActive(true);
+
+                StashManager stash = barracks.Stash.GetComponent<StashManager>();
+                stash.PopulateWithCardInfo(new RuntimeCard(card));
+                stash.UpdateButtons(card);
+                step(stash);
+            });
+        }
+    }
+}
