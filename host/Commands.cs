@@ -166,9 +166,9 @@ namespace Host
             string name = words[0].Substring(dot + 1);
             string[] args = words.Skip(1).ToArray();
             MethodInfo method = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == args.Length)
+                .FirstOrDefault(m => m.Name == name && m.GetParameters().Length >= args.Length && m.GetParameters().Count(p => !p.IsOptional) <= args.Length)
                 ?? throw new ArgumentException("no public method " + name + " with " + args.Length + " arguments");
-            object[] values = method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
+            object[] values = method.GetParameters().Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
             EngineHost.Run(() =>
             {
                 try { method.Invoke(target, values); }

@@ -12,7 +12,8 @@ namespace Host
         {
             Scene("Loading", typeof(LoadingScene));
             Scene("Comics", typeof(ComicsScene));
-            Scene("City", typeof(CityScene));
+            Scene("City", typeof(CityScene), Hud("HUD/Level", "LEVEL"), Hud("HUD/Endurance", "ENDURANCE"), Hud("HUD/Fatigue", "FATIGUE"),
+                Hud("HUD/Money", "Money", true), Hud("HUD/Gems", "Premium money", true));
             Scene("WorldsScene", typeof(WorldsScene));
             Scene("SearchScene", typeof(SearchScene));
             Scene("Battle", typeof(BattleScene));
@@ -29,6 +30,22 @@ namespace Host
             var spec = new SceneSpec { Root = root, Objects = new List<ObjectSpec>(objects) };
             EngineHost.Scenes[name] = spec;
             return spec;
+        }
+
+        /// <summary>A HUD counter of one of the player's stats, or of a resource's amount.</summary>
+        static ObjectSpec Hud(string path, string source, bool resource = false)
+        {
+            return new ObjectSpec(path, typeof(PlayerStatUI))
+            {
+                Setup = go =>
+                {
+                    var ui = go.GetComponent<PlayerStatUI>();
+                    ui.SourceName = source;
+                    ui.haveLinkedStat = !resource;
+                    ui.haveLinkedResource = resource;
+                    ui.showMaxValue = !resource && source != "LEVEL";
+                }
+            };
         }
 
         static SceneSpec Prefab(string path, params ObjectSpec[] objects)

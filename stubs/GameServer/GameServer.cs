@@ -23,7 +23,7 @@ namespace GameServerStandIn
     /// Unknown route: 404; an exception in a controller: 500 with its message. The chat server
     /// stand-in runs beside it on its own port.
     /// </summary>
-    public class GameServer
+    public class GameServer : IDisposable
     {
         /// <summary>The salt of the client's IOManager.Request.</summary>
         public const string RequestSalt = "REQUEST_SALT_PLACEHOLDER";
@@ -112,6 +112,8 @@ namespace GameServerStandIn
             HttpListener running = listener;
             Task.Run(() => Serve(running));
         }
+
+        public void Dispose() { Stop(); }
 
         public void Stop()
         {

@@ -19,7 +19,7 @@ namespace UnityEngine
 
         public static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsStatic || f.IsNotSerialized || f.IsInitOnly || f.IsLiteral) return false;
+            if (f.IsStatic || f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly || f.IsLiteral) return false;
             if (f.IsDefined(typeof(HideInInspector), true)) return false;
             return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
         }
@@ -170,7 +170,7 @@ namespace UnityEngine
             {
                 bool allFields = f.DeclaringType.Assembly == typeof(Object).Assembly;
                 if (f.IsStatic || f.IsInitOnly && !allFields) continue;
-                if (!allFields && (f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)))) continue;
+                if (!allFields && (f.IsDefined(typeof(NonSerializedAttribute)) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)))) continue;
                 if (typeof(UnityEventBase).IsAssignableFrom(f.FieldType)) continue;
                 f.SetValue(to, Map(f.GetValue(from), map));
             }

@@ -114,7 +114,7 @@ namespace UnityEngine
                 return t.gameObject.sceneData != null;
             }
         }
-        [Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
         public SceneManagement.Scene scene { get { return new SceneManagement.Scene(transform.root.gameObject.sceneData); } }
 
         public void SetActive(bool value)

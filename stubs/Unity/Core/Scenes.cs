@@ -12,6 +12,8 @@ namespace UnityEngine
         public string Path;
         public Type[] Components = new Type[0];
         public bool Active = true;
+        /// <summary>Values the editor would have set on the object's components.</summary>
+        public Action<GameObject> Setup;
         public ObjectSpec(string path, params Type[] components) { Path = path; Components = components; }
     }
 
@@ -45,6 +47,8 @@ namespace UnityEngine
                 }
                 foreach (GameObject go in made)
                     foreach (Component c in go.components.ToList()) Filler.Fill(c, 1);
+                foreach (ObjectSpec spec in objects ?? new List<ObjectSpec>())
+                    spec.Setup?.Invoke(PathObject(root, spec.Path));
                 setup?.Invoke(root);
                 return root;
             }
