@@ -90,10 +90,10 @@ namespace Host
             foreach (Transform child in go.transform) Show(child.gameObject, depth + 1, text);
         }
 
-        /// <summary>An object is shown when it or something under it has text, can be clicked or has a game script.</summary>
+        /// <summary>An object is shown when it or something under it has text, can be clicked, has a game script or was made by the game.</summary>
         static bool Worth(GameObject go)
         {
-            if (TextOf(go) != null || Clickable(go)) return true;
+            if (TextOf(go) != null || Clickable(go) || go.name.EndsWith("(Clone)")) return true;
             if (go.GetComponents<MonoBehaviour>().Any(c => c.GetType().Assembly != typeof(GameObject).Assembly)) return true;
             foreach (Transform child in go.transform)
                 if (child.gameObject.activeSelf && Worth(child.gameObject)) return true;

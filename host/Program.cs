@@ -13,7 +13,7 @@ namespace Host
 
         public static int Main(string[] args)
         {
-            var session = new Session(ServerUrl, null);
+            var session = new Session(ServerUrl, null, args.Length > 0 ? args[0] : "Loading");
             Console.Write(session.Started);
             Console.WriteLine(">");
             string line;

@@ -6,14 +6,13 @@ using UnityEngine;
 
 namespace Host
 {
-    public static class SceneTable
+    public static partial class SceneTable
     {
         public static void Register()
         {
             Scene("Loading", typeof(LoadingScene));
             Scene("Comics", typeof(ComicsScene));
-            Scene("City", typeof(CityScene), Hud("HUD/Level", "LEVEL"), Hud("HUD/Endurance", "ENDURANCE"), Hud("HUD/Fatigue", "FATIGUE"),
-                Hud("HUD/Money", "Money", true), Hud("HUD/Gems", "Premium money", true));
+            Scene("City", typeof(CityScene));
             Scene("WorldsScene", typeof(WorldsScene));
             Scene("SearchScene", typeof(SearchScene));
             Scene("Battle", typeof(BattleScene));
@@ -23,7 +22,29 @@ namespace Host
             Scene("ArenaScene", typeof(ArenaScene));
             Scene("Gallery", typeof(CardLibraryScene));
             Scene("TestScene", typeof(TestScene));
+
+            City(); NewPlayer(); Battles(); Army(); Cards(); Summon(); Ships(); Arena(); Tourney(); Mail(); Chat();
+            Shop(); Achievements(); Inventory(); Messages(); Worlds(); Tests();
         }
+
+        // The objects and prefabs that each part of the game adds, in SceneTable.<Part>.cs.
+        static partial void City();
+        static partial void NewPlayer();
+        static partial void Battles();
+        static partial void Army();
+        static partial void Cards();
+        static partial void Summon();
+        static partial void Ships();
+        static partial void Arena();
+        static partial void Tourney();
+        static partial void Mail();
+        static partial void Chat();
+        static partial void Shop();
+        static partial void Achievements();
+        static partial void Inventory();
+        static partial void Messages();
+        static partial void Worlds();
+        static partial void Tests();
 
         static SceneSpec Scene(string name, Type root, params ObjectSpec[] objects)
         {

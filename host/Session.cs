@@ -19,7 +19,8 @@ namespace Host
 
         /// <param name="serverUrl">The game server's address.</param>
         /// <param name="dataFolder">The data folder; null for the GAME_DATA_DIR setting.</param>
-        public Session(string serverUrl, string dataFolder)
+        /// <param name="firstScene">The scene the engine loads first.</param>
+        public Session(string serverUrl, string dataFolder, string firstScene = "Loading")
         {
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
@@ -29,7 +30,7 @@ namespace Host
             SceneTable.Register();
 
             IOManager.Instance.SetServer(serverUrl);
-            SceneManager.LoadScene("Loading");
+            SceneManager.LoadScene(firstScene);
 
             commands = new Commands(output);
             commands.Settle();

@@ -178,23 +178,23 @@ public class ArenaMainManager : MonoBehaviour
 
         EnterButton.onClick.AddListener(() => {
 
-            EnterSingleArena(arena.Arena.ArenaID);
+            EnterSingleArena(arena.Arena.ArenaID, arena.Arena.isPast);
 
 
         });
 
     }
 
-    public void EnterSingleArena(int arenaID)
+    public void EnterSingleArena(int arenaID, bool isPast)
     {
 
         SingleArena.gameObject.SetActive(true);
 
         SingleArena.scene = scene;
 
-        // The arena is looked up again by ID; when none matches, the single arena view opens
-        // without new data.
-        RuntimeArena arena = Player.Instance.AvailableArenas.Find(x => x.ArenaID == arenaID);
+        // The arena is looked up again by ID and past flag; when none matches, the single arena
+        // view opens without new data.
+        RuntimeArena arena = Player.Instance.AvailableArenas.Find(x => x.ArenaID == arenaID && x.isPast == isPast);
 
         if (arena != null)
         {

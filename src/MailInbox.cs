@@ -112,7 +112,6 @@ public class MailInbox : MonoBehaviour
         tmpMail.GetComponent<MailFullPrefab>().Delete.onClick.AddListener(delegate
         {
             DeleteMail(data.Id);
-            GetInboxMails();
             ClearFullMail();
         });
         tmpMail.GetComponent<MailFullPrefab>().Answer.onClick.AddListener(delegate
@@ -125,7 +124,7 @@ public class MailInbox : MonoBehaviour
     {
         DeleteMailRequest request = new DeleteMailRequest();
         request.mailID = id;
-        StartCoroutine(IOManager.Instance.SendRequest<EmptyResponseOld>("DeleteMail.do", request, result => { }));
+        StartCoroutine(IOManager.Instance.SendRequest<EmptyResponseOld>("DeleteMail.do", request, result => GetInboxMails()));
     }
 
     public void AnswerMail(string whom, string theme, string mailText, string id)

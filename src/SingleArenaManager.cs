@@ -55,6 +55,12 @@ public class SingleArenaManager : MonoBehaviour
     {
         CCGKit.ChatManager.Instance.ShowChat(false);
     }
+
+    private void OnDestroy()
+    {
+        // The arena outlives this view, so the view stops listening when it goes.
+        Arena?.PlayerState.StateChanged.RemoveListener(Call);
+    }
     public void PopulateWithInfo(RuntimeArena arena)
     {
         Arena = arena;

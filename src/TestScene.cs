@@ -70,7 +70,7 @@ public class TestScene : BaseScene
             && PlayerPrefs.GetString("passHash") != ""
             && PlayerPrefs.GetString("serverAdress") != ""
             && PlayerPrefs.GetString("defaultServer") != ""
-            && PlayerPrefs.GetString("PlayerID") != "")
+            && PlayerPrefs.GetInt("PlayerID") != 0)
         {
             LoginDataFromLocalSave localLoginData = new LoginDataFromLocalSave(PlayerPrefs.GetString("email"),
                             PlayerPrefs.GetString("passHash"),

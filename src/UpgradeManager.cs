@@ -60,8 +60,8 @@ public class UpgradeManager : MonoBehaviour
         scene = FindObjectOfType<BarracksScene>();
         LoadReservCards(Player.Instance.cardsInReserv);
         UpdateSlotsState();
-        expToLevelDictionary = GameObject.Find("BarracksScene").GetComponent<BarracksScene>().ExpToLevelDictionary;
-        improvementCardCostModifier =GameObject.Find("BarracksScene").GetComponent<BarracksScene>().ImprovementCardCostModifier;
+        expToLevelDictionary = Player.Instance.config.ExpToLevelDictionary;
+        improvementCardCostModifier = Player.Instance.config.ImprovementCardCostModifier;
         Money.gameObject.SetActive(true);
         
     

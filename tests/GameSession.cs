@@ -18,11 +18,11 @@ namespace Tests
         public string Started { get; }
         public StringBuilder Transcript { get; } = new StringBuilder();
 
-        public GameSession(string serverUrl, string dataFolder = null)
+        public GameSession(string serverUrl, string dataFolder = null, string firstScene = "Loading")
         {
             DataFolder = dataFolder ?? Directory.CreateTempSubdirectory("game-").FullName;
             Type type = context.LoadFromAssemblyName(new AssemblyName("Host")).GetType("Host.Session");
-            session = Activator.CreateInstance(type, serverUrl, DataFolder);
+            session = Activator.CreateInstance(type, serverUrl, DataFolder, firstScene);
             Started = Check((string)type.GetProperty("Started").GetValue(session));
         }
 

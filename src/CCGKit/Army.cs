@@ -205,6 +205,8 @@ namespace CCGKit
 
             armySquads.Insert(source, toSwap);
             armySquads.RemoveAt(source+1);
+            toMove.squadNumber = to;
+            toSwap.squadNumber = from;
         }
     }
 }

@@ -182,7 +182,7 @@ namespace CCGKit
             {
                 GameController.Instance.scene.OpenPopup<PopupUseItem>("PopUpUseItem", (popup) => {
                     RuntimeResource reservedMana = new RuntimeResource("Fatigue bottle",1,0,int.MaxValue);
-                    popup.PopulateWithInfo(reservedMana, "You Have enough Mana to fight. Please use a Bottle of Mana.", "Drink");
+                    popup.PopulateWithInfo(reservedMana, "You Have not enough Mana to fight. Please use a Bottle of Mana.", "Drink");
 
                     UseItemRequest uiRequest = new UseItemRequest();
                     uiRequest.itemType = reservedMana.type;

@@ -33,6 +33,7 @@ namespace CCGKit
         TcpClient _tc;
         StreamReader _sr;
         StreamWriter _sw;
+        System.Threading.Tasks.Task<string> _nextLine;
         [HideInInspector]
         public List<ChatResponce> chatMesseges = new List<ChatResponce>();
 
@@ -93,8 +94,10 @@ namespace CCGKit
             _sw = new StreamWriter(stream);
             _sw.AutoFlush = true;
             _sr = new StreamReader(stream);
+            _nextLine = null;
             chatMesseges = new List<ChatResponce>();
-            NewMessage = UpdateMiniChat;
+            NewMessage -= UpdateMiniChat;
+            NewMessage += UpdateMiniChat;
             yield return new WaitForSeconds(1f);
             answer.Invoke(_tc.Connected);
             SendShowChannelsMessege();
@@ -103,9 +106,11 @@ namespace CCGKit
 
         void StartChatListner()
         {
-            if (_tc != null && _tc.Available > 0)
+            // A line the reader has already buffered is read too, not only one still waiting in the socket.
+            if (_sr != null && (_nextLine ??= _sr.ReadLineAsync()).IsCompletedSuccessfully && _nextLine.Result != null)
             {
-                string responce = _sr.ReadLine();
+                string responce = _nextLine.Result;
+                _nextLine = null;
                 Debug.Log("CHAT ответ сервера: " + responce);
 
                 if (responce == null || responce.Contains("java.lang.NullPointerException"))

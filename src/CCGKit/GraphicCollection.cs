@@ -407,7 +407,8 @@ namespace CCGKit
         }
 
         /// <summary>
-        /// Items share one bundle; if it is missing, the "_base" card bundle is searched instead.
+        /// Items share one bundle; if it is missing, the "_base" card bundle is searched instead, and
+        /// with neither loaded there is no icon.
         /// </summary>
         public Tuple<Sprite, Material> GetItemIconUI(string ItemGraphicName)
         {
@@ -418,6 +419,7 @@ namespace CCGKit
             if (bundle == null)
             {
                 Debug.Log("Failed to load AssetBundle!");
+                return null;
             }
 
             Sprite cardIcon = bundle.LoadAsset<Sprite>(ItemGraphicName);

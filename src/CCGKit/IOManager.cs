@@ -304,7 +304,7 @@ namespace CCGKit
 							if(loginResponse.Player.Config != null)
 							{
 								Player.Instance.config.Localisation = loginResponse.Player.Config?.Localization;
-								Player.Instance.config.serverAdress = loginResponse.Player.Config?.ChatServerIP;
+								Player.Instance.config.ChatServerIP = loginResponse.Player.Config?.ChatServerIP;
 								Player.Instance.config.ImprovementCardCostModifier = loginResponse.Player.Config.ImprovementCardCostModifier;
 								Player.Instance.config.ChatServerPort = loginResponse.Player.Config.ChatServerPort; 
 							}
@@ -493,7 +493,7 @@ namespace CCGKit
 			ObtainedRewardsHandler(baseResponse);
 			PlayerStatUpdateHandler(baseResponse);
 			PlayerResourcesUpdateHandler(baseResponse);
-			if (baseResponse.Action == "showLevelup" || baseResponse.LevelUp != null)
+			if (baseResponse.LevelUp != null)
 			{
 				GameController.Instance.scene.OpenPopupUsingQue<PopupWithSkills>("PopupWithSkills", (popup) =>
 				{
@@ -503,7 +503,7 @@ namespace CCGKit
 						popup.ShowRewards(baseResponse.LevelUp.Rewards);
 					}
 					popup.Endurance.ChangingValue = StatCounterWithDelegate.StatProps.maxValue;
-					popup.Endurance.ChangingValue = StatCounterWithDelegate.StatProps.maxValue;
+					popup.Fatigue.ChangingValue = StatCounterWithDelegate.StatProps.maxValue;
 					popup.CloseButton.onClick.AddListener(() =>
 					{
 						popup.Close();
@@ -564,6 +564,8 @@ namespace CCGKit
 								RuntimeResource resource = Player.Instance.cardsInStash.Find(x => x.cardType.CardTypeId == int.Parse(reward.CardTypeID));
 								if (resource != null)
 									resource.namedStats["Amount"].baseValue += int.Parse(reward.Count);
+								else
+									Player.Instance.cardsInStash.Add(new RuntimeResource(reward));
 							}
 						}
 					});
@@ -676,7 +678,7 @@ namespace CCGKit
 						popup.ShowRewards(baseResponse.LevelUp.Rewards);
 					}
 					popup.Endurance.ChangingValue = StatCounterWithDelegate.StatProps.maxValue;
-					popup.Endurance.ChangingValue = StatCounterWithDelegate.StatProps.maxValue;
+					popup.Fatigue.ChangingValue = StatCounterWithDelegate.StatProps.maxValue;
 					popup.CloseButton.onClick.AddListener(() =>
 					{
 						popup.Close();
@@ -693,7 +695,7 @@ namespace CCGKit
 				activeScene.OpenPopup<PopupUseItem>("PopUpUseItem", (popup) =>
 				{
 					RuntimeResource bottle = new RuntimeResource("Endurance bottle", 1, 0, int.MaxValue);
-					popup.PopulateWithInfo(bottle, "You have enough Endurance", "Drink");
+					popup.PopulateWithInfo(bottle, "You have not enough Endurance", "Drink");
 
 					UseItemRequest useItemRequest = new UseItemRequest();
 					useItemRequest.itemType = bottle.type;
@@ -719,7 +721,7 @@ namespace CCGKit
 						popup.ShowRewards(baseResponse.LevelupRewards);
 					}
 					popup.Endurance.ChangingValue = StatCounterWithDelegate.StatProps.maxValue;
-					popup.Endurance.ChangingValue = StatCounterWithDelegate.StatProps.maxValue;
+					popup.Fatigue.ChangingValue = StatCounterWithDelegate.StatProps.maxValue;
 					popup.CloseButton.onClick.AddListener(() =>
 					{
 						popup.Close();

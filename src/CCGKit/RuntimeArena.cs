@@ -34,8 +34,9 @@ namespace CCGKit
             BattleForItem = data.BattleForItem;
             BattleCost = data.BattleCost;
             RefreshCost = data.RefreshCost;
-            // Timer id is "Arena" followed by the arena ID, for example "Arena7".
-            RemainingTime = new RuntimeTimer(data.RemainingTime, $"Arena{data.ArenaID}");
+            // Timer id is "Arena" followed by the arena ID, for example "Arena7", or "Arena7 past" for
+            // the past arena of that ID.
+            RemainingTime = new RuntimeTimer(data.RemainingTime, $"Arena{data.ArenaID}{(data.IsPast ? " past" : "")}");
             GuildArena = data.GuildArena;
             MinLevel = data.MinLevel;
             MaxLevel = data.MaxLevel;
@@ -67,15 +68,14 @@ namespace CCGKit
         }
 
         /// <summary>
-        /// Members are taken as the server list; the timer is replaced by a new object instead of
-        /// being updated.
+        /// Members are taken as the server list; the timer keeps its object and takes the new time.
         /// </summary>
         public void UpdateArenaData(ArenaData data, bool isPast = false)
         {
             ArenaMembersCount = data.ArenaMembersCount;
             PlayerState.CanPay = data.PlayerState.CanPay;
             BattleCost = data.BattleCost;
-            RemainingTime = new RuntimeTimer(data.RemainingTime, $"Arena{data.ArenaID}");
+            RemainingTime.TimeRemain = data.RemainingTime;
             PlayerState.UpdateState(data.PlayerState);
             Members = data.Members;
         }

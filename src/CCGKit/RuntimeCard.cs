@@ -164,8 +164,7 @@ namespace CCGKit
             CardTypeId = (card.cardType.CardTypeId);
             Description = card.cardType.Description[Player.Instance.config.Localisation];
             graphicPartName = card.cardType.GraphicPartName;
-            // AbilityName is set from the card type's Name here, not from its AbilityName.
-            AbilityName = card.cardType.Name[Player.Instance.config.Localisation];
+            AbilityName = card.cardType.AbilityName[Player.Instance.config.Localisation];
             AbilityDescription = card.cardType.AbilityDescription[Player.Instance.config.Localisation];
             ManaCost = card.cardType.FatigueCost;
             AddStat("HEALTH", card.cardType.Health, 0, 1000000);

@@ -1,11 +1,14 @@
 using System;
+using CCGKit.GUI;
+using UnityEngine;
 using UnityEngine.SceneManagement;
 
 namespace CCGKit
 {
     /// <summary>
-    /// Runs the tutorial steps that dialog messages start: the barracks open in tutorial mode, with
-    /// the tab bar left hidden, on the stash with the given card picked.
+    /// Runs the tutorial steps that dialog messages start: the barracks open in tutorial mode (the
+    /// tab bar left hidden, the reserve not loaded) on the stash tab alone, with the given card
+    /// picked: the stash's own entry of that card, so that what is done to it shows in the list.
     /// </summary>
     public sealed class TutorPlayer
     {
@@ -44,11 +47,14 @@ namespace CCGKit
             GameController.Instance.LoadScene<BarracksScene>("BarracksScene", LoadSceneMode.Single, barracks =>
             {
                 barracks.tutorMode = true;
-                barracks.Stash.SetActive(true);
+                barracks.GetComponentInChildren<ReserveUI>(true).tutorMode = true;
+                foreach (GameObject tab in barracks.TabsBar.GetComponent<TabController>().ContentTabs)
+                    tab.SetActive(tab == barracks.Stash);
 
                 StashManager stash = barracks.Stash.GetComponent<StashManager>();
-                stash.PopulateWithCardInfo(new RuntimeCard(card));
-                stash.UpdateButtons(card);
+                RuntimeResource stashed = Player.Instance.cardsInStash.Find(x => x.cardType.CardTypeId == card.cardType.CardTypeId) ?? card;
+                stash.PopulateWithCardInfo(new RuntimeCard(stashed));
+                stash.UpdateButtons(stashed);
                 step(stash);
             });
         }

@@ -99,10 +99,11 @@ namespace GameServerStandIn
             return PlayerOrNull == null ? Answer.Ok() : Ok(PlayerOrNull);
         }
 
-        /// <summary>Success with the state of this player as Player.</summary>
+        /// <summary>Success with the state of this player as Player, brought up to date first (Controllers.Settle: item timers, level-ups, badges).</summary>
         public JObject Ok(PlayerRecord of)
         {
             JObject answer = Answer.Ok();
+            Controllers.Settle(this, of, answer);
             answer["Player"] = PlayerState.Of(Store, of);
             return answer;
         }

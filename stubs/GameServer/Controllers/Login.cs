@@ -26,7 +26,8 @@ namespace GameServerStandIn
         /// device's player. A device whose player has a name logs in as it, whatever newPlayer says
         /// (LoadingScene falls back from FULL to FAST with newPlayer and no name). Otherwise the
         /// player is made (or, when the device has a nameless one, named) with PlayerName and
-        /// PlayerWay - a name another player has answers EXIST_PLAYER_NAME, a name outside the
+        /// PlayerWay - a name another player has answers EXIST_PLAYER_NAME (in error.error only, with
+        /// no Error text: LoadingScene shows its own message, IOManager would open its popup first), a name outside the
         /// config's length INVALID_PLAYER_NAME - and without a name it gets a generated one: the
         /// client goes to City after any login without a callback, so a FAST login always finds a
         /// player. Type FULL (or 1): the player of email and passHash (LoginDataFromLocalSave's
@@ -68,7 +69,7 @@ namespace GameServerStandIn
                     return call.Error("INVALID_PLAYER_NAME");
                 PlayerRecord other = store.PlayerByName(name);
                 if (other != null && other != player)
-                    return call.Error("EXIST_PLAYER_NAME");
+                    return call.Error("EXIST_PLAYER_NAME", "");
             }
             if (player == null)
                 player = store.CreatePlayer(device, name, call.Int("PlayerWay"));

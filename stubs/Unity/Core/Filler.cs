@@ -32,10 +32,10 @@ namespace UnityEngine
                     yield return f;
         }
 
-        /// <summary>A serialized UnityEvent is never null in the engine.</summary>
+        /// <summary>A serialized UnityEvent is never null in the engine, [HideInInspector] or not.</summary>
         public static void FillEvents(Component c)
         {
-            foreach (FieldInfo f in Fields(c.GetType()).Where(IsSerialized))
+            foreach (FieldInfo f in Fields(c.GetType()).Where(f => IsSerialized(f) || f.IsPublic && f.IsDefined(typeof(HideInInspector), true)))
                 if (typeof(UnityEventBase).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && !f.FieldType.ContainsGenericParameters && f.GetValue(c) == null)
                     f.SetValue(c, Activator.CreateInstance(f.FieldType));
         }
@@ -50,7 +50,7 @@ namespace UnityEngine
                 if (!typeof(Object).IsAssignableFrom(ft) || f.GetValue(c) is Object current && current) continue;
                 if (EngineHost.SceneType != null && EngineHost.SceneType.IsAssignableFrom(ft))
                 {
-                    f.SetValue(c, SceneRoot(ft));
+                    f.SetValue(c, c.transform.root.gameObject.Existing(ft) ?? SceneRoot(ft));
                     continue;
                 }
                 if (ft != typeof(GameObject) && !CanAdd(ft) && ft != typeof(Transform)) continue;

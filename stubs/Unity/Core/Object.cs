@@ -134,7 +134,14 @@ namespace UnityEngine
             c.Attach(this);
             components.Add(c);
             Filler.FillEvents(c);
-            if (blank) Filler.Fill(c, 1);
+            if (blank)
+            {
+                // As in a prefab, what the component is filled with is wired before any of it wakes.
+                bool wasBuilding = Engine.building;
+                Engine.building = true;
+                try { Filler.Fill(c, 1); }
+                finally { Engine.building = wasBuilding; }
+            }
             Engine.UpdateLife(this, before);
             return c;
         }

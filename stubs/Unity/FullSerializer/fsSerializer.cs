@@ -337,11 +337,7 @@ namespace FullSerializer
             var members = new List<Member>();
             void Add(Member member)
             {
-                int hidden = members.FindIndex(m => m.Name == member.Name);
-                if (hidden >= 0)
-                    members[hidden] = member; // a derived member hides the base one of the same name
-                else
-                    members.Add(member);
+                members.Add(member); // as in FullSerializer, a derived member does not hide a base one of the same name: both are read
             }
 
             const BindingFlags declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;

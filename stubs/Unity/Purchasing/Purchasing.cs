@@ -105,7 +105,6 @@ namespace UnityEngine.Purchasing
     public class StandInStore : IStoreController
     {
         static bool approveNext;
-        static int transactions;
 
         readonly IStoreListener listener;
 
@@ -135,8 +134,7 @@ namespace UnityEngine.Purchasing
                 Engine.completions.Enqueue(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
                 return;
             }
-            transactions++;
-            product.transactionID = "StandInStore." + transactions;
+            product.transactionID = "StandInStore." + System.Guid.NewGuid().ToString("N");
             product.receipt = "{\"Store\":\"StandInStore\",\"TransactionID\":\"" + product.transactionID
                 + "\",\"Payload\":\"paid " + productId + " " + product.transactionID + "\"}";
             Engine.completions.Enqueue(() => listener.ProcessPurchase(new PurchaseEventArgs(product)));

@@ -16,6 +16,8 @@ namespace TMPro
 
         public OnChangeEvent onValueChanged { get { return changed; } }
         public SubmitEvent onEndEdit { get { return endEdit; } }
+        /// <summary>The text component that shows what was typed.</summary>
+        public TMP_Text textComponent { get; set; }
 
         /// <summary>Setting the text fires onValueChanged when it changes, as in the engine.</summary>
         public string text
@@ -26,6 +28,7 @@ namespace TMPro
                 string v = value ?? "";
                 if (v == this.value) return;
                 this.value = v;
+                if (textComponent != null) textComponent.text = v;
                 changed.Invoke(v);
             }
         }

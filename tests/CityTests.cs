@@ -1,0 +1,70 @@
+// City: the badges from the server's counts, the HUD following a change, and every way out and back.
+using GameServerStandIn;
+using Xunit;
+
+namespace Tests
+{
+    public class CityTests
+    {
+        [Fact]
+        public void BadgesShowTheServerCountsAndEveryWayOutOpens()
+        {
+            using var server = Game.Server();
+            string folder = Game.DeviceWithCharacter(server, "Sven");
+            lock (server.Store.Sync)
+            {
+                PlayerRecord sven = server.Store.PlayerByName("Sven");
+                sven.Mail = new MailBoxRecord();
+                sven.Mail.Inbox.AddRange(new[] { new MailRecord(), new MailRecord(), new MailRecord { Readed = true } });
+                sven.Deeds["WIN_BATTLES"] = 10;
+            }
+            var game = new GameSession(server.BaseUrl, folder);
+            game.Send("click PopupOneButton.button");
+            string Badge(string name, int count) => name + " \\(ButtonWithBower\\)\\s+\\[\\d+\\] Bower \"" + count + "\"";
+            string city = game.Send("show");
+            Assert.Matches(Badge("Mail", 2), city);
+            Assert.Matches(Badge("Achivements", 1), city);
+            Assert.Matches(Badge("DailyBonuses", 1), city);
+
+            game.Send("call CityScene.OnDailyBonusesClick");
+            game.Send("click " + game.Find("ActionButton \\[click\\]"));
+            game.Send("call PopupDailyBonuses.Close");
+            Assert.Contains("LevelText \"1200\"", game.Send("show"));
+            game.Send("call IOManager.UpdatePlayerState");
+            Assert.Matches(Badge("DailyBonuses", 0), game.Send("show"));
+
+            game.Send("click CityScene.BossesButton");
+            game.Send("click PopupAvailableBosses.Content/0");
+            game.Send("click PopupVS.fightButton");
+            game.Send("wait 20");
+            game.Send("click PopupFinishBattle.OkButton");
+            foreach (var (way, opens, back) in new[]
+            {
+                ("OnPortalClick", "[1] WorldsScene (WorldsScene)", "call WorldsScene.OnHomeClick"),
+                ("OnBArracksClick", "[1] BarracksScene (BarracksScene)", "click BarracksScene.HomeButton"),
+                ("OnSummonClick", "[1] SummonScene (SummoneScene)", "click SummoneScene.HomeButton"),
+                ("OnArenaClick", "[1] ArenaScene (ArenaScene)", "click ArenaScene.HomeButton"),
+                ("OnGalleryClick", "[1] Gallery (CardLibraryScene)", "click CardLibraryScene.HomeButton"),
+                ("OnMailClick", "(PopupMailBox)", "call PopupMailBox.Close"),
+                ("OnShipClick", "(PopupShip)", "call PopupShip.Close"),
+                ("OnInventoryClick", "(PopupInventory)", "call PopupInventory.Close"),
+                ("OnShopClick", "(PopupShop)", "call PopupShop.Close"),
+                ("OnAchievmentsClick", "(PopupAchievements)", "call PopupAchievements.Close"),
+            })
+            {
+                game.Send("call CityScene." + way);
+                string screen = game.Send("show");
+                Assert.Contains(opens, screen);
+                Assert.DoesNotContain("PopupLoading", screen);
+                game.Send(back);
+                Assert.Contains("[1] City (CityScene)", game.Send("show"));
+            }
+            game.Send("call CityScene.OnBattletest");
+            Assert.Contains("[1] Battle (BattleScene)", game.Send("show"));
+
+            game = new GameSession(server.BaseUrl, folder);
+            game.Send("call CityScene.OnActivitiesClick");
+            Assert.Contains("[1] ActivitiesScene (ActivitiesScene)", game.Send("show"));
+        }
+    }
+}

@@ -1,0 +1,51 @@
+// What the server tells the player: a found card and dialogs in turn (the first stash card's, which lead to the stash tutorial), rewards with their amounts added, an error's text.
+using System.Linq;
+using Xunit;
+
+namespace Tests
+{
+    public class MessagesTests
+    {
+        [Fact]
+        public void ShowsFoundCardDialogsInTurnRewardsWithAmountsAndErrors()
+        {
+            using var server = Game.Server();
+            var game = Game.InCity(server, "Eir");
+            game.Send("call CityScene.OnPortalClick");
+            game.Send("click " + game.Find("WorldIcon\\) \\[click\\]"));
+            game.Send("click " + (game.Find("Name \"Fishing Village\"") - 1));
+            game.Send("call SearchScene.OnSearchButtonClick");
+            game.Send("wait 3");
+            game.Send("call SearchScene.OnSearchButtonClick");
+            Assert.Contains("nameText \"Raven Scout\"", game.Send("show"));
+            game.Send("click PopupFindCard.button");
+            string first = game.Send("show");
+            Assert.Contains("Message \"Well found! The cards you find wait in your stash, in the barracks.\"", first);
+            Assert.DoesNotContain("TutorStash", first);
+            game.Send("click PopupDialog.SinglButton");
+            Assert.Contains("Message \"Come, I will show you your stash. TutorStash\"", game.Send("show"));
+            game.Send("click PopupDialog.SinglButton");
+            string tutor = game.Send("show");
+            Assert.Contains("[1] BarracksScene (BarracksScene)", tutor);
+            Assert.DoesNotContain("TabsBar", tutor);
+            Assert.DoesNotContain("Army (ArmyManager)", tutor);
+            Assert.Contains("nameText \"Raven Scout\"", tutor.Substring(tutor.IndexOf("Stash (StashManager)")));
+
+            game.Send("click BarracksScene.HomeButton");
+            game.Send("call CityScene.OnPortalClick");
+            game.Send("click " + game.Find("WorldIcon\\) \\[click\\]"));
+            lock (server.Store.Sync) server.Store.PlayerByName("Eir").RegionRewardsTaken.Add(1);
+            game.Send("click SinglWorldManager.GetRewardsButton");
+            Assert.Contains("Message \"The reward of this region is already taken.\"", game.Send("show"));
+            game.Send("click PopupOneButton.button");
+            lock (server.Store.Sync) server.Store.PlayerByName("Eir").RegionRewardsTaken.Clear();
+            game.Send("click SinglWorldManager.GetRewardsButton");
+            string reward = game.Send("show");
+            Assert.Contains("sideText \"500\"", reward.Substring(reward.IndexOf("PopupReward")));
+            dynamic player = game.CallStatic("Game", "CCGKit.Player", "get_Instance");
+            Assert.Equal(1000 + 30 + 500, (int)player.namedResources["Money"].namedStats["Amount"].effectiveValue);
+            Assert.Equal(1, (int)((System.Collections.IEnumerable)player.cardsInStash).Cast<dynamic>().Single(c => c.cardType.CardTypeId == 4).namedStats["Amount"].effectiveValue);
+            Assert.DoesNotContain("[Error]", game.Transcript.ToString());
+        }
+    }
+}

@@ -1,0 +1,60 @@
+// The tournament: standings, results, schedule and the army for a round.
+using Xunit;
+
+namespace Tests
+{
+    public class TourneyTests
+    {
+        /// <summary>Opens the tournament from City and shows its standings.</summary>
+        static string OpenTourney(GameSession game)
+        {
+            game.Send("call CityScene.OnActivitiesClick");
+            game.Send("call ActivitiesScene.OnTourneyClick");
+            return game.Send("show");
+        }
+
+        [Fact]
+        public void StandingsResultsScheduleAndArmyForTheNextRound()
+        {
+            using var server = Game.Server();
+            var game = Game.InCity(server, "Gudrun");
+            string standings = OpenTourney(game);
+            Assert.Matches(@"""Leif""[\s\S]*""Sigrid""[\s\S]*""Gudrun""[\s\S]*""Torvald""", standings);
+            Assert.Matches(@"playerName ""Gudrun""\s+\[\d+\] wins ""1""\s+\[\d+\] defeats ""1""", standings);
+
+            game.Send("type Tourney.Group 1");
+            game.Send("call Tourney.Dropdown");
+            string other = game.Send("show");
+            Assert.Contains("playerName \"Bodil\"", other);
+            Assert.DoesNotContain("Gudrun", other);
+
+            game.Send("click " + game.Find(@"Results \[click\]"));
+            game.Send("call TourneyResults.GetMyLeagueResult");
+            string results = game.Send("show");
+            Assert.Matches(@"enemySecondMember ""Leif""\s+\[\d+\] result1 ""Победа""\s+\[\d+\] result2 ""Поражение""\s+\[\d+\] enemyFirstMember ""Gudrun""", results);
+            Assert.Matches(@"enemySecondMember ""Torvald""\s+\[\d+\] result1 ""Поражение""\s+\[\d+\] result2 ""Победа""\s+\[\d+\] enemyFirstMember ""Gudrun""", results);
+            Assert.DoesNotContain("Sigrid", results);
+
+            game.Send("click " + game.Find(@"Schedule \[click\]"));
+            Assert.Contains("CurrentRoundText \"3/3\"", game.Send("show"));
+            game.Send("call TourneySchedule.GetMyLeagueSchedule");
+            Assert.Matches(@"enemySecondMember ""Gudrun""\s+\[\d+\] date ""[\d.]+""\s+\[\d+\] enemyFirstMember ""Sigrid""", game.Send("show"));
+            game.Send("call TourneyScheduleList.SendArmy");
+            lock (server.Store.Sync) Assert.Equal(0, server.Store.PlayerByName("Gudrun").TourneyArmies[3]);
+        }
+
+        [Fact]
+        public void ArmyRefusedForARoundAlreadyPlayed()
+        {
+            using var server = Game.Server();
+            var game = Game.InCity(server, "Gudrun");
+            OpenTourney(game);
+            game.Send("click " + game.Find(@"Schedule \[click\]"));
+            game.Send("call TourneySchedule.GetMyLeagueSchedule");
+            lock (server.Store.Sync) server.Store.Tourney.Round = 3;
+            game.Send("call TourneyScheduleList.SendArmy");
+            Assert.Contains("Message \"Round 3 has already been played.\"", game.Send("show"));
+            lock (server.Store.Sync) Assert.Empty(server.Store.PlayerByName("Gudrun").TourneyArmies);
+        }
+    }
+}
