@@ -1,3 +1,4 @@
+// The start's scene table: the card popup's tabs, the barracks upgrade tab's objects and the card library's holders.
 using System.Linq;
 using CCGKit.GUI;
 using Priririo_Main.Scripts.GUI;

@@ -30,6 +30,10 @@ namespace Host
             SceneTable.Register();
 
             IOManager.Instance.SetServer(serverUrl);
+            // The game goes back to the address in its saved settings on a reconnect and a saved login.
+            var url = new Uri(serverUrl);
+            PlayerPrefs.SetString("serverAdress", url.GetLeftPart(UriPartial.Authority) + "/");
+            PlayerPrefs.SetString("defaultServer", url.AbsolutePath.TrimStart('/'));
             SceneManager.LoadScene(firstScene);
 
             commands = new Commands(output);

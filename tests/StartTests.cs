@@ -51,15 +51,15 @@ namespace Tests
         }
 
         [Fact]
-        public void ExpiredSessionGoesBackToLoading()
+        public void ExpiredSessionGoesBackToLoadingAndLogsInAgain()
         {
             using var server = Game.Server();
             var game = Game.InCity(server, "Hilda");
             lock (server.Store.Sync) server.Store.EndSession(server.Store.PlayerByName("Hilda"));
             game.Send("call IOManager.UpdatePlayerState");
             Assert.Contains("buttonText \"Reconnect\"", game.Send("show"));
-            game.Send("click PopupOneButton.button");
-            Assert.Contains("[1] Loading (LoadingScene)", game.Send("show"));
+            Assert.Contains("Login type FAST", game.Send("click PopupOneButton.button"));
+            Assert.Contains("NameText \"Hilda\"", game.Send("show"));
         }
     }
 }
