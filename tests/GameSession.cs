@@ -37,6 +37,7 @@ namespace Tests
         {
             Transcript.Append(output);
             Assert.DoesNotContain("[Exception]", output);
+            Assert.DoesNotContain("[Error]", output);
             return output;
         }
 
