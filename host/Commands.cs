@@ -46,7 +46,7 @@ namespace Host
                 output.WriteLine("error: " + e.Message);
             }
             Settle();
-            return !EngineHost.QuitRequested;
+            return true;
         }
 
         /// <summary>Runs frames until no request or load is under way, then prints what the game logged.</summary>

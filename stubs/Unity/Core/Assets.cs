@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         public Texture2D() { }
         public Texture2D(int width, int height) { }
-        public bool LoadImage(byte[] data) { return true; }
     }
 
     public class Sprite : Object
@@ -33,10 +32,8 @@ namespace UnityEngine
         public Material(Material source) { shader = source.shader; color = source.color; }
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
-        public Texture mainTexture { get; set; }
         public void SetFloat(string property, float value) { }
         public void SetColor(string property, Color value) { }
-        public void SetTexture(string property, Texture value) { }
         public float GetFloat(string property) { return 0f; }
     }
 

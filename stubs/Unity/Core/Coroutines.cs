@@ -23,13 +23,6 @@ namespace UnityEngine
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; }
-    }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -56,7 +49,6 @@ namespace UnityEngine
         internal bool finished;
         public bool isDone { get { return finished; } }
         public virtual float progress { get { return finished ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal void Finish() { finished = true; completed?.Invoke(this); }
@@ -83,10 +75,6 @@ namespace UnityEngine
 
         public static void Stop(Coroutine co) { if (co != null) { co.done = true; running.Remove(co); } }
         public static void Stop(MonoBehaviour owner, IEnumerator routine) { foreach (var co in running.Where(c => c.owner == (object)owner && c.root == routine).ToList()) Stop(co); }
-        public static void Stop(MonoBehaviour owner, string method)
-        {
-            foreach (var co in running.Where(c => c.owner == (object)owner && c.root.GetType().Name.Contains("<" + method + ">")).ToList()) Stop(co);
-        }
         public static void StopAll(MonoBehaviour owner) { foreach (var co in running.Where(c => c.owner == (object)owner).ToList()) Stop(co); }
 
         /// <summary>Runs the coroutine until it waits on something that is not ready yet.</summary>
@@ -109,23 +97,18 @@ namespace UnityEngine
                 if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { co.stack.Push(nested); continue; }
                 co.waitingOn = y;
                 if (y is WaitForSeconds w) co.resumeAt = Time.time + w.seconds;
-                else if (y is WaitForSecondsRealtime wr) co.resumeAt = Time.time + wr.seconds;
                 return;
             }
             co.done = true;
             running.Remove(co);
         }
 
-        static bool Ready(Coroutine co, bool endOfFrame)
+        static bool Ready(Coroutine co)
         {
-            object y = co.waitingOn;
-            if (y is WaitForEndOfFrame) return endOfFrame;
-            if (endOfFrame) return false;
-            switch (y)
+            switch (co.waitingOn)
             {
                 case null: return true;
                 case WaitForSeconds _: return Time.time >= co.resumeAt - 1e-4f;
-                case WaitForSecondsRealtime _: return Time.time >= co.resumeAt - 1e-4f;
                 case CustomYieldInstruction c: return !c.keepWaiting;
                 case Coroutine other: return other.done;
                 case AsyncOperation op: return op.isDone;
@@ -133,14 +116,14 @@ namespace UnityEngine
             }
         }
 
-        public static void Step(bool endOfFrame)
+        public static void Step()
         {
             foreach (Coroutine co in running.ToList())
             {
                 if (co.done) continue;
                 if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) { Stop(co); continue; }
                 bool ready;
-                try { ready = Ready(co, endOfFrame); }
+                try { ready = Ready(co); }
                 catch (Exception e) { Debug.LogException(e); Stop(co); continue; }
                 if (ready) Advance(co);
             }

@@ -37,7 +37,7 @@ namespace UnityEngine
         public static readonly List<Action> frameUpdaters = new List<Action>();
         public static bool building;
 
-        public class Invocation { public MonoBehaviour owner; public string method; public float at; public float repeat; }
+        public class Invocation { public MonoBehaviour owner; public string method; public float at; }
 
         public static SceneData NewScene(string name)
         {
@@ -190,12 +190,12 @@ namespace UnityEngine
             foreach (MonoBehaviour b in live.ToList())
                 if (b.started && IsLive(b)) Messages.Send(b, "Update");
 
-            Coroutines.Step(false);
+            Coroutines.Step();
 
             foreach (Invocation inv in invokes.ToList())
             {
                 if (inv.at > Time.time || !invokes.Contains(inv)) continue;
-                if (inv.repeat > 0) inv.at += inv.repeat; else invokes.Remove(inv);
+                invokes.Remove(inv);
                 if (!inv.owner.destroyed && inv.owner.isActiveAndEnabled) Messages.Send(inv.owner, inv.method);
             }
 
@@ -204,7 +204,6 @@ namespace UnityEngine
             foreach (MonoBehaviour b in live.ToList())
                 if (b.started && IsLive(b)) Messages.Send(b, "LateUpdate");
 
-            Coroutines.Step(true);
             EndOfFrame();
         }
 

@@ -17,16 +17,13 @@ namespace UnityEngine
         public static string ResourcesFolder = "Resources";
         /// <summary>The data folder (PlayerPrefs, the device id, the bundle cache); null: GAME_DATA_DIR.</summary>
         public static string DataFolder;
-        public static Action<string> LogSink;
         internal static int pendingLoads;
-        internal static bool quitRequested;
 
         static readonly List<string> log = new List<string>();
 
         internal static void Log(string line)
         {
             lock (log) log.Add(line);
-            LogSink?.Invoke(line);
         }
 
         /// <summary>The lines logged since the last call.</summary>
@@ -34,8 +31,6 @@ namespace UnityEngine
         {
             lock (log) { var lines = log.ToList(); log.Clear(); return lines; }
         }
-
-        public static bool QuitRequested { get { return quitRequested; } }
 
         /// <summary>True while a web request, scene load or resource load is under way.</summary>
         public static bool Busy { get { return Engine.Busy || pendingLoads > 0; } }

@@ -14,7 +14,6 @@ namespace UnityEngine
         string ownName = "";
 
         public virtual string name { get { return ownName; } set { ownName = value; } }
-        public int GetInstanceID() { return id; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         static bool IsNull(Object o) { return o is null || o.destroyed; }
@@ -57,7 +56,6 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
-        public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
         public static Object[] FindObjectsOfType(Type type)
         {
@@ -98,7 +96,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool CompareTag(string t) { return tag == t; }
         public bool activeSelf { get { return selfActive; } }
         public bool activeInHierarchy
         {
@@ -155,7 +152,6 @@ namespace UnityEngine
             if (c == null && blank && !destroyed && Filler.CanAdd(type)) c = AddComponent(type);
             return c;
         }
-        public bool TryGetComponent<T>(out T component) { component = (T)(object)Existing(typeof(T)); return component != null; }
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive)
@@ -186,14 +182,7 @@ namespace UnityEngine
             }
             return default(T);
         }
-        public T[] GetComponentsInParent<T>()
-        {
-            var list = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent) list.AddRange(t.gameObject.components.OfType<T>());
-            return list.ToArray();
-        }
 
-        public void SendMessage(string methodName) { foreach (var c in components.OfType<MonoBehaviour>().ToList()) Messages.Send(c, methodName); }
 
         public static GameObject Find(string name)
         {
@@ -203,7 +192,6 @@ namespace UnityEngine
             return null;
         }
         public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.AllLiveObjects().Where(g => g.tag == tag).ToArray(); }
     }
 
@@ -215,18 +203,14 @@ namespace UnityEngine
         public Transform transform { get { return owner?.transform; } }
         public override string name { get { return owner != null ? owner.name : base.name; } set { if (owner != null) owner.name = value; else base.name = value; } }
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
-        public bool CompareTag(string t) { return owner.tag == t; }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
-        public bool TryGetComponent<T>(out T component) { return owner.TryGetComponent(out component); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return owner.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
-        public T[] GetComponentsInParent<T>() { return owner.GetComponentsInParent<T>(); }
-        public void SendMessage(string methodName) { owner.SendMessage(methodName); }
     }
 
     public class Behaviour : Component
@@ -250,27 +234,16 @@ namespace UnityEngine
     {
         internal bool awoken, enabledCalled, started;
 
-        public bool useGUILayout { get; set; }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
-            var m = Messages.Find(GetType(), methodName);
-            object result = m?.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
+            object result = Messages.Find(GetType(), methodName)?.Invoke(this, null);
             return result is IEnumerator e ? StartCoroutine(e) : null;
         }
-        public void StopCoroutine(Coroutine routine) { Coroutines.Stop(routine); }
         public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
-        public void StopCoroutine(string methodName) { Coroutines.Stop(this, methodName); }
-        public void StopAllCoroutines() { Coroutines.StopAll(this); }
 
-        public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time, repeat = -1 }); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time, repeat = repeatRate }); }
-        public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == (object)this); }
-        public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName); }
-        public bool IsInvoking(string methodName) { return Engine.invokes.Any(i => i.owner == (object)this && i.method == methodName); }
+        public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time }); }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -82,10 +82,6 @@ namespace UnityEngine.SceneManagement
         internal readonly SceneData data;
         internal Scene(SceneData data) { this.data = data; }
         public string name { get { return data?.name; } }
-        public bool isLoaded { get { return data != null && data.loaded; } }
-        public bool IsValid() { return data != null; }
-        public int buildIndex { get { return data == null ? -1 : Engine.scenes.IndexOf(data); } }
-        public int rootCount { get { return data == null ? 0 : data.Roots.Count(); } }
         public GameObject[] GetRootGameObjects() { return data == null ? new GameObject[0] : data.Roots.ToArray(); }
         public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
         public static bool operator !=(Scene a, Scene b) { return a.data != b.data; }
@@ -95,7 +91,6 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        public static int sceneCount { get { return Engine.scenes.Count; } }
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
@@ -160,9 +155,7 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation UnloadSceneAsync(Scene scene) { return UnloadSceneAsync(scene.name); }
 
         public static Scene GetActiveScene() { return new Scene(Engine.active); }
-        public static bool SetActiveScene(Scene scene) { if (scene.data == null) return false; Engine.active = scene.data; return true; }
         public static Scene GetSceneByName(string name) { return new Scene(Engine.scenes.LastOrDefault(s => s.name == name)); }
-        public static Scene GetSceneAt(int index) { return new Scene(Engine.scenes[index]); }
     }
 }
 
@@ -219,6 +212,5 @@ namespace UnityEngine
         }
 
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
-        public static void UnloadAsset(Object asset) { }
     }
 }

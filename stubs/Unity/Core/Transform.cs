@@ -21,7 +21,6 @@ namespace UnityEngine
         }
         public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
         public Vector3 eulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return eulerAngles; } set { eulerAngles = value; } }
         public Vector3 lossyScale
         {
             get { Vector3 s = parentTransform != null ? parentTransform.lossyScale : Vector3.one; return Vector3.Scale(s, localScale); }
@@ -35,7 +34,6 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
-        public bool IsChildOf(Transform other) { for (Transform t = this; t != null; t = t.parentTransform) if (t == other) return true; return false; }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
         public void SetParent(Transform newParent, bool worldPositionStays)
@@ -68,7 +66,6 @@ namespace UnityEngine
             list.Remove(this);
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
         }
-        public void DetachChildren() { foreach (Transform c in new List<Transform>(children)) c.SetParent(null); }
 
         /// <summary>Finds a descendant by a path of child names ("a/b/c").</summary>
         public Transform Find(string path)
@@ -81,7 +78,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string path) { return Find(path); }
 
         internal static bool PathEndsWith(Transform t, string path, bool fromRoot)
         {
@@ -94,14 +90,8 @@ namespace UnityEngine
             return !fromRoot || t == null;
         }
 
-        public void Translate(Vector3 translation) { localPosition += translation; }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-        public void Rotate(Vector3 eulers) { eulerAngles += eulers; }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
         public void LookAt(Transform target) { }
         public void LookAt(Vector3 worldPosition) { }
-        public Vector3 TransformPoint(Vector3 p) { return position + p; }
-        public Vector3 InverseTransformPoint(Vector3 p) { return p - position; }
     }
 
     public class RectTransform : Transform
@@ -118,13 +108,6 @@ namespace UnityEngine
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
             sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-        }
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            Rect r = rect;
-            Vector3 p = position;
-            corners[0] = p + new Vector3(r.xMin, r.yMin); corners[1] = p + new Vector3(r.xMin, r.yMax);
-            corners[2] = p + new Vector3(r.xMax, r.yMax); corners[3] = p + new Vector3(r.xMax, r.yMin);
         }
         public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
         {

@@ -15,7 +15,6 @@ namespace UnityEngine.Events
     {
         internal readonly List<Delegate> listeners = new List<Delegate>();
         public void RemoveAllListeners() { listeners.Clear(); }
-        public int GetPersistentEventCount() { return 0; }
         /// <summary>There are no listeners wired in an editor, so there is nothing to switch.</summary>
         public void SetPersistentListenerState(int index, UnityEventCallState state) { }
         protected void Call(params object[] args)
