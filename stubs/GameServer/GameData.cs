@@ -49,6 +49,14 @@ namespace GameServerStandIn
             Check();
         }
 
+        readonly Dictionary<string, JObject> seeds = new Dictionary<string, JObject>();
+
+        /// <summary>A part's seed data file, read once.</summary>
+        public JObject Seed(string file)
+        {
+            return seeds.TryGetValue(file, out JObject seed) ? seed : seeds[file] = (JObject)Read(file);
+        }
+
         public JToken Read(string file)
         {
             string path = Path.Combine(Folder, file);

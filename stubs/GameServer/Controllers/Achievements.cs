@@ -36,13 +36,6 @@ namespace GameServerStandIn
         }
     }
 
-    public partial class Store
-    {
-        JObject dailySeed;
-
-        public JObject DailySeed { get { return dailySeed ??= (JObject)Data.Read("daily.json"); } }
-    }
-
     public partial class Controllers
     {
         /// <summary>
@@ -118,9 +111,9 @@ namespace GameServerStandIn
                 ["typeOfDailyBonus"] = "P",
                 ["remainingTime"] = left,
                 ["obtained"] = player.DailyTaken.Contains("P") ? "true" : "false",
-                ["ObtainedRewards"] = premium ? new JArray(call.Store.DailySeed["Premium"].Select(r => Shown(call, player, r))) : null,
+                ["ObtainedRewards"] = premium ? new JArray(call.Game.Seed("daily.json")["Premium"].Select(r => Shown(call, player, r))) : null,
             };
-            answer["Tasks"] = new JArray(call.Store.DailySeed["Tasks"].Select(t => new JObject
+            answer["Tasks"] = new JArray(call.Game.Seed("daily.json")["Tasks"].Select(t => new JObject
             {
                 ["id"] = t["id"].ToString(),
                 ["name"] = t["name"],
@@ -145,7 +138,7 @@ namespace GameServerStandIn
             string type = call.Str("typeOfDailyBonus");
             if (type != "B" && !(type == "P" && player.PremiumUntil > now)) throw call.Fail("NO_SUCH_BONUS", "This bonus is not yours to take.");
             if (!player.DailyTaken.Add(type)) throw call.Fail("REWARD_TAKEN", "This reward has already been taken today.");
-            if (type == "P") return Rewarded(call, player, call.Store.DailySeed["Premium"]);
+            if (type == "P") return Rewarded(call, player, call.Game.Seed("daily.json")["Premium"]);
             JToken rewards = DailyBonusRewards(call, player, now);
             player.DailyBonusStreak = DailyBonusDay(player, now);
             player.LastDailyBonus = now.Date;
@@ -158,7 +151,7 @@ namespace GameServerStandIn
         {
             PlayerRecord player = call.Player;
             player.NewDay(call.Store.Now);
-            JToken task = call.Store.DailySeed["Tasks"].FirstOrDefault(t => t["id"].ToString() == call.Str("taskID")) ?? throw call.Fail("UNKNOWN_TASK", "There is no such task.");
+            JToken task = call.Game.Seed("daily.json")["Tasks"].FirstOrDefault(t => t["id"].ToString() == call.Str("taskID")) ?? throw call.Fail("UNKNOWN_TASK", "There is no such task.");
             if (player.DeedsToday.GetValueOrDefault((string)task["Deed"]) < (int)task["totalCount"]) throw call.Fail("NOT_EARNED", "This task is not done yet.");
             if (!player.DailyTaken.Add("T" + task["id"])) throw call.Fail("REWARD_TAKEN", "This reward has already been taken today.");
             return Rewarded(call, player, task["Rewards"]);
@@ -185,7 +178,7 @@ namespace GameServerStandIn
 
         static JToken DailyBonusRewards(Call call, PlayerRecord player, DateTime now)
         {
-            var days = (JArray)call.Store.DailySeed["Days"];
+            var days = (JArray)call.Game.Seed("daily.json")["Days"];
             return days[(DailyBonusDay(player, now) - 1) % days.Count];
         }
     }

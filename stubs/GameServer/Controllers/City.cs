@@ -16,7 +16,7 @@ namespace GameServerStandIn
             player.Notification.Achievements = call.Game.AchievementsJson.Count(a => !player.AchievementsObtained.Contains((int)a["ID"]) && AchievementProgress(player, a) >= (int)a["Count"]);
             player.Notification.DailyBonuses = player.DailyTaken.Contains("B") ? 0 : 1;
             player.Notification.DailyPremium = player.PremiumUntil > now && !player.DailyTaken.Contains("P") ? 1 : 0;
-            player.Notification.DailyTasks = call.Store.DailySeed["Tasks"].Count(t => !player.DailyTaken.Contains("T" + t["id"])
+            player.Notification.DailyTasks = call.Game.Seed("daily.json")["Tasks"].Count(t => !player.DailyTaken.Contains("T" + t["id"])
                 && player.DeedsToday.GetValueOrDefault((string)t["Deed"]) >= (int)t["totalCount"]);
         }
     }

@@ -14,13 +14,6 @@ namespace GameServerStandIn
         public Dictionary<string, int> PointsSpent = new Dictionary<string, int>();
     }
 
-    public partial class Store
-    {
-        JObject itemsSeed;
-
-        public JObject ItemsSeed { get { return itemsSeed ??= (JObject)Data.Read("items.json"); } }
-    }
-
     public partial class Controllers
     {
         /// <summary>
@@ -36,7 +29,7 @@ namespace GameServerStandIn
             PlayerRecord player = call.Player;
             string type = call.Str("itemType");
             int count = Math.Max(1, call.Int("count", 1));
-            JToken effect = call.Store.ItemsSeed["Effects"][type ?? ""];
+            JToken effect = call.Game.Seed("items.json")["Effects"][type ?? ""];
             ResourceTypeInfo item = call.Game.ResourceType(type ?? "");
             if (effect == null || item == null) throw call.Fail("CANNOT_USE", "This item cannot be used.");
             string use = call.Str("useType", "USE");
@@ -117,7 +110,7 @@ namespace GameServerStandIn
             foreach (var timer in player.ItemTimers)
                 player.Stats[timer.Key] = new StatValue((int)Math.Max(0, Math.Ceiling((timer.Value - call.Store.Now).TotalSeconds)), 0, int.MaxValue);
             StatValue level = player.Stat("LEVEL"), exp = player.Stat("EXPERIENCE");
-            JToken levelUp = call.Store.ItemsSeed["LevelUp"];
+            JToken levelUp = call.Game.Seed("items.json")["LevelUp"];
             var rewards = new JArray();
             while (exp.Max > 0 && exp.Value >= exp.Max && level.Value < level.Max)
             {

@@ -18,9 +18,6 @@ namespace GameServerStandIn
     {
         /// <summary>Store transactions whose receipts have been taken: each is taken once.</summary>
         public readonly HashSet<string> TakenTransactions = new HashSet<string>();
-        JObject shopSeed;
-
-        public JObject ShopSeed { get { return shopSeed ??= (JObject)Data.Read("shop.json"); } }
     }
 
     public partial class Controllers
@@ -35,8 +32,8 @@ namespace GameServerStandIn
         {
             PlayerRecord player = call.Player;
             JObject answer = call.Ok();
-            answer["Premiums"] = new JArray(call.Store.ShopSeed["Premiums"].Select(ShopLot));
-            answer["SpecialOffers"] = new JArray(call.Store.ShopSeed["SpecialOffers"].Where(o => OfferBuysLeft(player, o) > 0).Select(o =>
+            answer["Premiums"] = new JArray(call.Game.Seed("shop.json")["Premiums"].Select(ShopLot));
+            answer["SpecialOffers"] = new JArray(call.Game.Seed("shop.json")["SpecialOffers"].Where(o => OfferBuysLeft(player, o) > 0).Select(o =>
             {
                 JObject lot = ShopLot(o);
                 lot["BuyCount"] = OfferBuysLeft(player, o);
@@ -60,8 +57,8 @@ namespace GameServerStandIn
             PlayerRecord player = call.Player;
             int offerId = call.Int("offerID");
             JToken lot = offerId != 0
-                ? call.Store.ShopSeed["SpecialOffers"].FirstOrDefault(o => (int)o["OfferID"] == offerId)
-                : call.Store.ShopSeed["Premiums"].FirstOrDefault(l => (string)l["PurchaseID"] == call.Str("purchaseID"));
+                ? call.Game.Seed("shop.json")["SpecialOffers"].FirstOrDefault(o => (int)o["OfferID"] == offerId)
+                : call.Game.Seed("shop.json")["Premiums"].FirstOrDefault(l => (string)l["PurchaseID"] == call.Str("purchaseID"));
             if (lot == null) throw call.Fail("UNKNOWN_LOT", "There is no such lot in the shop.");
             if (offerId != 0 && OfferBuysLeft(player, lot) < 1) throw call.Fail("OFFER_SOLD_OUT", "This offer is sold out.");
 

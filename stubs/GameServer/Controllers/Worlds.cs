@@ -81,7 +81,7 @@ namespace GameServerStandIn
                 ["Locations"] = new JArray(region.Locations.Select((l, i) => LocationJson(player, region, l, open && Done(player, region, i)))),
                 ["Rewards"] = new JArray(region.Rewards.Select(r => PlayerState.Resource((string)r["Type"], (int)r["Count"], (int?)r["CardTypeID"] ?? 0))),
                 ["FinalBoss"] = boss, ["Bosses"] = new JArray(),
-                ["Offers"] = new JArray(call.Store.ShopSeed["SpecialOffers"].Where(o => region.Offers.Contains((int)o["OfferID"]) && OfferBuysLeft(player, o) > 0).Select(o =>
+                ["Offers"] = new JArray(call.Game.Seed("shop.json")["SpecialOffers"].Where(o => region.Offers.Contains((int)o["OfferID"]) && OfferBuysLeft(player, o) > 0).Select(o =>
                 {
                     JObject lot = ShopLot(o);
                     lot["BuyCount"] = OfferBuysLeft(player, o);
