@@ -147,7 +147,7 @@ public class CityScene : BaseScene
 		OpenPopup<PopupLoading>("PopupLoading", delegate (PopupLoading popup)
 		{
 			popup.text.text = "Loading...";
-			LoadSceneAsync("Battle", UnityEngine.SceneManagement.LoadSceneMode.Single, delegate
+			GameController.Instance.LoadScene<BattleScene>("Battle", UnityEngine.SceneManagement.LoadSceneMode.Additive, delegate
 			{
 				popup.Close();
 			});

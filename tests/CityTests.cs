@@ -59,8 +59,13 @@ namespace Tests
                 game.Send(back);
                 Assert.Contains("[1] City (CityScene)", game.Send("show"));
             }
+            // The test button replays the last fight over City, and its finish goes back to City.
             game.Send("call CityScene.OnBattletest");
-            Assert.Contains("[1] Battle (BattleScene)", game.Send("show"));
+            Assert.Contains("Battle (BattleScene)", game.Send("show"));
+            game.Send("wait 20");
+            game.Send("click PopupFinishBattle.OkButton");
+            Assert.Contains("[1] City (CityScene)", game.Send("show"));
+            Assert.DoesNotContain("BattleScene", game.Send("show"));
 
             game = new GameSession(server.BaseUrl, folder);
             game.Send("call CityScene.OnActivitiesClick");

@@ -173,7 +173,7 @@ namespace CCGKit
             ChatLoginData chatLoginData = new ChatLoginData();
 
 
-            if (PlayerPrefs.GetString("loginType") == "fullLogin")
+            if (PlayerPrefs.GetString("loginType") == LoginType.FULL.ToString())
             {
                 chatLoginData.email = PlayerPrefs.GetString("email") ?? "";
                 chatLoginData.passHash = PlayerPrefs.GetString("passHash") ?? "";
