@@ -64,8 +64,9 @@ namespace Tests
             Assert.Contains("Battle (BattleScene)", game.Send("show"));
             game.Send("wait 20");
             game.Send("click PopupFinishBattle.OkButton");
-            Assert.Contains("[1] City (CityScene)", game.Send("show"));
-            Assert.DoesNotContain("BattleScene", game.Send("show"));
+            string after = game.Send("show");
+            Assert.Contains("[1] City (CityScene)", after);
+            Assert.DoesNotContain("BattleScene", after);
 
             game = new GameSession(server.BaseUrl, folder);
             game.Send("call CityScene.OnActivitiesClick");
