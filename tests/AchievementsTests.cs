@@ -1,5 +1,6 @@
 // Achievements and daily bonuses.
 using GameServerStandIn;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -42,7 +43,11 @@ namespace Tests
             game.Send("click PopupReward.OkButton");
             game.Send("call PopupDailyBonuses.OnCloseButtonClick");
             game.Send("call CityScene.OnDailyBonusesClick");
-            Assert.Contains("ActionButtonText \"COLLECTED\"", game.Send("show"));
+            string reopened = game.Send("show");
+            Assert.Contains("ActionButtonText \"COLLECTED\"", reopened);
+            string countdown = Regex.Match(reopened, @"\d+h\.\d+m\.\d+s\.").Value;
+            game.Send("wait 3");
+            Assert.DoesNotContain(countdown, game.Send("show"));
             lock (server.Store.Sync) Assert.Equal(1200, server.Store.PlayerByName("Tove").Resource("Money"));
         }
     }

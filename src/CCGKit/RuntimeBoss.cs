@@ -17,15 +17,14 @@ namespace CCGKit
         public List<RuntimeResource> Reward = new List<RuntimeResource>();
         /// <summary>
         /// data.Reward must be non-null or the loop throws; the timer id is "Boss timer " plus the
-        /// ID, and a boss seen again keeps the timer of that id.
+        /// ID.
         /// </summary>
         public RuntimeBoss(BossData data)
         {
             Name = data.Name[Player.Instance.config.Localisation];
             GraphicPartName = data.GraphicPartName;
             ID = data.ID;
-            Timer = GameController.Instance.InGameTimers.Find(x => x.ID == $"Boss timer {ID}") ?? new RuntimeTimer(data.RemainingTime, $"Boss timer {ID}");
-            Timer.TimeRemain = data.RemainingTime;
+            Timer = new RuntimeTimer(data.RemainingTime, $"Boss timer {ID}");
             Attack = data.Attack;
             Health = data.Health;
             foreach (var resourceData in data.Reward)

@@ -46,12 +46,9 @@ namespace CCGKit
         {
             ID = id;
             TimeRemain = time;
-            // Only the first timer with a given ID is registered; later ones with that ID are
-            // never ticked by the game loop.
-            if (GameController.Instance.InGameTimers.Find(x => x.ID == this.ID) == null)
-            {
-                GameController.Instance.InGameTimers.Add(this);
-            }
+            // A later timer with a given ID takes the place of the one registered before it.
+            GameController.Instance.InGameTimers.RemoveAll(x => x.ID == this.ID);
+            GameController.Instance.InGameTimers.Add(this);
         }
 
         ~RuntimeTimer()
