@@ -27,6 +27,8 @@ namespace Tests
             string other = game.Send("show");
             Assert.Contains("playerName \"Bodil\"", other);
             Assert.DoesNotContain("Gudrun", other);
+            Assert.Matches(@"PlayerSerie\s+\[\d+\] winIcon\(Clone\)\s+\[\d+\] loseIcon\(Clone\)\s+\[\d+\] position ""2""\s+\[\d+\] playerName ""Gorm""", other);
+            Assert.Matches(@"PlayerSerie\s+\[\d+\] loseIcon\(Clone\)\s+\[\d+\] loseIcon\(Clone\)\s+\[\d+\] position ""4""\s+\[\d+\] playerName ""Halfdan""", other);
 
             game.Send("click " + game.Find(@"Results \[click\]"));
             game.Send("call TourneyResults.GetMyLeagueResult");

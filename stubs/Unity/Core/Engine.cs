@@ -177,6 +177,8 @@ namespace UnityEngine
 
         public static void Frame()
         {
+            // A command runs between frames: what it destroyed goes at the end of its frame, before any answer is handled.
+            DestroyPending();
             WaitForRequests();
             while (completions.TryDequeue(out Action done)) Safe(done);
             Time.Advance(FrameTime);
@@ -214,17 +216,22 @@ namespace UnityEngine
                 delayedDestroys.Remove(d);
                 pendingDestroys.Add(d.Value);
             }
-            while (pendingDestroys.Count > 0)
-            {
-                var list = pendingDestroys.ToList();
-                pendingDestroys.Clear();
-                foreach (Object o in list) DestroyNow(o);
-            }
+            DestroyPending();
             while (endOfFrame.Count > 0)
             {
                 var list = endOfFrame.ToList();
                 endOfFrame.Clear();
                 foreach (Action a in list) Safe(a);
+            }
+        }
+
+        static void DestroyPending()
+        {
+            while (pendingDestroys.Count > 0)
+            {
+                var list = pendingDestroys.ToList();
+                pendingDestroys.Clear();
+                foreach (Object o in list) DestroyNow(o);
             }
         }
 
