@@ -61,15 +61,22 @@ namespace Host
             }).ToList();
             go.transform.Find("DropOff").SetParent(army.EditSquad.transform, false);
 
-            GameObject panel = army.SquadPanelPrefab;
+            army.SquadPanelPrefab.GetComponent<SquadDragHandler>();
+            SquadPanel(army.SquadPanelPrefab);
+        }
+
+        /// <summary>A squad panel prefab (the barracks' and PopupVS's army view): out of the object it was filled under, with its card slots.</summary>
+        static void SquadPanel(GameObject panel)
+        {
             panel.transform.SetParent(null);
-            panel.GetComponent<SquadDragHandler>();
-            panel.GetComponent<ArmySquadUI>().slots = Enumerable.Range(1, 5).Select(i =>
-            {
-                var slot = new GameObject("Slot" + i);
-                slot.transform.SetParent(panel.transform, false);
-                return slot;
-            }).ToList();
+            panel.GetComponent<ArmySquadUI>().slots = Enumerable.Range(1, 5).Select(i => Child(panel, "Slot" + i)).ToList();
+        }
+
+        static GameObject Child(GameObject parent, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child;
         }
     }
 }

@@ -1,6 +1,7 @@
-// The start's scene table: the Battle scene's board - the squads' named positions and the boss's canvas, which BattleScene finds by name - and the board squad prefab (also the boss bundle's "bossprefab") with its card and combo places.
+// The start's scene table: the Battle scene's board - the squads' named positions and the boss's canvas, which BattleScene finds by name - and the board squad prefab (also the boss bundle's "bossprefab") with its card and combo places; PopupVS's army bar panel and squad slots.
 using System.Linq;
 using System.Reflection;
+using CCGKit;
 using UnityEngine;
 
 namespace Host
@@ -37,6 +38,20 @@ namespace Host
                 typeof(BoardSquad).GetField("Combo", serialized).SetValue(board, Enumerable.Range(1, 3).Select(i => go.transform.Find("Combo" + i)).ToList());
             };
             EngineHost.Prefabs["bossprefab"] = squad;
+
+            // PopupVS: the player's army bar in a panel of its own (the army view hides that panel); the army view, hidden at first, holds a slot per squad, and its squad panel prefab a slot per card.
+            SceneSpec vs = Prefab("_Popups/PopupVS", new ObjectSpec("PlayerArmies")
+            {
+                Setup = panel => panel.transform.parent.GetComponent<PopupVS>().playerArmiesSwitchBar.transform.SetParent(panel.transform, false)
+            });
+            vs.Root = typeof(PopupVS);
+            vs.Setup = root =>
+            {
+                var popup = root.GetComponent<PopupVS>();
+                SquadPanel(popup.ArmyInfo.SquadPanelPrefab);
+                popup.ArmyInfo.Squads = Enumerable.Range(1, 3).Select(i => Child(popup.ArmyInfo.gameObject, "Squad" + i).transform).ToList();
+                foreach (Component hidden in new Component[] { popup.ArmyInfo, popup.ConfirmButton, popup.CancelButtn }) hidden.gameObject.SetActive(false);
+            };
         }
     }
 }

@@ -1,4 +1,4 @@
-// Battles: a boss fight from the bosses list to the result and back, and a fight refused for want of mana.
+// Battles: a boss fight from the bosses list, with the army chosen in PopupVS, to the result and back, and a fight refused for want of mana.
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -11,12 +11,31 @@ namespace Tests
         {
             using var server = Game.Server();
             var game = Game.InCity(server, "Freydis");
+            int attack;
+            lock (server.Store.Sync)
+            {
+                var player = server.Store.PlayerByName("Freydis");
+                player.MaxArmiesCount = 2;
+                server.Store.Prepare(player, false);
+                var card = server.Store.AddCard(player, 3);
+                player.Army(1).Squad(1).Cards.Add(card.ID);
+                attack = card.Attack;
+            }
+            game.Send("call IOManager.UpdatePlayerState");
             game.Send("click CityScene.BossesButton");
             game.Send("click PopupAvailableBosses.Content/0");
             Assert.Contains("OpponentName \"Fenrir the Wolf\"", game.Send("show"));
 
+            // Army 2 chosen in PopupVS becomes the default: its attack is shown, and the fight is fought with it.
+            game.Send("click PopupVS.PlayerAvatar");
+            Assert.Contains("(ArmySquadUI)", game.Send("show"));
+            game.Send("click PopupVS.CancelButtn");
+            game.Send("click " + game.Find("ButtonPrefab\\(Clone\\) \"2\""));
+            game.Send("click PopupVS.ConfirmButton");
+            Assert.Contains("PlayerAttack \"" + attack + "\"", game.Send("show"));
+
             bool win = Regex.Match(game.Send("click PopupVS.fightButton"), "\"IsWin\":(true|false)").Groups[1].Value == "true";
-            Assert.Contains("Battle (BattleScene)", game.Send("show"));
+            Assert.Matches("Battle \\(BattleScene\\)[\\s\\S]*PlayerBoard[\\s\\S]*attackText \"" + attack + "\"", game.Send("show"));
             game.Send("wait 20");
             Assert.Contains("Header \"" + (win ? "WINNER" : "DEFEATED") + "\"", game.Send("show"));
             lock (server.Store.Sync) Assert.Equal(win ? 1300 : 1000, server.Store.PlayerByName("Freydis").Resource("Money"));
