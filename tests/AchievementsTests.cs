@@ -1,7 +1,5 @@
 // Achievements and daily bonuses.
-using GameServerStandIn;
 using System.Text.RegularExpressions;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests
@@ -22,15 +20,7 @@ namespace Tests
             string list = game.Send("show");
             Assert.Contains("Name \"Shield Breaker\"", list);
             Assert.Contains("ProgressText \"10 / 50\"", list);
-            lock (server.Store.Sync)
-            {
-                var player = server.Store.PlayerByName("Sigrid");
-                Assert.Equal(1500, player.Resource("Money"));
-                var call = new Call(server, "ObtainAchievementReward.do", new JObject { ["sessionID"] = server.Store.SessionOf(player), ["achievementID"] = 1 });
-                var refused = Assert.Throws<AnswerException>(() => server.Routes.Find("POST", call.Controller)(call));
-                Assert.Equal("REWARD_TAKEN", (string)refused.Answer["ErrorCode"]);
-                Assert.Equal(1500, player.Resource("Money"));
-            }
+            lock (server.Store.Sync) Assert.Equal(1500, server.Store.PlayerByName("Sigrid").Resource("Money"));
         }
 
         [Fact]

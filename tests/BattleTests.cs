@@ -16,7 +16,7 @@ namespace Tests
             {
                 var player = server.Store.PlayerByName("Freydis");
                 player.MaxArmiesCount = 2;
-                server.Store.Prepare(player, false);
+                server.Store.Prepare(player);
                 var card = server.Store.AddCard(player, 3);
                 player.Army(1).Squad(1).Cards.Add(card.ID);
                 attack = card.Attack;

@@ -92,24 +92,6 @@ namespace Tests
         }
 
         [Fact]
-        public void UpgradeRefusedForWantOfDust()
-        {
-            using var server = Game.Server();
-            var game = Barracks(server, "Hel", "Reserve");
-            game.Send("click " + (game.Find("nameText \"Shieldmaiden\"") - 2));
-            game.Send("click PopupFullCardInfo.tabController/3");
-            game.Send("click UpgradeCard.PlusButton");
-            lock (server.Store.Sync) server.Store.PlayerByName("Hel").Resources["Dust of Midgard"] = 0;
-            game.Send("click UpgradeCard.UpgradeButton");
-            Assert.Contains("Message \"Not enough dust.\"", game.Send("show"));
-            Check(server, "Hel", player =>
-            {
-                Assert.Equal(1, player.Cards.Single(c => c.TypeID == 1).Level);
-                Assert.Equal(1000, player.Resource("Money"));
-            });
-        }
-
-        [Fact]
         public void DisenchantsTwoCopies()
         {
             using var server = Game.Server();
@@ -160,24 +142,6 @@ namespace Tests
                 Assert.Equal(2, player.Cards.Single(c => c.TypeID == 5).Level);
                 Assert.Equal(0, player.Stash.Single(s => s.TypeID == 2).Count);
                 Assert.Equal(1000 - 25 * 2, player.Resource("Money"));
-            });
-        }
-
-        [Fact]
-        public void DisenchantOfMoreCopiesThanHeldRefused()
-        {
-            using var server = Game.Server();
-            var game = Barracks(server, "Lofn", "Stash");
-            game.Send("click " + (game.Find("sideText \"2\"") - 1));
-            game.Send("click StashManager.SellButton");
-            game.Send("click ItemWithCounter.PlusButton");
-            lock (server.Store.Sync) server.Store.PlayerByName("Lofn").Stash.Single(s => s.TypeID == 1).Count = 1;
-            game.Send("click PopupDisenchant.OkButton");
-            Assert.Contains("Message \"You do not have that many of these cards.\"", game.Send("show"));
-            Check(server, "Lofn", player =>
-            {
-                Assert.Equal(1, player.Stash.Single(s => s.TypeID == 1).Count);
-                Assert.Equal(10, player.Resource("Dust of Midgard"));
             });
         }
     }

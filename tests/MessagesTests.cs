@@ -1,5 +1,4 @@
-// What the server tells the player: a found card and dialogs in turn (the first stash card's, which lead to the stash tutorial), rewards with their amounts added, an error's text.
-using System.Linq;
+// What the server tells the player: a found card and dialogs in turn (the first stash card's, which lead to the stash tutorial), an error's text.
 using Xunit;
 
 namespace Tests
@@ -7,7 +6,7 @@ namespace Tests
     public class MessagesTests
     {
         [Fact]
-        public void ShowsFoundCardDialogsInTurnRewardsWithAmountsAndErrors()
+        public void ShowsFoundCardDialogsInTurnAndErrors()
         {
             using var server = Game.Server();
             var game = Game.InCity(server, "Eir");
@@ -37,15 +36,6 @@ namespace Tests
             lock (server.Store.Sync) server.Store.PlayerByName("Eir").RegionRewardsTaken.Add(1);
             game.Send("click SinglWorldManager.GetRewardsButton");
             Assert.Contains("Message \"The reward of this region is already taken.\"", game.Send("show"));
-            game.Send("click PopupOneButton.button");
-            lock (server.Store.Sync) server.Store.PlayerByName("Eir").RegionRewardsTaken.Clear();
-            game.Send("click SinglWorldManager.GetRewardsButton");
-            string reward = game.Send("show");
-            Assert.Contains("sideText \"500\"", reward.Substring(reward.IndexOf("PopupReward")));
-            dynamic player = game.CallStatic("Game", "CCGKit.Player", "get_Instance");
-            Assert.Equal(1000 + 30 + 500, (int)player.namedResources["Money"].namedStats["Amount"].effectiveValue);
-            Assert.Equal(1, (int)((System.Collections.IEnumerable)player.cardsInStash).Cast<dynamic>().Single(c => c.cardType.CardTypeId == 4).namedStats["Amount"].effectiveValue);
-            Assert.DoesNotContain("[Error]", game.Transcript.ToString());
         }
     }
 }

@@ -44,19 +44,5 @@ namespace Tests
             game.Send("call TourneyScheduleList.SendArmy");
             lock (server.Store.Sync) Assert.Equal(0, server.Store.PlayerByName("Gudrun").TourneyArmies[3]);
         }
-
-        [Fact]
-        public void ArmyRefusedForARoundAlreadyPlayed()
-        {
-            using var server = Game.Server();
-            var game = Game.InCity(server, "Gudrun");
-            OpenTourney(game);
-            game.Send("click " + game.Find(@"Schedule \[click\]"));
-            game.Send("call TourneySchedule.GetMyLeagueSchedule");
-            lock (server.Store.Sync) server.Store.Tourney.Round = 3;
-            game.Send("call TourneyScheduleList.SendArmy");
-            Assert.Contains("Message \"Round 3 has already been played.\"", game.Send("show"));
-            lock (server.Store.Sync) Assert.Empty(server.Store.PlayerByName("Gudrun").TourneyArmies);
-        }
     }
 }

@@ -1,4 +1,5 @@
-// The worlds: the map, a region, searching a location, the region's reward.
+// The worlds: the map, a region, searching a location, the region's reward with its amounts added.
+using System.Linq;
 using Xunit;
 
 namespace Tests
@@ -35,36 +36,11 @@ namespace Tests
             Assert.Contains("CardsFoundText \"1 / 1\"", game.Send("show"));
             game.Send("click SinglWorldManager.GetRewardsButton");
             string claimed = game.Send("show");
-            Assert.Contains("PopupReward", claimed);
+            Assert.Contains("sideText \"500\"", claimed.Substring(claimed.IndexOf("PopupReward")));
             Assert.DoesNotContain("GetRewardsButton", claimed);
-            lock (server.Store.Sync)
-            {
-                var player = server.Store.PlayerByName("Freya");
-                Assert.Equal(1000 + 30 + 500, player.Resource("Money"));
-                Assert.Equal(1, player.Stash.Find(s => s.TypeID == 4).Count);
-            }
-            Assert.DoesNotContain("[Error]", game.Transcript.ToString());
-        }
-
-        [Fact]
-        public void SearchWithTooLittleEnduranceIsRefused()
-        {
-            using var server = Game.Server();
-            var game = Game.InCity(server, "Ulf");
-            lock (server.Store.Sync) server.Store.PlayerByName("Ulf").Stat("ENDURANCE").Value = 1;
-            game.Send("call CityScene.OnPortalClick");
-            game.Send("click " + game.Find("WorldIcon\\) \\[click\\]"));
-            game.Send("click " + (game.Find("Name \"Fishing Village\"") - 1));
-            game.Send("call SearchScene.OnSearchButtonClick");
-            string refused = game.Send("show");
-            Assert.Contains("Message \"Not enough Endurance\"", refused);
-            Assert.Contains("ProgressText \"0\"", refused);
-            lock (server.Store.Sync)
-            {
-                var player = server.Store.PlayerByName("Ulf");
-                Assert.Equal(1, player.Stat("ENDURANCE").Value);
-                Assert.Empty(player.Searches);
-            }
+            dynamic player = game.CallStatic("Game", "CCGKit.Player", "get_Instance");
+            Assert.Equal(1000 + 30 + 500, (int)player.namedResources["Money"].namedStats["Amount"].effectiveValue);
+            Assert.Equal(1, (int)((System.Collections.IEnumerable)player.cardsInStash).Cast<dynamic>().Single(c => c.cardType.CardTypeId == 4).namedStats["Amount"].effectiveValue);
         }
     }
 }

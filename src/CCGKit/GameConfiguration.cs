@@ -18,7 +18,6 @@ namespace CCGKit
         public int ImprovementCardCostModifier;
 
         public string MainAssetBundlesLink;
-        public string serverAdress;
         public string ChatServerIP;
         public int ChatServerPort;
         public string DefaultChatChanel;

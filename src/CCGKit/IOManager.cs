@@ -493,7 +493,7 @@ namespace CCGKit
 			ObtainedRewardsHandler(baseResponse);
 			PlayerStatUpdateHandler(baseResponse);
 			PlayerResourcesUpdateHandler(baseResponse);
-			if (baseResponse.LevelUp != null)
+			if (baseResponse.Action == "showLevelup" || baseResponse.LevelUp != null)
 			{
 				GameController.Instance.scene.OpenPopupUsingQue<PopupWithSkills>("PopupWithSkills", (popup) =>
 				{

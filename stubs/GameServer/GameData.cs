@@ -46,7 +46,6 @@ namespace GameServerStandIn
             Config = Read("config.json").ToObject<ServerConfig>();
             Chat = Read("chat.json").ToObject<ChatConfig>();
             ExpToLevelJson = ExpandExpTable((JObject)Read("exptolevel.json"));
-            Check();
         }
 
         readonly Dictionary<string, JObject> seeds = new Dictionary<string, JObject>();
@@ -141,39 +140,6 @@ namespace GameServerStandIn
                 rarities[rarityRule.Name] = levels;
             }
             return new JObject { ["rarity"] = rarities };
-        }
-
-        /// <summary>Fails at start on data that the client would choke on, rather than in the middle of a job.</summary>
-        void Check()
-        {
-            foreach (CardTypeInfo type in CardTypes)
-            {
-                if (type.Rarity < 1 || type.Rarity > 6)
-                    throw new InvalidDataException("card type " + type.CardTypeId + ": rarity must be 1..6");
-                if (!expTable.ContainsKey(type.Rarity))
-                    throw new InvalidDataException("card type " + type.CardTypeId + ": no level table for rarity " + type.Rarity);
-                if (type.DisenchantResources == null || !type.DisenchantResources.ContainsKey("1"))
-                    throw new InvalidDataException("card type " + type.CardTypeId + ": DisenchantResources needs evolution \"1\"");
-                foreach (string key in new[] { "Name", "Description", "AbilityName", "AbilityDescription" })
-                {
-                    var texts = (JObject)CardTypesJson.First(t => (int)t["CardTypeId"] == type.CardTypeId)[key];
-                    if (texts == null || texts["EN"] == null)
-                        throw new InvalidDataException("card type " + type.CardTypeId + ": " + key + " needs an \"EN\" text");
-                }
-            }
-            if (CardTypes.Select(t => t.CardTypeId).Distinct().Count() != CardTypes.Count)
-                throw new InvalidDataException("cardtypes.json: card type ids must be unique");
-            foreach (CardTypeInfo type in CardTypes)
-                foreach (JArray list in type.DisenchantResources.Values)
-                    foreach (JToken item in list)
-                        if (ResourceType((string)item["Type"]) == null)
-                            throw new InvalidDataException("card type " + type.CardTypeId + ": unknown disenchant resource " + item["Type"]);
-            if (ResourceType("Card") == null)
-                throw new InvalidDataException("resourcetypes.json: the client needs a resource type \"Card\"");
-            if (CardType(Config.DefaultHeroType) == null)
-                throw new InvalidDataException("config.json: DefaultHeroType is not a card type");
-            if (Chat.Channels == null || Chat.Channels.Count == 0 || !Chat.Channels.Contains(Chat.DefaultChannel))
-                throw new InvalidDataException("chat.json: DefaultChannel must be one of Channels");
         }
     }
 

@@ -44,43 +44,24 @@ namespace GameServerStandIn
         HttpListener listener;
         CancellationTokenSource stopping;
 
-        /// <summary>The seed data folder and the bundles folder (default: "bundles" beside the data folder, else beside the program).</summary>
+        /// <summary>The seed data folder and the bundles folder (default: "bundles" beside the data folder).</summary>
         public GameServer(string dataFolder, string bundlesFolder = null)
         {
             DataFolder = Path.GetFullPath(dataFolder);
-            BundlesFolder = Path.GetFullPath(bundlesFolder ?? FindBundlesFolder(DataFolder));
+            BundlesFolder = Path.GetFullPath(bundlesFolder ?? Path.Combine(DataFolder, "..", "bundles"));
             Data = new GameData(DataFolder);
             Store = new Store(Data);
             Chat = new ChatServer(this);
             Routes = new Routes(new Controllers());
         }
 
-        /// <summary>The seed data that comes with the program (stubs/GameServer/data when the program sits inside the project's tree, else the copy in GameServerStandIn/data beside it).</summary>
-        public static string DefaultDataFolder { get { return FindBeside("data"); } }
-
-        public static string DefaultBundlesFolder { get { return FindBeside("bundles"); } }
-
-        static string FindBeside(string name)
-        {
-            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-            {
-                string source = Path.Combine(dir.FullName, "stubs", "GameServer", name);
-                if (Directory.Exists(source)) return source;
-            }
-            return Path.Combine(AppContext.BaseDirectory, "GameServerStandIn", name);
-        }
-
-        static string FindBundlesFolder(string dataFolder)
-        {
-            string beside = Path.Combine(Path.GetDirectoryName(dataFolder.TrimEnd(Path.DirectorySeparatorChar)) ?? ".", "bundles");
-            return Directory.Exists(beside) ? beside : DefaultBundlesFolder;
-        }
+        /// <summary>The seed data that comes with the program: its copy in GameServerStandIn/data beside it.</summary>
+        public static string DefaultDataFolder { get { return Path.Combine(AppContext.BaseDirectory, "GameServerStandIn", "data"); } }
 
         public int HttpPort { get; private set; }
         public int ChatPort { get { return Chat.Port; } }
         /// <summary>"http://127.0.0.1:{HttpPort}/GameServer/"</summary>
         public string BaseUrl { get { return "http://127.0.0.1:" + HttpPort + Root; } }
-        public bool Running { get { return listener != null; } }
 
         /// <summary>Starts both servers; a port of 0 picks a free one.</summary>
         public void Start(int httpPort = 0, int chatPort = 0)
@@ -89,25 +70,10 @@ namespace GameServerStandIn
             Chat.Start(chatPort);
             Store.ChatServerIP = "127.0.0.1";
             Store.ChatServerPort = Chat.Port;
-            for (int attempt = 0; ; attempt++)
-            {
-                int port = httpPort != 0 ? httpPort : FreePort();
-                var http = new HttpListener();
-                http.Prefixes.Add("http://127.0.0.1:" + port + "/");
-                try
-                {
-                    http.Start();
-                }
-                catch (HttpListenerException)
-                {
-                    http.Close();
-                    if (httpPort != 0 || attempt >= 20) { Chat.Stop(); throw; }
-                    continue;
-                }
-                listener = http;
-                HttpPort = port;
-                break;
-            }
+            HttpPort = httpPort != 0 ? httpPort : FreePort();
+            listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + HttpPort + "/");
+            listener.Start();
             stopping = new CancellationTokenSource();
             HttpListener running = listener;
             Task.Run(() => Serve(running));
@@ -179,9 +145,7 @@ namespace GameServerStandIn
                 Func<Call, JToken> controller = Routes.Find(method, route);
                 if (controller == null)
                 {
-                    status = Routes.Knows(route)
-                        ? Reply(context, 405, "text/plain", "Method " + request.HttpMethod + " not allowed for " + route)
-                        : Reply(context, 404, "text/plain", "Unknown controller: " + route);
+                    status = Reply(context, 404, "text/plain", "Unknown controller: " + route);
                     return;
                 }
 

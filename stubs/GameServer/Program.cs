@@ -7,20 +7,19 @@ namespace GameServerStandIn
 {
     public static class Program
     {
-        const string Usage = "usage: GameServer [--http PORT] [--chat PORT] [--data DIR] [--bundles DIR] [--quiet] [--write-manifest]\n" +
+        const string Usage = "usage: GameServer [--http PORT] [--chat PORT] [--data DIR] [--bundles DIR] [--quiet]\n" +
             "  --http PORT   the HTTP port (default 5080; 0 picks a free one)\n" +
             "  --chat PORT   the chat server's TCP port (default 5081; 0 picks a free one)\n" +
             "  --data DIR    the seed data folder (default: the data folder beside the program)\n" +
             "  --bundles DIR the art bundles folder (default: bundles beside the data folder)\n" +
             "  --quiet       no line per request\n" +
-            "  --write-manifest  rewrite each platform's bundle manifest from the bundle files, and exit\n" +
             "Runs until killed or until standard input closes (when standard input is /dev/null: until killed).";
 
         public static int Main(string[] args)
         {
             int http = 5080, chat = 5081;
             string data = null, bundles = null;
-            bool quiet = false, writeManifest = false;
+            bool quiet = false;
             try
             {
                 for (int i = 0; i < args.Length; i++)
@@ -32,7 +31,6 @@ namespace GameServerStandIn
                         case "--data": data = args[++i]; break;
                         case "--bundles": bundles = args[++i]; break;
                         case "--quiet": quiet = true; break;
-                        case "--write-manifest": writeManifest = true; break;
                         case "-h": case "--help": Console.WriteLine(Usage); return 0;
                         default: throw new ArgumentException("unknown argument " + args[i]);
                     }
@@ -46,18 +44,6 @@ namespace GameServerStandIn
             }
 
             var server = new GameServer(data ?? GameServer.DefaultDataFolder, bundles);
-            if (writeManifest)
-            {
-                foreach (string platform in Bundles.Platforms(server.BundlesFolder))
-                    Console.WriteLine("wrote " + Bundles.Write(server.BundlesFolder, platform));
-                return 0;
-            }
-            foreach (string platform in Bundles.Platforms(server.BundlesFolder))
-            {
-                string problem = Bundles.Check(server.BundlesFolder, platform);
-                if (problem != null) Console.Error.WriteLine("warning: " + problem + " (run with --write-manifest)");
-            }
-
             server.Verbose = !quiet;
             server.Start(http, chat);
             Console.WriteLine("Game server stand-in: " + server.BaseUrl + "  chat server stand-in: 127.0.0.1:" + server.ChatPort);

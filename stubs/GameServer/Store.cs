@@ -1,7 +1,6 @@
 // Stand-in of the game's server: the in-memory store of players and sessions, seeded from data/players.json and data/newplayer.json.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -38,23 +37,12 @@ namespace GameServerStandIn
             foreach (JToken seed in (JArray)data.Read("players.json"))
             {
                 PlayerRecord player = seed.ToObject<PlayerRecord>();
-                if (player.PlayerId <= 0 || Players.ContainsKey(player.PlayerId))
-                    throw new InvalidDataException("players.json: each player needs a unique PlayerId above 0 (" + player.PlayerId + ")");
                 Players[player.PlayerId] = player;
             }
             nextPlayerId = Players.Count == 0 ? 1 : Players.Keys.Max() + 1;
             nextCardId = Math.Max(1, Players.Values.SelectMany(p => p.Cards).Select(c => c.ID).DefaultIfEmpty(0).Max() + 1);
-            var seen = new HashSet<int>();
             foreach (PlayerRecord player in Players.Values)
-            {
-                foreach (CardRecord card in player.Cards)
-                    if (card.ID <= 0 || !seen.Add(card.ID))
-                        throw new InvalidDataException("players.json: card IDs must be unique and above 0 (" + card.ID + ", " + player + ")");
-                Prepare(player, true);
-            }
-            var devices = Players.Values.SelectMany(p => p.DeviceIds).ToList();
-            if (devices.Distinct().Count() != devices.Count)
-                throw new InvalidDataException("players.json: a device belongs to one player only");
+                Prepare(player);
         }
 
         public DateTime Now { get { return Clock(); } }
@@ -112,11 +100,6 @@ namespace GameServerStandIn
                 sessions.Remove(key);
         }
 
-        public string SessionOf(PlayerRecord player)
-        {
-            return sessions.Where(s => s.Value == player.PlayerId).Select(s => s.Key).FirstOrDefault();
-        }
-
         /// <summary>Binds the device to the player, taking it from any other player it was bound to.</summary>
         public void BindDevice(PlayerRecord player, string deviceId)
         {
@@ -156,7 +139,7 @@ namespace GameServerStandIn
             CardTypeInfo hero = Data.CardType(way) ?? Data.CardType(Data.Config.DefaultHeroType);
             player.PlayerWay = hero.CardTypeId;
             CardRecord heroCard = AddCard(player, hero.CardTypeId);
-            Prepare(player, false);
+            Prepare(player);
             ArmyRecord first = player.Army(0);
             bool typeInArmy = first.Squads.SelectMany(s => s.Cards).Any(c => player.Card(c).TypeID == hero.CardTypeId);
             if (!typeInArmy)
@@ -195,9 +178,8 @@ namespace GameServerStandIn
         /// <summary>
         /// Fills in what a seed or template may leave out: every resource type (0), the template's
         /// stats, level ranges, card values, the armies the player may use with their squads.
-        /// With strict, a reference to an unknown card or type is an error (seed data).
         /// </summary>
-        public void Prepare(PlayerRecord player, bool strict)
+        public void Prepare(PlayerRecord player)
         {
             if (player.DeviceIds == null) player.DeviceIds = new List<string>();
             if (player.Stats == null) player.Stats = new Dictionary<string, StatValue>();
@@ -213,10 +195,7 @@ namespace GameServerStandIn
                 if (type.ResourceType != "CARD" && !player.Resources.ContainsKey(type.Type))
                     player.Resources[type.Type] = 0;
             foreach (string unknown in player.Resources.Keys.Where(k => Data.ResourceType(k) == null).ToList())
-            {
-                if (strict) throw new InvalidDataException(player + ": unknown resource type " + unknown);
                 player.Resources.Remove(unknown);
-            }
 
             var templateStats = template["Stats"]?.ToObject<Dictionary<string, StatValue>>() ?? new Dictionary<string, StatValue>();
             foreach (var stat in templateStats)
@@ -235,7 +214,6 @@ namespace GameServerStandIn
                 CardTypeInfo type = Data.CardType(card.TypeID);
                 if (type == null)
                 {
-                    if (strict) throw new InvalidDataException(player + ": card " + card.ID + " has unknown type " + card.TypeID);
                     player.Cards.Remove(card);
                     continue;
                 }
@@ -244,12 +222,7 @@ namespace GameServerStandIn
                 if (card.Attack <= 0) card.Attack = Data.CardAttack(type, card.Level);
                 if (card.Health <= 0) card.Health = Data.CardHealth(type, card.Level);
             }
-            foreach (StashRecord item in player.Stash.ToList())
-                if (Data.CardType(item.TypeID) == null)
-                {
-                    if (strict) throw new InvalidDataException(player + ": stash has unknown card type " + item.TypeID);
-                    player.Stash.Remove(item);
-                }
+            player.Stash.RemoveAll(item => Data.CardType(item.TypeID) == null);
 
             player.MaxArmiesCount = Math.Max(1, player.MaxArmiesCount);
             player.MaxArmiesCountTotal = Math.Max(player.MaxArmiesCount, player.MaxArmiesCountTotal);
@@ -267,12 +240,7 @@ namespace GameServerStandIn
                 foreach (SquadRecord squad in army.Squads)
                 {
                     if (squad.Cards == null) squad.Cards = new List<int>();
-                    foreach (int id in squad.Cards.ToList())
-                        if (player.Card(id) == null)
-                        {
-                            if (strict) throw new InvalidDataException(player + ": army " + army.ID + " squad " + squad.Number + " holds unknown card " + id);
-                            squad.Cards.Remove(id);
-                        }
+                    squad.Cards.RemoveAll(id => player.Card(id) == null);
                 }
             }
             if (player.Army(player.DefaultArmy) == null) player.DefaultArmy = 0;

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -24,7 +23,6 @@ namespace GameServerStandIn
     /// avatar and time, to every logged-in connection (each of them is in every channel; the client
     /// shows the channel it has chosen). On connecting the server sends {"Action":"DO_LOGIN"}, and
     /// again for a message from a connection that has not logged in.
-    /// Lines to one connection go out at least LineGap apart (the client reads at most one line a frame).
     /// </summary>
     public class ChatServer
     {
@@ -32,9 +30,6 @@ namespace GameServerStandIn
         readonly List<ChatConnection> connections = new List<ChatConnection>();
         readonly Dictionary<string, List<JObject>> history = new Dictionary<string, List<JObject>>();
         TcpListener listener;
-
-        /// <summary>Least time between two lines sent to one connection.</summary>
-        public TimeSpan LineGap = TimeSpan.FromMilliseconds(50);
 
         public ChatServer(GameServer server)
         {
@@ -45,22 +40,11 @@ namespace GameServerStandIn
 
         public ChatConfig Config { get { return server.Data.Chat; } }
         public int Port { get; private set; }
-        public IReadOnlyList<string> Channels { get { return Config.Channels; } }
 
         /// <summary>The open connections (a copy).</summary>
-        public List<ChatConnection> Connections
+        List<ChatConnection> Connections()
         {
-            get { lock (connections) return connections.ToList(); }
-        }
-
-        /// <summary>The kept messages of a channel (ChatResponce JSON), oldest first; empty for an unknown channel.</summary>
-        public List<JObject> History(string channel)
-        {
-            lock (history)
-            {
-                List<JObject> kept;
-                return channel != null && history.TryGetValue(channel, out kept) ? kept.Select(m => (JObject)m.DeepClone()).ToList() : new List<JObject>();
-            }
+            lock (connections) return connections.ToList();
         }
 
         public void Start(int port = 0)
@@ -77,7 +61,7 @@ namespace GameServerStandIn
             TcpListener running = listener;
             listener = null;
             running?.Stop();
-            foreach (ChatConnection connection in Connections)
+            foreach (ChatConnection connection in Connections())
                 connection.Close();
         }
 
@@ -88,7 +72,7 @@ namespace GameServerStandIn
                 TcpClient client;
                 try { client = await running.AcceptTcpClientAsync(); }
                 catch (Exception) { return; }
-                var connection = new ChatConnection(this, client);
+                var connection = new ChatConnection(client);
                 lock (connections) connections.Add(connection);
                 connection.Send(new JObject { ["Action"] = "DO_LOGIN" });
                 _ = Task.Run(() => Read(connection));
@@ -138,7 +122,10 @@ namespace GameServerStandIn
                     Login(connection, data);
                     break;
                 case "SHOW_HISTORY":
-                    foreach (JObject message in History((string)data["ChannelName"]))
+                    List<JObject> kept;
+                    lock (history)
+                        kept = history.TryGetValue((string)data["ChannelName"] ?? "", out kept) ? kept.ToList() : new List<JObject>();
+                    foreach (JObject message in kept)
                         connection.Send(message);
                     break;
                 case "PING":
@@ -221,7 +208,7 @@ namespace GameServerStandIn
                 kept.Add(message);
                 while (kept.Count > Math.Max(0, Config.HistorySize)) kept.RemoveAt(0);
             }
-            foreach (ChatConnection connection in Connections.Where(c => c.PlayerId != 0))
+            foreach (ChatConnection connection in Connections().Where(c => c.PlayerId != 0))
                 connection.Send(message);
             return message;
         }
@@ -234,64 +221,30 @@ namespace GameServerStandIn
         /// <summary>The logged-in player's id; 0 before LOGIN.</summary>
         public int PlayerId;
 
-        readonly ChatServer chat;
         readonly StreamWriter writer;
-        readonly SemaphoreSlim sending = new SemaphoreSlim(1, 1);
-        readonly Queue<string> outgoing = new Queue<string>();
-        DateTime lastSent = DateTime.MinValue;
         bool closed;
 
-        public ChatConnection(ChatServer chat, TcpClient client)
+        public ChatConnection(TcpClient client)
         {
-            this.chat = chat;
             Client = client;
             Client.NoDelay = true;
             writer = new StreamWriter(client.GetStream(), new UTF8Encoding(false)) { NewLine = "\n", AutoFlush = true };
         }
 
-        /// <summary>Queues one line (the object's compact JSON); lines go out in order, LineGap apart.</summary>
+        /// <summary>Sends one line (the object's compact JSON).</summary>
         public void Send(JObject message)
         {
-            lock (outgoing)
+            lock (writer)
             {
                 if (closed) return;
-                outgoing.Enqueue(message.ToString(Formatting.None));
-            }
-            _ = Task.Run(Flush);
-        }
-
-        async Task Flush()
-        {
-            await sending.WaitAsync();
-            try
-            {
-                while (true)
-                {
-                    string line;
-                    lock (outgoing)
-                    {
-                        if (closed || outgoing.Count == 0) return;
-                        line = outgoing.Dequeue();
-                    }
-                    TimeSpan wait = lastSent + chat.LineGap - DateTime.UtcNow;
-                    if (wait > TimeSpan.Zero) await Task.Delay(wait);
-                    await writer.WriteLineAsync(line);
-                    lastSent = DateTime.UtcNow;
-                }
-            }
-            catch (Exception)
-            {
-                Close();
-            }
-            finally
-            {
-                sending.Release();
+                try { writer.WriteLine(message.ToString(Formatting.None)); }
+                catch (Exception) { Close(); }
             }
         }
 
         public void Close()
         {
-            lock (outgoing)
+            lock (writer)
             {
                 if (closed) return;
                 closed = true;

@@ -1,4 +1,4 @@
-// Stand-in of the game's server: the card controllers - improving with dust, merging, and the stash (disenchanting, moving to the reserve, selling, feeding, showing).
+// Stand-in of the game's server: the card controllers - improving with dust, merging, and the stash (disenchanting, moving to the reserve, feeding, showing).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -87,23 +87,6 @@ namespace GameServerStandIn
             var moved = new JArray(Enumerable.Range(0, count).Select(_ => call.Store.AddCard(player, item.TypeID).ID));
             JObject answer = call.Ok(player);
             answer["MovedCards"] = moved;
-            return answer;
-        }
-
-        /// <summary>SellCardsFromStashData {spendedCards} -> SellCardResponse {PlayerGold}: each copy sells for its stash Price.</summary>
-        [Controller("SellFromStash.do")]
-        JObject SellFromStash(Call call)
-        {
-            PlayerRecord player = call.Player;
-            List<SpentCount> sold = call.Get("spendedCards", new List<SpentCount>());
-            foreach (SpentCount card in sold) Stashed(call, player, card.cardTypeID, card.count);
-            foreach (SpentCount card in sold)
-            {
-                Stashed(call, player, card.cardTypeID, card.count).Count -= card.count;
-                player.Resources["Money"] += call.Game.CardPrice(call.Game.CardType(card.cardTypeID), 1, 1) * card.count;
-            }
-            JObject answer = call.Ok(player);
-            answer["PlayerGold"] = player.Resource("Money").ToString();
             return answer;
         }
 

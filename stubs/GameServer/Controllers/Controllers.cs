@@ -1,7 +1,6 @@
 // Stand-in of the game's server: the controllers' common part - the [Controller] attribute and the routing table found by reflection.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json.Linq;
 
@@ -78,14 +77,5 @@ namespace GameServerStandIn
             Func<Call, JToken> controller;
             return table.TryGetValue(Key(method, route.TrimStart('/')), out controller) ? controller : null;
         }
-
-        public bool Knows(string route)
-        {
-            route = route.TrimStart('/');
-            return table.Keys.Any(k => string.Equals(k.Substring(k.IndexOf(' ') + 1), route, StringComparison.OrdinalIgnoreCase));
-        }
-
-        /// <summary>Every route, as "METHOD route".</summary>
-        public IEnumerable<string> All { get { return table.Keys.OrderBy(k => k, StringComparer.Ordinal); } }
     }
 }
