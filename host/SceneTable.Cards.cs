@@ -48,11 +48,6 @@ namespace Host
                         upgrade.Slots = tab.Find("Slots").Cast<Transform>().Select(slot => slot.gameObject).ToList();
                         foreach (Component part in new Component[] { upgrade.PlusButton.transform, upgrade.MinusButton.transform, upgrade.Amount })
                             part.transform.SetParent(counter.transform, false);
-                        foreach (GameObject icon in new[] { upgrade.stashCardPrefab, tab.parent.Find("Stash").GetComponent<StashManager>().CardIconPrefab })
-                        {
-                            Object.DestroyImmediate(icon.GetComponent<RewardIconUI>().DropOutContainer);
-                            icon.transform.SetParent(null);
-                        }
                     }
                 },
             });

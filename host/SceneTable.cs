@@ -23,6 +23,9 @@ namespace Host
             Scene("Gallery", typeof(CardLibraryScene));
             Scene("TestScene", typeof(TestScene));
 
+            // An icon at 0 drops out into a container outside it; with none it stays where it is, rather than move under a blank of its own.
+            EngineHost.Unset.Add(typeof(RewardIconUI).GetField("DropOutContainer"));
+
             City(); NewPlayer(); Battles(); Army(); Cards(); Summon(); Ships(); Arena(); Tourney(); Mail(); Chat();
             Shop(); Achievements(); Inventory(); Messages(); Worlds(); Tests();
         }

@@ -1,4 +1,4 @@
-// The arena: the arenas listed, one entered, an enemy fought, the leaderboard, and a refresh refused.
+// The arena: the arenas listed, one entered, an enemy fought, the leaderboard, the last Bless used, and a refresh refused.
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -16,6 +16,7 @@ namespace Tests
         {
             using var server = Game.Server();
             var game = Game.InCity(server, "Ragnhild");
+            lock (server.Store.Sync) server.Store.PlayerByName("Ragnhild").Resources["Bless"] = 1;
             game.Send("call CityScene.OnArenaClick");
             string list = game.Send("show");
             Assert.Contains("Name \"Ring of Midgard\"", list);
@@ -39,6 +40,13 @@ namespace Tests
             Assert.Matches(@"Place ""5""\s+\[\d+\] Icon \(RoundIconUI\)\s+\[\d+\] NickName ""Ragnhild""\s+\[\d+\] indicator \(IndicatingBar\)\s+\[\d+\] ProgressText ""13""", board);
             game.Send("wait 3");
             Assert.NotEqual(Countdown(board), Countdown(game.Send("show")));
+
+            game.Send("call SingleArenaManager.AddBlessButtonOnClick");
+            game.Send("click PopupUseItem.UseButton");
+            Assert.DoesNotContain("(PopupUseItem)", game.Send("show"));
+            lock (server.Store.Sync) Assert.Equal(0, server.Store.PlayerByName("Ragnhild").Resource("Bless"));
+            game.Send("call SingleArenaManager.AddBlessButtonOnClick");
+            Assert.Matches(@"\(PopupUseItem\)\s+\[\d+\] Title ""Blessing of Frigg""[\s\S]*sideText ""0""", game.Send("show"));
         }
 
         [Fact]

@@ -11,6 +11,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, SceneSpec> Scenes = new Dictionary<string, SceneSpec>();
         /// <summary>Resources path -> extra objects of that blank prefab.</summary>
         public static readonly Dictionary<string, SceneSpec> Prefabs = new Dictionary<string, SceneSpec>();
+        /// <summary>Serialized fields that the editor leaves unset: they stay null instead of getting a blank view.</summary>
+        public static readonly HashSet<System.Reflection.FieldInfo> Unset = new HashSet<System.Reflection.FieldInfo>();
         /// <summary>The game's scene base type: a field of that type gets the loaded scene's root component.</summary>
         public static Type SceneType;
         /// <summary>The folder of the game's data files that Resources.Load reads as TextAssets.</summary>

@@ -53,7 +53,7 @@ namespace UnityEngine
                     f.SetValue(c, c.transform.root.gameObject.Existing(ft) ?? SceneRoot(ft));
                     continue;
                 }
-                if (ft != typeof(GameObject) && !CanAdd(ft) && ft != typeof(Transform)) continue;
+                if (ft != typeof(GameObject) && !CanAdd(ft) && ft != typeof(Transform) || EngineHost.Unset.Contains(f)) continue;
                 var child = new GameObject(f.Name) { blank = true };
                 child.transform.SetParent(c.transform, false);
                 if (ft == typeof(GameObject)) f.SetValue(c, child);
