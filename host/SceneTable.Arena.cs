@@ -38,12 +38,9 @@ namespace Host
         /// <summary>A tab button of the bar, with its title as label.</summary>
         static GameObject LabelledTab(Component bar, string title)
         {
-            var tab = new GameObject(title);
-            tab.transform.SetParent(bar.transform, false);
+            GameObject tab = Child(bar.gameObject, title);
             tab.AddComponent<Button>();
-            var label = new GameObject("Label");
-            label.transform.SetParent(tab.transform, false);
-            label.AddComponent<TextMeshProUGUI>().text = title;
+            Child(tab, "Label").AddComponent<TextMeshProUGUI>().text = title;
             return tab;
         }
     }

@@ -71,12 +71,5 @@ namespace Host
             panel.transform.SetParent(null);
             panel.GetComponent<ArmySquadUI>().slots = Enumerable.Range(1, 5).Select(i => Child(panel, "Slot" + i)).ToList();
         }
-
-        static GameObject Child(GameObject parent, string name)
-        {
-            var child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child;
-        }
     }
 }

@@ -18,12 +18,8 @@ namespace Host
             shop.Setup = root =>
             {
                 var tabs = root.GetComponent<PopupShop>().Tabs;
-                tabs.TabsList = new[] { "Gems", "Offers" }.Select(name =>
-                {
-                    var tab = new GameObject(name, typeof(Button));
-                    tab.transform.SetParent(tabs.transform, false);
-                    return tab;
-                }).ToList();
+                tabs.TabsList = new[] { "Gems", "Offers" }.Select(name => Child(tabs.gameObject, name)).ToList();
+                tabs.TabsList.ForEach(tab => tab.AddComponent<Button>());
             };
             Prefab("_Popups/PopupOfferInfo", new ObjectSpec("GemsPrice")
             {

@@ -20,7 +20,7 @@ namespace Host
                 var tourney = root.GetComponent<Tourney>();
                 // The standings' series icons are placed by the path Grid/TourneyPlayerN/PlayerSerie.
                 tourney.GridParent.name = "Grid";
-                new GameObject("PlayerSerie").transform.SetParent(tourney.TourneyPlayerPrefab.transform, false);
+                Child(tourney.TourneyPlayerPrefab, "PlayerSerie");
                 // The army picker of a schedule row shows its first army until another is chosen.
                 var row = root.transform.Find("Schedule").GetComponent<TourneySchedule>().TourneySchedulePrefab.AddComponent<TourneyScheduleList>();
                 row.SquadSelecter.captionText.text = "1";

@@ -19,11 +19,7 @@ namespace Host
                 GameObject section = scene.WorldsdMap.SectionPrefab;
                 var positions = new List<Transform>();
                 for (int i = 1; i <= 3; i++)
-                {
-                    var place = new GameObject("Position" + i);
-                    place.transform.SetParent(section.transform, false);
-                    positions.Add(place.transform);
-                }
+                    positions.Add(Child(section, "Position" + i).transform);
                 section.AddComponent<Block3worlds>().positions = positions;
             };
         }

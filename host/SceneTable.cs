@@ -78,5 +78,13 @@ namespace Host
             EngineHost.Prefabs[path] = spec;
             return spec;
         }
+
+        /// <summary>A new object under the parent.</summary>
+        static GameObject Child(GameObject parent, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
     }
 }

@@ -5,20 +5,14 @@ namespace Tests
 {
     public class TourneyTests
     {
-        /// <summary>Opens the tournament from City and shows its standings.</summary>
-        static string OpenTourney(GameSession game)
-        {
-            game.Send("call CityScene.OnActivitiesClick");
-            game.Send("call ActivitiesScene.OnTourneyClick");
-            return game.Send("show");
-        }
-
         [Fact]
         public void StandingsResultsScheduleAndArmyForTheNextRound()
         {
             using var server = Game.Server();
             var game = Game.InCity(server, "Gudrun");
-            string standings = OpenTourney(game);
+            game.Send("call CityScene.OnActivitiesClick");
+            game.Send("call ActivitiesScene.OnTourneyClick");
+            string standings = game.Send("show");
             Assert.Matches(@"""Leif""[\s\S]*""Sigrid""[\s\S]*""Gudrun""[\s\S]*""Torvald""", standings);
             Assert.Matches(@"playerName ""Gudrun""\s+\[\d+\] wins ""1""\s+\[\d+\] defeats ""1""", standings);
 
