@@ -138,7 +138,7 @@ public class BaseScene : MonoBehaviour
 
 	/// <summary>
 	/// Popups load from Resources/_Popups/{name}. If a popup of type T already exists nothing
-	/// opens, and isPopupOpeningNow is not reset on that path.
+	/// opens, and the opening ends there.
 	/// </summary>
 	protected IEnumerator OpenPopupAsync<T>(string name, Action<T> onOpened, bool darkenBackground) where T :  Popup
 	{
@@ -203,6 +203,10 @@ public class BaseScene : MonoBehaviour
 			{
 				onOpened(o.GetComponent<T>());
 			}
+		}
+		else
+		{
+			isPopupOpeningNow = false;
 		}
 	}
 

@@ -72,5 +72,22 @@ namespace Tests
             game.Send("call CityScene.OnActivitiesClick");
             Assert.Contains("[1] ActivitiesScene (ActivitiesScene)", game.Send("show"));
         }
+
+        [Fact]
+        public void SecondTapOnAnOpenPopupKeepsLaterPopupsComing()
+        {
+            using var server = Game.Server();
+            var game = Game.InCity(server, "Bodil");
+            game.Send("call CityScene.OnShopClick");
+            game.Send("call CityScene.OnShopClick");
+            game.Send("call PopupShop.Close");
+            lock (server.Store.Sync)
+            {
+                var bodil = server.Store.PlayerByName("Bodil");
+                bodil.Stat("EXPERIENCE").Value = bodil.Stat("EXPERIENCE").Max;
+            }
+            game.Send("call IOManager.UpdatePlayerState");
+            Assert.Contains("(PopupWithSkills)", game.Send("show"));
+        }
     }
 }
