@@ -30,6 +30,7 @@ public class BaseScene : MonoBehaviour
 	/// </summary>
 	public List<IEnumerator> SceneData = new List<IEnumerator>();
 	private bool isPopupOpeningNow = false;
+	private AudioSource musicSource;
 
 	List<Popup> existPopups = new List<Popup>();
 
@@ -66,12 +67,12 @@ public class BaseScene : MonoBehaviour
 		camera = Camera.main;
 		if (SceneMusic != null)
 		{
-			// A new AudioSource is added to the main camera on every enable.
-			AudioSource source = camera.gameObject.AddComponent<AudioSource>();
-			source.clip = SceneMusic;
-			source.volume = 0.8f;
-			source.loop = true;
-			source.Play();
+			// A new AudioSource is added to the main camera on every enable; OnDisable removes it.
+			musicSource = camera.gameObject.AddComponent<AudioSource>();
+			musicSource.clip = SceneMusic;
+			musicSource.volume = 0.8f;
+			musicSource.loop = true;
+			musicSource.Play();
 		}
 		// Loading, Battle and TestScene may run without a logged-in player; any other scene sends
 		// the player back to Loading.
@@ -89,6 +90,12 @@ public class BaseScene : MonoBehaviour
 			}
 		}
 
+	}
+	void OnDisable()
+	{
+		// The scene's music stops with it; OnEnable adds it again if the scene comes back.
+		if (musicSource != null)
+			Destroy(musicSource);
 	}
 	public void CheckChat()
 	{
