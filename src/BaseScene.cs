@@ -307,8 +307,8 @@ public class BaseScene : MonoBehaviour
 		}
 		Scene scene = SceneManager.GetSceneByName(sceneName);
 		// Uses the first root object in the loaded scene with a BaseScene. First throws when there
-		// is none, and callback is called without a null check.
+		// is none; callback is optional.
 		BaseScene _currentScene = scene.GetRootGameObjects().First(x => x.GetComponent<BaseScene>() != null)?.GetComponent<BaseScene>();
-		callback(_currentScene);
+		callback?.Invoke(_currentScene);
 	}
 }
