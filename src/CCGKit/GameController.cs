@@ -74,9 +74,10 @@ namespace CCGKit
 
         private void Awake()
         {
-            // This runs before the duplicate check, so every GameController replaces the shared
-            // static graphics with its own component.
-            _graphics = gameObject.GetComponent<GraphicCollection>() ?? gameObject.AddComponent<GraphicCollection>();
+            // Only the first GameController sets the shared static graphics; a later copy, which is
+            // destroyed with its scene, leaves them on the persistent one.
+            if (instance == null)
+                _graphics = gameObject.GetComponent<GraphicCollection>() ?? gameObject.AddComponent<GraphicCollection>();
 
             // Later copies stop here, without timers or DontDestroyOnLoad.
             if (instance != null) return;
