@@ -126,16 +126,20 @@ namespace CCGKit
 
             PreviousScene = scene;
 
-            SceneIsChanged.AddListener((loadedScene) =>
+            // Without an after-load action no listener is added, so none is left on the event.
+            if (afterLoadAction != null)
             {
-                if (afterLoadAction == null)
+                SceneIsChanged.AddListener((loadedScene) =>
                 {
-                    return;
-                }
+                    if (afterLoadAction == null)
+                    {
+                        return;
+                    }
 
-                afterLoadAction(loadedScene as T);
-                SceneIsChanged.RemoveAllListeners();
-            });
+                    afterLoadAction(loadedScene as T);
+                    SceneIsChanged.RemoveAllListeners();
+                });
+            }
 
             SceneManager.LoadScene(sceneName, loadMode);
         }
