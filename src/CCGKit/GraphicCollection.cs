@@ -152,9 +152,10 @@ namespace CCGKit
                     yield return null;
                 }
 
-                // The header is parsed as int, so a size above int.MaxValue (about 2 GB) or a
-                // missing header throws here.
-                int size = int.Parse(webRequest.GetResponseHeader("Content-Length"));
+                // A failed request or a missing header counts as size 0; the download itself then
+                // shows whether the bundle can be had.
+                long.TryParse(webRequest.GetResponseHeader("Content-Length"), out long size);
+                webRequest.Dispose();
                 // Add throws on a duplicate name, so names must be unique.
                 result.Add(names[i], size);
                 Debug.Log("File size Of " + names[i] + ": " + size);
