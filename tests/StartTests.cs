@@ -1,5 +1,6 @@
 // The start: loading, bundles, logging in, and its error paths.
 using System.IO;
+using GameServerStandIn;
 using Xunit;
 
 namespace Tests
@@ -48,6 +49,21 @@ namespace Tests
             Assert.Contains("buttonText \"Reconnect\"", screen);
             game.Send("click PopupOneButton.button");
             Assert.Contains("[1] Loading (LoadingScene)", game.Send("show"));
+        }
+
+        [Fact]
+        public void BundleThatFailsToDownloadOffersReconnect()
+        {
+            // The server has the bundles' manifest but not the bundles.
+            string bundles = Directory.CreateDirectory(Path.Combine(Directory.CreateTempSubdirectory("bundles-").FullName, "Android")).Parent.FullName;
+            File.Copy(Path.Combine(GameServer.DefaultDataFolder, "..", "bundles", "Android", "Android"), Path.Combine(bundles, "Android", "Android"));
+            using var server = new GameServer(GameServer.DefaultDataFolder, bundles) { Log = TextWriter.Null };
+            server.Start();
+            var game = new GameSession(server.BaseUrl, Game.DeviceWithCharacter(server, "Ylva"));
+            game.Send("click PopupOneButton.button");
+            string screen = game.Send("show");
+            Assert.Contains("Cannot connect to server... Please try reconnect.", screen);
+            Assert.DoesNotContain("City (CityScene)", screen);
         }
 
         [Fact]

@@ -264,9 +264,29 @@ namespace CCGKit
                     yield return new WaitForSeconds(0.1f);
                 }
 
-                // A failed bundle is only logged; the loop goes on and isDone still reports true.
+                // A failed bundle stops the load and offers a reconnect, as a failed manifest does;
+                // isDone is not reported with art missing.
                 if (request.error != null)
+                {
                     Debug.Log("www.error " + request.error);
+                    foreach (var popupLoading in FindObjectsOfType<PopupLoading>())
+                    {
+                        popupLoading.Close();
+                    }
+
+                    GameController.Instance.scene.OpenPopup<PopupOneButton>("PopUpOneButton", popup =>
+                    {
+                        popup.Message.text = "Cannot connect to server... Please try reconnect.";
+                        popup.buttonText.text = "Reconnect";
+                        popup.button.onClickEvent.RemoveAllListeners();
+                        popup.button.onClickEvent.AddListener(delegate
+                        {
+                            SceneManager.LoadScene("Loading");
+                            popup.Close();
+                        });
+                    }, true);
+                    yield break;
+                }
                 else
                 {
                     AssetBundle assetBundle = DownloadHandlerAssetBundle.GetContent(request);
