@@ -493,7 +493,9 @@ namespace CCGKit
 			ObtainedRewardsHandler(baseResponse);
 			PlayerStatUpdateHandler(baseResponse);
 			PlayerResourcesUpdateHandler(baseResponse);
-			if (baseResponse.Action == "showLevelup" || baseResponse.LevelUp != null)
+			// The level-up action is left to ActionHandlerOld, which shows the old LevelupRewards, so
+			// the popup opens once.
+			if (baseResponse.LevelUp != null && baseResponse.Action != "showLevelup")
 			{
 				GameController.Instance.scene.OpenPopupUsingQue<PopupWithSkills>("PopupWithSkills", (popup) =>
 				{
