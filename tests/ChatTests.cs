@@ -1,4 +1,4 @@
-// Chat between two players: a message reaches the other's mini chat and open chat popup; a channel's tab shows that channel's messages.
+// Chat between two players: a message reaches the other's mini chat and open chat popup, also one that arrives together with another; a channel's tab shows that channel's messages.
 using System.Threading;
 using Xunit;
 
@@ -23,6 +23,12 @@ namespace Tests
             Assert.Contains("NickName \"Ingrid\"", screen);
             Assert.Contains("Messege \"Skal\"", screen);
             Assert.Contains("MiniText \"<noparse>Ingrid</noparse> : <noparse>Skal</noparse><br>\"", screen);
+
+            ingrid.Send("type PopupChat.MessegeText Heil");
+            ingrid.Send("click PopupChat.SendButton");
+            ingrid.Send("type PopupChat.MessegeText Odin");
+            ingrid.Send("click PopupChat.SendButton");
+            Assert.Contains("Messege \"Odin\"", Until(olaf, "\"Message\":\"Odin\""));
 
             ingrid.Send("click " + ingrid.Find("\"Trade\""));
             ingrid.Send("type PopupChat.MessegeText Furs");
