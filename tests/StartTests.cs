@@ -41,6 +41,23 @@ namespace Tests
         }
 
         [Fact]
+        public void SavedFullLoginNotFoundAsksForNameBeforeCity()
+        {
+            using var server = Game.Server();
+            string folder = Directory.CreateTempSubdirectory("game-").FullName;
+            File.WriteAllText(Path.Combine(folder, "playerprefs.json"), "{\"loginType\": \"FULL\", \"ComicsCompleted\": \"true\", " +
+                "\"email\": \"bjorn@example.com\", \"passHash\": \"0\", \"PlayerID\": 2}");
+            var game = new GameSession(server.BaseUrl, folder);
+            game.Send("click PopupOneButton.button");
+            Assert.Contains("Cannot find a player with this email and password.", game.Send("show"));
+            game.Send("click PopupOneButton.button");
+            Assert.Contains("[1] Loading (LoadingScene)", game.Send("show"));
+            game.Send("type " + game.Find("NameInput") + " Halvard");
+            game.Send("click PopupPlayerName.OkButton");
+            Assert.Contains("NameText \"Halvard\"", game.Send("show"));
+        }
+
+        [Fact]
         public void WithoutServerOffersReconnectBackToLoading()
         {
             var game = new GameSession("http://127.0.0.1:9/GameServer/");

@@ -228,8 +228,8 @@ namespace CCGKit
                     // and throws on anything else.
                     bool success = bool.Parse(responce.Success);
                     afterLoginInstructions?.Invoke(success);
-                    // With no callback, City is loaded whether or not the login succeeded.
-                    if (afterLoginInstructions == null)
+                    // With no callback, City is loaded once the login has succeeded.
+                    if (afterLoginInstructions == null && success)
                     {
                         SceneManager.LoadScene("City");
                     }
@@ -248,13 +248,17 @@ namespace CCGKit
                         }
 
                         // If the player is not found, the saved login type and email are dropped
-                        // and login retries as a new FAST player.
+                        // and login retries as a new FAST player, after the name entry when no
+                        // name has been entered.
                         if (responce.error.error.Contains("CAN_NOT_FIND_PLAYER"))
                         {
                             loginType = LoginType.FAST;
                             PlayerPrefs.DeleteKey("loginType");
                             PlayerPrefs.DeleteKey("email");
-                            LoginSender(true, afterLoginInstructions);
+                            if (string.IsNullOrEmpty(playerName))
+                                OpenPopupPlayerName();
+                            else
+                                LoginSender(true, afterLoginInstructions);
                         }
                     }
                 });

@@ -28,9 +28,8 @@ namespace GameServerStandIn
         /// player is made (or, when the device has a nameless one, named) with PlayerName and
         /// PlayerWay - a name another player has answers EXIST_PLAYER_NAME (in error.error only, with
         /// no Error text: LoadingScene shows its own message, IOManager would open its popup first), a name outside the
-        /// config's length INVALID_PLAYER_NAME - and without a name it gets a generated one: the
-        /// client goes to City after any login without a callback, so a FAST login always finds a
-        /// player. Type FULL (or 1): the player of email and passHash (LoginDataFromLocalSave's
+        /// config's length INVALID_PLAYER_NAME - and without a name it gets a generated one: a
+        /// returning device's FAST login (LoadingScene's login from Start) carries no name. Type FULL (or 1): the player of email and passHash (LoginDataFromLocalSave's
         /// playerId stands in for a missing email); none answers CAN_NOT_FIND_PLAYER. The device is
         /// then bound to that player.
         /// </summary>
