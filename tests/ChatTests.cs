@@ -14,6 +14,7 @@ namespace Tests
             var olaf = Game.InCity(server, "Olaf");
             Until(ingrid, "AVALIABLE_CHANNELS");
             Until(olaf, "AVALIABLE_CHANNELS");
+            olaf.Send("call ChatManager.Initialize");
             ingrid.Send("click ChatMiniUI.openButton");
             olaf.Send("click ChatMiniUI.openButton");
 
