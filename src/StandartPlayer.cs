@@ -53,9 +53,8 @@ public class StandartPlayer : MonoBehaviour
     {
         get
         {
-            // A component created here does not call Initialize, so instance stays unset until
-            // Initialize runs on some object.
-            return instance ?? new GameObject("BattlePlayer").AddComponent<StandartPlayer>();
+            // A component created here becomes the instance, so later reads share it.
+            return instance ??= new GameObject("BattlePlayer").AddComponent<StandartPlayer>();
         }
     }
 
@@ -66,7 +65,7 @@ public class StandartPlayer : MonoBehaviour
     {
         // A second StandartPlayer destroys its own GameObject, so only the first one to initialize
         // survives.
-        if (instance != null)
+        if (instance != null && instance != this)
         {
             Destroy(gameObject);
             return;
