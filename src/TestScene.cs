@@ -56,9 +56,8 @@ public class TestScene : BaseScene
     }
     public void Repeat()
     {
-        // Replays the effect at the current index, which is the one after the last shown by
-        // NextEffect.
-        GameObject effect = Instantiate(BattleEffects[i],DamagePoint);
+        // Replays the last effect shown by NextEffect (the first one before any was shown).
+        GameObject effect = Instantiate(BattleEffects[i > 0 ? i - 1 : 0],DamagePoint);
 
     }
 
