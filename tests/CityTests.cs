@@ -81,6 +81,7 @@ namespace Tests
             game.Send("call CityScene.OnShopClick");
             game.Send("call CityScene.OnShopClick");
             game.Send("call PopupShop.Close");
+            game.Send("call IOManager.Initialize");
             lock (server.Store.Sync)
             {
                 var bodil = server.Store.PlayerByName("Bodil");

@@ -82,7 +82,7 @@ namespace CCGKit
 
 		public void Initialize()
         {
-			if (instance != null)
+			if (instance != null && instance != this)
 			{
 				Destroy(this.gameObject);
 			}
