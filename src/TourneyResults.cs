@@ -230,6 +230,12 @@ public class TourneyResults : MonoBehaviour
 
                 for (int i = 0; i < answer.Battles.Count; i++)
                 {
+                    // The full view keeps only battles of CurrentRound. The own view shows every
+                    // battle.
+                    if (!myOnly && answer.Battles[i].Round != CurrentRound)
+                    {
+                        continue;
+                    }
                     GameObject resultPrefab = Instantiate(TourneyResultPrefab) as GameObject;
                     resultPrefab.transform.SetParent(GridParent, false);
                     var battle = answer.Battles[i];

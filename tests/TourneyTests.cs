@@ -1,4 +1,4 @@
-// The tournament: standings, results, schedule and the army for a round.
+// The tournament: standings, results round by round and the player's own, schedule and the army for a round.
 using Xunit;
 
 namespace Tests
@@ -25,6 +25,14 @@ namespace Tests
             Assert.Matches(@"PlayerSerie\s+\[\d+\] loseIcon\(Clone\)\s+\[\d+\] loseIcon\(Clone\)\s+\[\d+\] position ""4""\s+\[\d+\] playerName ""Halfdan""", other);
 
             game.Send("click " + game.Find(@"Results \[click\]"));
+            // The full view pages round by round: round 2 (the last played), then round 1.
+            string round2 = game.Send("show");
+            Assert.Matches(@"enemySecondMember ""Leif""[\s\S]*enemyFirstMember ""Sigrid""[\s\S]*CurrentRoundText ""2/3""", round2);
+            Assert.DoesNotContain("enemySecondMember \"Sigrid\"", round2);
+            game.Send("call TourneyResults.MinusLeague");
+            string round1 = game.Send("show");
+            Assert.Matches(@"enemySecondMember ""Sigrid""[\s\S]*enemyFirstMember ""Torvald""[\s\S]*CurrentRoundText ""1/3""", round1);
+            Assert.DoesNotContain("enemyFirstMember \"Sigrid\"", round1);
             game.Send("call TourneyResults.GetMyLeagueResult");
             string results = game.Send("show");
             Assert.Matches(@"enemySecondMember ""Leif""\s+\[\d+\] result1 ""Победа""\s+\[\d+\] result2 ""Поражение""\s+\[\d+\] enemyFirstMember ""Gudrun""", results);
