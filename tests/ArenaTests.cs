@@ -1,4 +1,4 @@
-// The arena: the arenas listed, one entered, an enemy fought, the leaderboard, the last Bless used, and a refresh refused.
+// The arena: the arenas listed, one entered, an enemy fought, the leaderboard, the last Bless used, home and back, and a refresh refused.
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -47,6 +47,11 @@ namespace Tests
             lock (server.Store.Sync) Assert.Equal(0, server.Store.PlayerByName("Ragnhild").Resource("Bless"));
             game.Send("call SingleArenaManager.AddBlessButtonOnClick");
             Assert.Matches(@"\(PopupUseItem\)\s+\[\d+\] Title ""Blessing of Frigg""[\s\S]*sideText ""0""", game.Send("show"));
+
+            // Home and back: the arena's update on the way in reaches no screen left before.
+            game.Send("click ArenaScene.HomeButton");
+            game.Send("call CityScene.OnArenaClick");
+            Assert.Contains("Name \"Ring of Midgard\"", game.Send("show"));
         }
 
         [Fact]
