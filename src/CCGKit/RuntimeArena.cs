@@ -68,7 +68,8 @@ namespace CCGKit
         }
 
         /// <summary>
-        /// Members are taken as the server list; the timer keeps its object and takes the new time.
+        /// Members are taken as the server list when it sends one, else kept; the timer keeps its
+        /// object and takes the new time.
         /// </summary>
         public void UpdateArenaData(ArenaData data, bool isPast = false)
         {
@@ -77,7 +78,7 @@ namespace CCGKit
             BattleCost = data.BattleCost;
             RemainingTime.TimeRemain = data.RemainingTime;
             PlayerState.UpdateState(data.PlayerState);
-            Members = data.Members;
+            Members = data.Members ?? Members;
         }
 
         /// <summary>
