@@ -90,6 +90,7 @@ namespace CCGKit
             Power.baseValue = state.Power;
             Place.baseValue = state.Place;
             Series.baseValue = state.Series;
+            SeriesBonusActivated = state.SeriesBonusActivated;
             Player.Instance.UpdateTimer("BlessedTimer", state.BlessedRemainingTime);
             Player.Instance.UpdateTimer("SeriaBonusTimer", state.SeriesBonusRemainingTime);
             SeriesBonus.baseValue = state.SeriesBonus;
