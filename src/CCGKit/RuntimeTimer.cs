@@ -30,9 +30,8 @@ namespace CCGKit
                 _time = value > 0 ? value : 0;
                 if (onValueChanged != null && oldTime != _time)
                 {
-                    // Listeners get the raw new value, which can be negative although the stored
-                    // time is clamped.
-                    onValueChanged.Invoke(oldTime, value);
+                    // Listeners get the stored (clamped) time.
+                    onValueChanged.Invoke(oldTime, _time);
                 }
             }
         }
