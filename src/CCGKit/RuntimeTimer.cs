@@ -45,16 +45,23 @@ namespace CCGKit
         {
             ID = id;
             TimeRemain = time;
-            // A later timer with a given ID takes the place of the one registered before it.
-            GameController.Instance.InGameTimers.RemoveAll(x => x.ID == this.ID);
-            GameController.Instance.InGameTimers.Add(this);
+            // A later timer with a given ID takes the place of the one registered before it. The
+            // list is locked, as the finalizer reads it from its own thread.
+            lock (GameController.Instance.InGameTimers)
+            {
+                GameController.Instance.InGameTimers.RemoveAll(x => x.ID == this.ID);
+                GameController.Instance.InGameTimers.Add(this);
+            }
         }
 
         ~RuntimeTimer()
         {
-            if (GameController.Instance.InGameTimers.Contains(this))
+            lock (GameController.Instance.InGameTimers)
             {
-                GameController.Instance.InGameTimers.Remove(this);
+                if (GameController.Instance.InGameTimers.Contains(this))
+                {
+                    GameController.Instance.InGameTimers.Remove(this);
+                }
             }
         }
     }
