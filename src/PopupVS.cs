@@ -106,8 +106,8 @@ public class PopupVS : Popup
                     // army cannot become the default.
                     ConfirmButton.gameObject.SetActive(currentArmy.armySquads.Exists(x => x.squadMembers.Count > 0));
                     CancelButtn.gameObject.SetActive(true);
-                    // Confirm listeners accumulate across openings, so one click can apply earlier
-                    // selected indices too, the last added one winning on screen.
+                    // Listeners of earlier openings are dropped, so Confirm applies only this army.
+                    ConfirmButton.onClick.RemoveAllListeners();
                     ConfirmButton.onClick.AddListener(() =>
                         {
                             Player.Instance.SetDefaultArmy(index);
