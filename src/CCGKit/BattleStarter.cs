@@ -86,9 +86,10 @@ namespace CCGKit
                         CurrentBattle.Request = battleRequest;
 
                         // The handler reads CurrentBattle when the event fires, so the fight uses
-                        // the army picked while the VS popup is open.
-                        Player.Instance.DefaultArmyChanged.AddListener(
-                            () => { CurrentBattle.Request.armyIndex = Player.Instance.defaultArmy.armyId; });
+                        // the army picked while the VS popup is open; it is added once, however
+                        // often the popup opens.
+                        Player.Instance.DefaultArmyChanged.RemoveListener(OnDefaultArmyChanged);
+                        Player.Instance.DefaultArmyChanged.AddListener(OnDefaultArmyChanged);
 
                         popupVS.scene = scene;
                         popupVS.PopulateWithInfo(responce);
@@ -154,6 +155,11 @@ namespace CCGKit
                     });
                 });
             });
+        }
+
+        private void OnDefaultArmyChanged()
+        {
+            CurrentBattle.Request.armyIndex = Player.Instance.defaultArmy.armyId;
         }
 
         /// <summary>
