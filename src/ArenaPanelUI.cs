@@ -26,7 +26,7 @@ public class ArenaPanelUI : MonoBehaviour
         {
             if (this)
             {
-                return true;
+                return gameObject.GetComponent<Image>().enabled;
             }
             return false;
         }
