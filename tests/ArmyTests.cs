@@ -1,4 +1,4 @@
-// The barracks' army tab: building a squad from the reserve, saving it, swapping squads; a full squad.
+// The barracks' army tab: building a squad from the reserve, saving it, swapping squads; a full squad; a squad dropped on an empty holder.
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -60,6 +60,21 @@ namespace Tests
             string screen = game.Send("show");
             Assert.Matches(@"CardsScrollView\s+\[\d+\] CardIconPrefab", screen);
             Assert.Contains("PopupFullCardInfo", screen);
+        }
+
+        [Fact]
+        public void SquadDroppedOnAnEmptyHolderGoesBack()
+        {
+            using var server = Game.Server();
+            var game = Game.InCity(server, "Eir");
+            lock (server.Store.Sync) server.Store.PlayerByName("Eir").Army(0).Squads.RemoveAll(s => s.Number > 1);
+            game.Send("call IOManager.UpdatePlayerState");
+            game.Send("call CityScene.OnBArracksClick");
+
+            game.Send("drag ArmyManager.Overview/1/0 ArmyManager.Overview/2");
+            string screen = game.Send("show");
+            Assert.DoesNotContain("PopUpOneButton", screen);
+            Assert.Matches(@"Squad2 \(DropAndSwithHandler\)\s+\[\d+\] SquadPanelPrefab", screen);
         }
 
         /// <summary>The number of the first object matching the pattern below the anchor on screen.</summary>

@@ -51,9 +51,9 @@ namespace CCGKit
             { 
 
                 itemDraging.transform.localPosition = new Vector3(1f, 20f, 0f);
-                // The squad getter returns the first ArmySquadUI child. That can be the dragged
-                // squad itself if it comes first in the hierarchy.
-                if (transform.parent.GetComponent<DropAndSwithHandler>().squad)
+                // The squad getter returns the first ArmySquadUI child. On an empty slot that is the
+                // dragged squad itself, which then goes back to the slot the drag began in.
+                if (transform.parent.GetComponent<DropAndSwithHandler>().squad != itemDraging)
                 {
                     Debug.Log("NORMPArent");
                     var temporarySquad = transform.parent.GetComponent<DropAndSwithHandler>().squad;
@@ -66,6 +66,11 @@ namespace CCGKit
                     // number. Both are read before anything is renumbered.
                     itemDraging.GetComponent<ArmySquadUI>()?.SquadChangePosition.Invoke(secondPosition, firstPosition);
 
+                }
+                else
+                {
+                    transform.SetParent(startParent);
+                    transform.localPosition = new Vector3(0f, 0f, 0f);
                 }
 
 
