@@ -35,6 +35,7 @@ namespace CCGKit
         public ChangePosition SquadChangePosition;
         //for removing delegate when destroyed.
         protected System.Action<int, int> onStatsChangedDelegate;
+        protected UnityAction onSquadUpdatedDelegate;
 
         /// <summary>
         /// Each member i goes into slots[i], so slots must hold at least as many entries as the
@@ -42,6 +43,7 @@ namespace CCGKit
         /// </summary>
         public void PopulateWithSquadInfo(RuntimeSquad squad, bool needOpenMemberInfo = false)
         {
+            this.squad?.wasUpdated.RemoveListener(onSquadUpdatedDelegate);
             this.squad = squad;
             SquadChangePosition = new ChangePosition();
             // Both "ATTACK" and "HEALTH" must exist in namedStats; a missing key throws before any
@@ -51,13 +53,13 @@ namespace CCGKit
 
             attackText.text = attackStat.baseValue.ToString();
             healthText.text = healthStat.baseValue.ToString();
-            // A listener is added on every call and never removed, so populating the same squad
-            // twice leaves two listeners on wasUpdated.
-            this.squad.wasUpdated.AddListener(() => {
+            // The listener of an earlier call was removed above; this one is removed in OnDestroy.
+            onSquadUpdatedDelegate = () => {
                 attackText.text = attackStat.baseValue.ToString();
                 healthText.text = healthStat.baseValue.ToString();
 
-            });
+            };
+            this.squad.wasUpdated.AddListener(onSquadUpdatedDelegate);
             for (int i = 0; i < this.squad.squadMembers.Count; i++)
             {
                 GameObject member = Instantiate(squadMemberPrefab);
@@ -122,13 +124,17 @@ namespace CCGKit
             }
         }
         /// <summary>
-        /// The delegate is never assigned in this class, so this removes a null handler. squad is
-        /// null if PopulateWithSquadInfo was never called.
+        /// onStatsChangedDelegate is never assigned in this class, so that line removes a null
+        /// handler. squad is null, and nothing is removed, if PopulateWithSquadInfo was never called.
         /// </summary>
         private void OnDestroy()
         {
             //clean up delegate that we added to squad.
-            squad.onBaseStatChanged -= onStatsChangedDelegate;
+            if (squad != null)
+            {
+                squad.onBaseStatChanged -= onStatsChangedDelegate;
+                squad.wasUpdated.RemoveListener(onSquadUpdatedDelegate);
+            }
         }
     }
 }
