@@ -390,12 +390,13 @@ namespace CCGKit
 
         /// <summary>
         /// Builds the slot icons for one squad and subscribes to its updates so the slots follow
-        /// changes in the data.
+        /// changes in the data; ClearSquadSlots, called first, drops the earlier subscription.
         /// </summary>
         public void PopulateSaveSlotWithSquadInfo(int squadNumber)
         {
             // The list is recreated before the null check, so the check always passes and
-            // ClearSquadSlots then only clears leftover slot children and ability icons.
+            // ClearSquadSlots then only drops the squads' listeners and clears leftover slot
+            // children and ability icons.
             squadMembers = new List<CardIconUI>();
 
             //Очищаем иконки слотов если что-то уже там есть
@@ -672,6 +673,10 @@ namespace CCGKit
         {
             if (squadMembers != null)
             {
+                // The slots stop following squad updates until PopulateSaveSlotWithSquadInfo
+                // listens again.
+                foreach (RuntimeSquad squad in currentArmy.armySquads)
+                    squad.wasUpdated.RemoveListener(UpdateSlotsState);
                 foreach (CardIconUI icon in squadMembers)
                 {
                     // Destroys only the CardIconUI component; the icon objects themselves are
