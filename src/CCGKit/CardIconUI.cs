@@ -67,6 +67,9 @@ namespace CCGKit
 			// Events are recreated on every populate, dropping listeners added earlier.
 			DropedBack = new UnityEvent();
 			CardChangePosition = new ChangePosition();
+			// Drops the handler of an earlier populate, so only the current card's level is followed.
+			if (levelStat != null)
+				levelStat.onValueChanged -= onLevelChangedIconDelegate;
 			levelStat = this.card.namedStats["LEVEL"];
 			
 			var graphicPart = GameController.Instance.graphics.GetCardIcon(this.card.graphicPartName);
@@ -91,8 +94,7 @@ namespace CCGKit
 				}
 			};
 			
-			// Calling PopulateWithInfo again adds another handler; only the last delegate is
-			// removed in OnDestroy.
+			// Removed on the next populate or in OnDestroy.
 			levelStat.onValueChanged += onLevelChangedIconDelegate;
 		}
 		
@@ -124,7 +126,9 @@ namespace CCGKit
 		
 		protected virtual void OnDestroy()
 		{
-			levelStat.onValueChanged -= onLevelChangedIconDelegate;
+			// levelStat is null when the icon was never populated.
+			if (levelStat != null)
+				levelStat.onValueChanged -= onLevelChangedIconDelegate;
 			DropedBack.RemoveAllListeners();
 			CardChangePosition.RemoveAllListeners();
 		}
