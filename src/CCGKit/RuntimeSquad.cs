@@ -81,6 +81,8 @@ namespace CCGKit
             namedStats["HEALTH"].baseValue = 0;
             UnityEngine.Debug.Log("Squad effective Attack " + namedStats["ATTACK"].effectiveValue);
             UnityEngine.Debug.Log("Squad base Attack " + namedStats["ATTACK"].baseValue);
+            onKeywordAdded = keyword => effects.Add(keyword);
+            onKeywordRemoved = keyword => effects.Remove(keyword);
 
             wasUpdated = new UnityEvent();
         }
@@ -95,14 +97,20 @@ namespace CCGKit
 
             // Incoming squad numbers are 1-based; this converts to 0-based.
             squadNumber = dataSquad.Number - 1;
+            onKeywordAdded = keyword => effects.Add(keyword);
+            onKeywordRemoved = keyword => effects.Remove(keyword);
             wasUpdated = new UnityEvent();
             List<TeamAbility> updatedCombos = new List<TeamAbility>();
             List<int> cardTypesId = new List<int>();
             combos.Clear();
+            // The handler holds the squad weakly, so reserve cards do not keep a discarded squad
+            // alive and the finalizer below can unsubscribe it.
+            WeakReference<RuntimeSquad> self = new WeakReference<RuntimeSquad>(this);
             onBaseStatChanged = (oldValue, newValue)
             =>
             {
-                UpdateSquadInfo();
+                if (self.TryGetTarget(out RuntimeSquad squad))
+                    squad.UpdateSquadInfo();
             };
 
             foreach (var card in dataSquad.Cards)
