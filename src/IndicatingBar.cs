@@ -46,6 +46,8 @@ public class IndicatingBar : MonoBehaviour
 
     void Awake()
     {
+        // Taken before PopulateWithInfo, which may already tint the text red.
+        defaultColor = ProgressText.color;
         if(Bar != null)
         {
             // The bar's layout X is taken as the empty position; X = 0 means full.
@@ -61,7 +63,6 @@ public class IndicatingBar : MonoBehaviour
         {
             PopulateWithResourceInfo();
         }
-        defaultColor = ProgressText.color;
     }
 
     void OnDisable()

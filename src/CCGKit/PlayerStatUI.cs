@@ -27,12 +27,14 @@ namespace CCGKit
         public bool GreenWhenIncreece;
         public bool redWhenDecreece;
         public bool showMaxValue;
+        Color defaultColor;
         /// <summary>
         /// stat must be set before this is called. Each call adds one more change handler, but
         /// OnDestroy removes only the last one.
         /// </summary>
         public void PopulateWithInfo()
         {
+            defaultColor = LevelText.color;
 
             if (showInPercents)
             {
@@ -75,7 +77,6 @@ namespace CCGKit
         private void UpdateStatText(TextMeshProUGUI text, Stat stat)
         {
             // Update the stat text.
-            Color starColor = text.color;
             if (showInPercents)
             {
                 text.text = Mathf.RoundToInt((100 * stat.effectiveValue / stat.maxValue)).ToString() + "%";
@@ -89,14 +90,14 @@ namespace CCGKit
                 text.text = stat.effectiveValue.ToString();
 
             }
-            // Colours are compared against baseValue. The colour kept otherwise is whatever the
-            // text already has, so a green or red colour stays once it is set.
+            // Colours are compared against baseValue. Otherwise the text gets back the colour it
+            // had when PopulateWithInfo was called.
             if (stat.effectiveValue > stat.baseValue && GreenWhenIncreece)
                 text.color = UnityEngine.Color.green;
             else if (stat.effectiveValue < stat.baseValue && redWhenDecreece)
                 text.color = UnityEngine.Color.red;
             else
-                text.color = starColor;
+                text.color = defaultColor;
             // Pulses the text to 1.4x over 0.4s and back over 0.2s. Repeated changes start
             // overlapping sequences.
             Sequence mySequence = DOTween.Sequence();
