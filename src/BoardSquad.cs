@@ -136,7 +136,7 @@ public class BoardSquad : MonoBehaviour
         {
             var member = squad.squadMembers[i];
             
-            var icon = Instantiate(squadMemberPrefab, CardsPositions[i]).GetComponent<CardIcon>();
+            var icon = Instantiate(squadMemberPrefab, CardsPositions[i % CardsPositions.Count]).GetComponent<CardIcon>();
 
             icon.PopulateWithInfo(member);
 

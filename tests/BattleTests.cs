@@ -1,4 +1,4 @@
-// Battles: a boss fight from the bosses list, with the army chosen in PopupVS, to the result and back, and a fight refused for want of mana.
+// Battles: a boss fight from the bosses list, with the army chosen in PopupVS, to the result and back; a squad of five on the board; and a fight refused for want of mana.
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -44,6 +44,26 @@ namespace Tests
             string city = game.Send("show");
             Assert.Contains("[1] City (CityScene)", city);
             Assert.DoesNotContain("Battle (BattleScene)", city);
+        }
+
+        [Fact]
+        public void SquadOfFiveTakesItsPlaceOnTheBoard()
+        {
+            using var server = Game.Server();
+            var game = Game.InCity(server, "Gunnar");
+            lock (server.Store.Sync)
+            {
+                var player = server.Store.PlayerByName("Gunnar");
+                var squad = player.Army(0).Squad(1);
+                while (squad.Cards.Count < 5) squad.Cards.Add(server.Store.AddCard(player, 3).ID);
+            }
+            game.Send("call IOManager.UpdatePlayerState");
+            game.Send("click CityScene.BossesButton");
+            game.Send("click PopupAvailableBosses.Content/0");
+            game.Send("click PopupVS.fightButton");
+            string board = game.Send("show");
+            string squad1 = board.Substring(board.IndexOf("SquadPosition 1"), board.IndexOf("SquadPosition 2") - board.IndexOf("SquadPosition 1"));
+            Assert.Equal(5, Regex.Matches(squad1, "\\(CardIcon\\)").Count);
         }
 
         [Fact]
