@@ -1,5 +1,7 @@
-// The worlds: the map, a region, searching a location, the region's reward with its amounts added.
+// The worlds: the map, a region, searching a location, the region's reward with its amounts added; a location that lists its card twice.
+using System.IO;
 using System.Linq;
+using GameServerStandIn;
 using Xunit;
 
 namespace Tests
@@ -41,6 +43,25 @@ namespace Tests
             dynamic player = game.CallStatic("Game", "CCGKit.Player", "get_Instance");
             Assert.Equal(1000 + 30 + 500, (int)player.namedResources["Money"].namedStats["Amount"].effectiveValue);
             Assert.Equal(1, (int)((System.Collections.IEnumerable)player.cardsInStash).Cast<dynamic>().Single(c => c.cardType.CardTypeId == 4).namedStats["Amount"].effectiveValue);
+        }
+
+        [Fact]
+        public void FindsACardThatTheLocationListsTwice()
+        {
+            string data = Directory.CreateTempSubdirectory("data-").FullName;
+            foreach (string file in Directory.GetFiles(GameServer.DefaultDataFolder)) File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
+            File.WriteAllText(Path.Combine(data, "regions.json"), File.ReadAllText(Path.Combine(data, "regions.json")).Replace("\"Cards\":[2]", "\"Cards\":[2,2]"));
+            using var server = new GameServer(data, Path.Combine(GameServer.DefaultDataFolder, "..", "bundles")) { Log = TextWriter.Null };
+            server.Start();
+            var game = Game.InCity(server);
+            game.Send("call CityScene.OnPortalClick");
+            game.Send("click " + game.Find("WorldIcon\\) \\[click\\]"));
+            game.Send("click " + (game.Find("Name \"Fishing Village\"") - 1));
+            game.Send("call SearchScene.OnSearchButtonClick");
+            game.Send("wait 3");
+            game.Send("call SearchScene.OnSearchButtonClick");
+            game.Send("wait 3");
+            Assert.Contains("nameText \"Raven Scout\"", game.Send("show"));
         }
     }
 }

@@ -278,9 +278,9 @@ namespace CCGKit
                 {
                     foreach (var foundedCard in answer.ObtainedCards)
                     {
-                        // Single throws when zero or several location cards share this type, so
-                        // the null check after it never catches a missing card.
-                        var founded = FindedCards.Keys.Single(x => x.TypeID == foundedCard.CardTypeID);
+                        // The first location card of this type, or null when the location has
+                        // none.
+                        var founded = FindedCards.Keys.FirstOrDefault(x => x.TypeID == foundedCard.CardTypeID);
                         if (founded != null)
                         {
                             if (!founded.Obtained)
@@ -418,7 +418,7 @@ namespace CCGKit
                             popup.button.AddComponent<Button>().onClick.AddListener(() => { popup.Close(); });
                         }, true);
                         //Try to mark founded card
-                        var tryFinded = FindedCards.Keys.Single(x => x.TypeID == int.Parse(answer.Reward.CardTypeID));
+                        var tryFinded = FindedCards.Keys.FirstOrDefault(x => x.TypeID == int.Parse(answer.Reward.CardTypeID));
                         if (tryFinded != null)
                         {
                             if (!tryFinded.Obtained)
