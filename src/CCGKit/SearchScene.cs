@@ -289,8 +289,11 @@ namespace CCGKit
                                 if (cardType != null)
                                 {
                                     var graphicResult = GameController.Instance.graphics.GetCardIcon(cardType.GraphicPartName);
-                                    FindedCards[founded].sprite = graphicResult.Item1;
-                                    FindedCards[founded].material = graphicResult.Item2;
+                                    if (graphicResult != null)
+                                    {
+                                        FindedCards[founded].sprite = graphicResult.Item1;
+                                        FindedCards[founded].material = graphicResult.Item2;
+                                    }
                                     // Marking obtained here stops a card found twice from being
                                     // redrawn.
                                     founded.Obtained = true;
@@ -429,8 +432,11 @@ namespace CCGKit
                                 {
                                     //find Icon
                                     var graphicResult = GameController.Instance.graphics.GetCardIcon(cardType.GraphicPartName);
-                                    FindedCards[tryFinded].sprite = graphicResult.Item1;
-                                    FindedCards[tryFinded].material = graphicResult.Item2;
+                                    if (graphicResult != null)
+                                    {
+                                        FindedCards[tryFinded].sprite = graphicResult.Item1;
+                                        FindedCards[tryFinded].material = graphicResult.Item2;
+                                    }
                                     tryFinded.Obtained = true;
                                     var listFound = Location.Cards.Find(x => x.TypeID == int.Parse(answer.Reward.CardTypeID));
                                     if (listFound != null)
