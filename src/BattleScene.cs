@@ -91,6 +91,9 @@ public class BattleScene : BaseScene
     // Start is called before the first frame update
     public void Start()
     {   
+        // The loaded battle is the one Instance returns.
+        instance = this;
+
         // Load the game configuration at runtime
         Player.Instance.config.LoadGameConfigurationAtRuntime();
 
