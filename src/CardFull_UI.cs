@@ -80,6 +80,10 @@ public class CardFull_UI : MonoBehaviour
         {
         speedStat.onValueChanged -= onSpeedStatChangedDelegate;
         }
+        if (card != null)
+        {
+        card.CardDestroyer.RemoveListener(Destroyer);
+        }
         // _cardViewEvent is only created in PopulateWithInfo unless assigned elsewhere.
         _cardViewEvent.RemoveAllListeners();
     }

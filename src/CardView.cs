@@ -61,8 +61,9 @@ public class CardView : MonoBehaviour
     protected virtual void Awake() {}
 
     /// <summary>
-    /// Unsubscribes each stat handler so a destroyed view is no longer called back by stats that
-    /// outlive it; the null checks cover views destroyed before PopulateWithInfo ran.
+    /// Unsubscribes each stat handler and the card's destroy handler so a destroyed view is no
+    /// longer called back by a card or stats that outlive it; the null checks cover views destroyed
+    /// before PopulateWithInfo ran.
     /// </summary>
     protected virtual void OnDestroy()
     {
@@ -74,6 +75,8 @@ public class CardView : MonoBehaviour
             attackStat.onValueChanged -= onAttackStatChangedDelegate;
         if (speedStat != null)
             speedStat.onValueChanged -= onSpeedStatChangedDelegate;
+        if (card != null)
+            card.CardDestroyer.RemoveListener(Destroyer);
         if (_cardViewEvent != null)
             _cardViewEvent.RemoveAllListeners();
     }
@@ -149,8 +152,8 @@ public class CardView : MonoBehaviour
         speedStat.onValueChanged += onSpeedStatChangedDelegate;
 
         
-        // Destroyer removes this listener before destroying the view, so the card does not keep a
-        // handle to a dead object.
+        // Destroyer and OnDestroy remove this listener, so the card does not keep a handle to a
+        // dead object.
         this.card.CardDestroyer.AddListener(Destroyer);
     }
 
