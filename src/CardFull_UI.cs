@@ -90,6 +90,8 @@ public class CardFull_UI : MonoBehaviour
 
     public virtual void PopulateWithInfo(RuntimeCard card)
     {
+        // Takes this view's handlers off the card it showed before, if any.
+        if (this.card != null) OnDestroy();
         this.card = card;
 
         // A fresh event drops listeners from an earlier population, including any added by

@@ -86,6 +86,8 @@ public class CardView : MonoBehaviour
     /// </summary>
     public virtual void PopulateWithInfo(RuntimeCard card)
     {
+        // Takes this view's handlers off the card it showed before, if any.
+        OnDestroy();
         this.card = card;
         // A fresh event each call drops any preview listener added for a previous card, so
         // SetBasePreview must be called again after repopulating.
