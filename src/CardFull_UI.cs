@@ -259,7 +259,7 @@ public class CardFull_UI : MonoBehaviour
         }
         // Removes the trailing gap added after the last star.
         starZize -= ingridientSpace;
-        Vector2 position = (transform.Find("DefaultCard").transform).GetComponent<RectTransform>().pivot; ;
+        Vector2 position = (transform.Find("DefaultCard").transform).position; ;
         float ingridientAngle = -20f;
         // A single star stays unrotated; otherwise the fan spans 20 degrees from +10 to -10.
         if (Stars.Count == 1) { ingridientAngle = 0; }

@@ -243,7 +243,7 @@ public class CardView : MonoBehaviour
             height += paddingBetweenStars;
         }
         height -= paddingBetweenStars;
-        Vector2 pos = transform.Find("DefaultCard").transform.GetComponent<RectTransform>().pivot;
+        Vector2 pos = transform.Find("DefaultCard").transform.position;
 
         // Arc angle
         float fullArc = -20;
