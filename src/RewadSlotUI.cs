@@ -55,9 +55,9 @@ public class RewadSlotUI : MonoBehaviour
             CCGKit.PositionReward currentReward = reward as CCGKit.PositionReward;
             RewardCost.text = currentReward.positionMin + " - " + currentReward.positionMax;
 
-            // Completion here compares the player's power with positionMax, the same test as the
-            // power branch but against the upper bound of the range.
-            if (arena.PlayerState.Participate && arena.PlayerState.Power.baseValue >= currentReward.positionMax)
+            // Completion here checks that the player's place lies within the tier's range, from
+            // positionMin to positionMax.
+            if (arena.PlayerState.Participate && arena.PlayerState.Place.baseValue >= currentReward.positionMin && arena.PlayerState.Place.baseValue <= currentReward.positionMax)
             {
                 Completed.gameObject.SetActive(true);
             }

@@ -35,6 +35,11 @@ namespace Tests
             Assert.Matches(@"Name ""Orm""\s+\[\d+\] PowerForWin ""\+13""\s+\[\d+\] Attack ""15""\s+\[\d+\] Health ""40""\s+\[\d+\] Win", fought);
             Assert.Matches(@"PlaceCounter \(IndicatingBar\) \[click\]\s+\[\d+\] ProgressText ""5""\s+[\s\S]*PowerCounter \(IndicatingBar\)\s+\[\d+\] ProgressText ""13""", fought);
 
+            game.Send("click SingleArenaManager.AllRewardsButton");
+            game.Send("click " + game.Find("Position \\[click\\]"));
+            Assert.Matches(@"RewardCost ""1 - 1""\s+\[\d+\] Content[\s\S]*RewardCost ""2 - 5""\s+\[\d+\] Completed", game.Send("show"));
+            game.Send("call PopupArenaRewards.Close");
+
             game.Send("click SingleArenaManager.PlaceCounter");
             string board = game.Send("show");
             Assert.Matches(@"Place ""5""\s+\[\d+\] Icon \(RoundIconUI\)\s+\[\d+\] NickName ""Ragnhild""\s+\[\d+\] indicator \(IndicatingBar\)\s+\[\d+\] ProgressText ""13""", board);
