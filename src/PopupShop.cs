@@ -159,11 +159,12 @@ public class PopupShop : Popup
                 }
 
                 // Buying goes through the offer details popup rather than buying directly.
-                // AfterBuy is subscribed each time that popup opens.
+                // AfterBuy is subscribed when that popup opens, once, however often it opens.
                 lotInst.BuyButton.onClick.AddListener(() =>
                 {
                     parentScene.OpenPopup<PopupOfferInfo>("PopupOfferInfo", popup => {
                         popup.PopulateWithInfo(lotInst.Lot);
+                        Player.Instance.config.iapManager.OfferIsBought.RemoveListener(AfterBuy);
                         Player.Instance.config.iapManager.OfferIsBought.AddListener(AfterBuy);
                     }, true);
                 });

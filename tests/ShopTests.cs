@@ -16,8 +16,13 @@ namespace Tests
             Assert.Contains("Name \"Chest of Amber\"", game.Send("show"));
             game.Send("click " + game.Find("Offers \\[click\\]"));
 
+            for (int look = 0; look < 2; look++)
+            {
+                game.Send("click " + (game.Find("Name \"Mead Barrel\"") - 1));
+                game.Send("call PopupOfferInfo.Close");
+            }
             game.Send("click " + (game.Find("Name \"Mead Barrel\"") - 1));
-            game.Send("click PopupOfferInfo.BuyButton");
+            Assert.DoesNotContain("SpecialOffers", game.Send("click PopupOfferInfo.BuyButton"));
             string bought = game.Send("show");
             Assert.DoesNotContain("PopupOfferInfo", bought);
             Assert.Contains("PopupReward", bought);
