@@ -111,15 +111,27 @@ public class PopupOfferInfo : Popup
            Player.Instance.config.iapManager.StartShopping(Lot.purchaseID,parentScene, Lot.OfferID, lot.ForPremium);
             Debug.Log("Start Shoping");
 
-           // Closes only when the bought offer is this one and it is not infinite, so infinite
-           // offers stay open for repeat purchases.
-           Player.Instance.config.iapManager.OfferIsBought.AddListener((int offerId) => {
-                if (offerId == Lot.OfferID && !Lot.IsInfinite)
-                {
-                    Close();
-                }
-           });
+           // Subscribed once however often the button is pressed, and taken away in OnDestroy.
+           Player.Instance.config.iapManager.OfferIsBought.RemoveListener(OnOfferBought);
+           Player.Instance.config.iapManager.OfferIsBought.AddListener(OnOfferBought);
         });
+    }
+
+    /// <summary>
+    /// Closes only when the bought offer is this one and it is not infinite, so infinite offers
+    /// stay open for repeat purchases.
+    /// </summary>
+    void OnOfferBought(int offerId)
+    {
+        if (offerId == Lot.OfferID && !Lot.IsInfinite)
+        {
+            Close();
+        }
+    }
+
+    private void OnDestroy()
+    {
+        Player.Instance.config.iapManager.OfferIsBought.RemoveListener(OnOfferBought);
     }
 
     /// <summary>
