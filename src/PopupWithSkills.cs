@@ -85,8 +85,8 @@ public class PopupWithSkills : Popup
   {
     Reset.SetActive(true);
 
-    // This icon is instantiated with no parent, so it is not placed under RewardTransform.
-    RewardIconUI reward = Instantiate(RewardIcon).GetComponent<RewardIconUI>();
+    // The icon is placed under Reset, which this call has just shown.
+    RewardIconUI reward = Instantiate(RewardIcon, Reset.transform).GetComponent<RewardIconUI>();
     var resource = new RuntimeResource(new ResourceStringData
     {
       Type = Player.Instance.namedResources["Reset params"].type,

@@ -52,6 +52,8 @@ namespace Tests
             string popup = game.Send("show");
             Assert.Contains("LvlText \"2\"", popup);
             Assert.Contains("sideText \"300\"", popup);
+            game.Send("call PopupWithSkills.ShowReset");
+            Assert.Matches(@"Reset\s+\[\d+\] RewardIcon\(Clone\) \(RewardIconUI\)", game.Send("show"));
             game.Send("click PopupWithSkills.Endurance/0");
             game.Send("click PopupWithSkills.Endurance/0");
             game.Send("click PopupWithSkills.Fatigue/0");
