@@ -36,8 +36,9 @@ public class PopupDialog : Popup
     public void PopulateWithInfo(Message messege)
     {
         Sprite img = Resources.Load<Sprite>(GameController.Instance.graphics.speakersCollection+messege.Image);
-        // "noimage" is the marker for speakers with no avatar. The loaded sprite is never assigned
-        // to Avatar here.
+        // "noimage" is the marker for speakers with no avatar; any other speaker's loaded sprite
+        // is shown as the avatar.
+        Avatar.sprite = img;
         Avatar.gameObject.SetActive(messege.Image != "noimage");
         AvaName.text = messege.Name;
         Message.text = messege.Text;
@@ -64,6 +65,7 @@ public class PopupDialog : Popup
     {
         string localisation = CCGKit.Player.Instance.config.Localisation;
         Sprite img = Resources.Load<Sprite>(GameController.Instance.graphics.speakersCollection+messege.Image);
+        Avatar.sprite = img;
         Avatar.gameObject.SetActive(messege.Image != "noimage");
         // The name and text are looked up by the player's localisation key, so a missing key
         // throws.
