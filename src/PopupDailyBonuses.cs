@@ -118,9 +118,9 @@ public class PopupDailyBonuses : Popup
             }
             else
             {
-                // The days-left count is read from DailyBonuses, not PremiumBonuses, so this line
-                // depends on the daily section also being present.
-                taskPremInst.AdditionalText.text = $"{data.DailyBonuses.daysLeft} Days left";
+                // The days-left count is read from DailyBonuses, not PremiumBonuses; without the
+                // daily section the count is left blank and the premium row is still built.
+                taskPremInst.AdditionalText.text = $"{data.DailyBonuses?.daysLeft} Days left";
                 foreach(ResourceStringData reward in data.PremiumBonuses.ObtainedRewards)
                 {
                     GameObject obj = Instantiate(taskPremInst.RewardPrefab);
