@@ -39,8 +39,14 @@ public class ShopLotUI : MonoBehaviour
             BonusCard.icon.sprite = imageData.Item1;
             BonusCard.icon.material = imageData.Item2;
 
-            // A Button is added on each call, so populating the same card twice stacks listeners.
-            BonusCard.gameObject.AddComponent<Button>().onClick.AddListener(() =>
+            // The card's Button is added on the first call only, and its listener replaced on each.
+            Button bonusButton = BonusCard.GetComponent<Button>();
+            if (bonusButton == null)
+            {
+                bonusButton = BonusCard.gameObject.AddComponent<Button>();
+            }
+            bonusButton.onClick.RemoveAllListeners();
+            bonusButton.onClick.AddListener(() =>
             {
                 // Looked up at click time, so the card must sit under a Popup that has a
                 // parentScene.
