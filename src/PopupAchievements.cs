@@ -119,8 +119,9 @@ public class PopupAchievements : Popup
             }
         }
         BackButton.gameObject.SetActive(true);
-        // A listener is added every time the chain view opens, so each visit adds one more handler
-        // to the back button.
+        // The back button's listener is replaced every time the chain view opens, so it keeps one
+        // handler however often the view is visited.
+        BackButton.onClick.RemoveAllListeners();
         BackButton.onClick.AddListener(()=>PopulateWithInfo(false));
     }
 
