@@ -188,8 +188,9 @@ namespace CCGKit
                     }, true);
                 });
                 OfferButton.gameObject.SetActive(true);
-                // Called each time an offer button is set up; RemoveListener in OnDestroy takes
-                // away one registration.
+                // Called each time an offer button is set up, and subscribed once; RemoveListener
+                // in OnDestroy takes it away.
+                Player.Instance.config.iapManager.OfferIsBought.RemoveListener(AfterBuyBooster);
                 Player.Instance.config.iapManager.OfferIsBought.AddListener(AfterBuyBooster);
                 return;
             }

@@ -29,7 +29,7 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
+        public void RemoveListener(UnityAction call) { listeners.RemoveAll(call.Equals); }
         public void Invoke() { Call(); }
     }
 
@@ -37,7 +37,7 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
+        public void RemoveListener(UnityAction<T0> call) { listeners.RemoveAll(call.Equals); }
         public void Invoke(T0 arg0) { Call(arg0); }
     }
 
@@ -45,7 +45,7 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { listeners.Remove(call); }
+        public void RemoveListener(UnityAction<T0, T1> call) { listeners.RemoveAll(call.Equals); }
         public void Invoke(T0 arg0, T1 arg1) { Call(arg0, arg1); }
     }
 
@@ -53,7 +53,7 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1, T2> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1, T2> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2> call) { listeners.Remove(call); }
+        public void RemoveListener(UnityAction<T0, T1, T2> call) { listeners.RemoveAll(call.Equals); }
         public void Invoke(T0 arg0, T1 arg1, T2 arg2) { Call(arg0, arg1, arg2); }
     }
 }
