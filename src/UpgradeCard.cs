@@ -180,12 +180,15 @@ public class UpgradeCard : MonoBehaviour
             foreach (var res in ResourceList)
             {
                 int summExpInResourse = res.DustProperties.Exp * res.namedStats["Amount"].baseValue;
-                // Asks for the full remaining need from each dust, not capped at what the player
-                // owns; any surplus is taken off next. Example: need 250 at 100 exp per unit gives
-                // 3.
-                int needResource = (int) Mathf.CeilToInt((float)summExpNeeded / res.DustProperties.Exp);
+                // Asks for the remaining need, none once it is covered, and at most what the player
+                // owns unless this is the last dust, whose bar then shows the shortfall. Example:
+                // need 250 at 100 exp per unit gives 3.
+                int needResource = Math.Max(0, Mathf.CeilToInt((float)summExpNeeded / res.DustProperties.Exp));
+                if (res != ResourceList[ResourceList.Count - 1])
+                    needResource = Math.Min(needResource, res.namedStats["Amount"].baseValue);
                     feederCards[res].stat.AddModifier(new Modifier(needResource));
-                summExpNeeded -= summExpInResourse;
+                // Only the experience of the units used (and owned) is taken off the need.
+                summExpNeeded -= Math.Min(summExpInResourse, res.DustProperties.Exp * needResource);
                 // Coins equal exp per unit × units × Rarity's effectiveValue. Example: 100 × 3 × 2
                 // = 600.
                 summMoney += res.DustProperties.Exp * needResource * upgradingCard.namedStats["Rarity"].effectiveValue;

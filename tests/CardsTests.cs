@@ -75,6 +75,31 @@ namespace Tests
         }
 
         [Fact]
+        public void UpgradeTakesOnlyTheDustItNeeds()
+        {
+            using var server = Game.Server();
+            var game = Barracks(server, "Hild", "Reserve", player => { player.Cards.Single(c => c.TypeID == 1).Evolution = 2; player.Resources["Dust of Asgard"] = 5; });
+            game.Send("click " + (game.Find("nameText \"Shieldmaiden\"") - 2));
+            game.Send("click PopupFullCardInfo.tabController/3");
+            // The bars of Dust of Midgard, Dust of Asgard and Silver.
+            string Bars() => string.Join(" ", Regex.Matches(game.Send("show"), "ProgressText \"(\\d+)\"").Select(m => m.Groups[1].Value));
+            game.Send("click UpgradeCard.PlusButton");
+            Assert.Equal("1 0 50", Bars());
+            game.Send("click UpgradeCard.UpgradeButton");
+            // Level 2 to 8 needs more than the 9 Midgard left: those 9, then one Asgard.
+            for (int i = 0; i < 6; i++) game.Send("click UpgradeCard.PlusButton");
+            Assert.Equal("9 1 600", Bars());
+            game.Send("click UpgradeCard.UpgradeButton");
+            Check(server, "Hild", player =>
+            {
+                Assert.Equal(8, player.Cards.Single(c => c.TypeID == 1).Level);
+                Assert.Equal(0, player.Resource("Dust of Midgard"));
+                Assert.Equal(4, player.Resource("Dust of Asgard"));
+                Assert.Equal(1000 - 50 - 600, player.Resource("Money"));
+            });
+        }
+
+        [Fact]
         public void MergesTwoCopiesIntoTheNextEvolution()
         {
             using var server = Game.Server();
