@@ -180,10 +180,10 @@ public class UpgradeManager : MonoBehaviour
         else {
             
             // Spends experience level by level, using the table row for the card's rarity and the
-            // current level. For example, 250 exp against rows of 100 and 120 gives two levels
-            // with 30 left over.
+            // current level, up to the max level. For example, 250 exp against rows of 100 and 120
+            // gives two levels with 30 left over.
             int loopCurentLvl = upgradingCard.namedStats["LEVEL"].baseValue;
-            while (appendedExp >= expToLevelDictionary.rarity[upgradingCard.namedStats["Rarity"].baseValue.ToString()][loopCurentLvl.ToString()].expToLevel){
+            while (loopCurentLvl < upgradingCard.namedStats["LEVEL"].maxValue && appendedExp >= expToLevelDictionary.rarity[upgradingCard.namedStats["Rarity"].baseValue.ToString()][loopCurentLvl.ToString()].expToLevel){
                 var iithExpToLevel = expToLevelDictionary.rarity[upgradingCard.namedStats["Rarity"].baseValue.ToString()][loopCurentLvl.ToString()].expToLevel;
                 
                 levelAppended++;

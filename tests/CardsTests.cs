@@ -169,5 +169,23 @@ namespace Tests
                 Assert.Equal(1000 - 25 * 2, player.Resource("Money"));
             });
         }
+
+        [Fact]
+        public void FeedingPastTheMaxLevelStopsThere()
+        {
+            using var server = Game.Server();
+            int id = 0;
+            var game = Barracks(server, "Liv", "Upgrade", player =>
+            {
+                id = server.Store.AddCard(player, 1, 9).ID;
+                player.Stash.Add(new StashRecord { TypeID = 12, Count = 1 });
+            });
+            game.Send("click UpgradeManager.CardsScrollView/1");
+            game.Send("click " + (game.Find("Slot1") + 1));
+            game.Send("click UpgradeManager.CardsScrollView/2");
+            Assert.Contains("levelText \"10\"", game.Send("show"));
+            game.Send("call UpgradeManager.OnUpgradeButoonClick");
+            Check(server, "Liv", player => Assert.Equal(10, player.Card(id).Level));
+        }
     }
 }
