@@ -31,6 +31,8 @@ public class UpgradeManager : MonoBehaviour
     [HideInInspector] public List<GameObject> cardsFeeders = new List<GameObject>();
     public List<RuntimeResource> playerCardsResource = new List<RuntimeResource>();
     public Action<int, int> onCounterValueChanged;
+    // The count stat onCounterValueChanged is hooked to, so it can be unhooked again.
+    private Stat counterStat;
     public IndicatingBar Money;
     public Action<GameObject> OnSelectedFeederChange;
 
@@ -467,6 +469,8 @@ public class UpgradeManager : MonoBehaviour
     public void ClearTab()
     {
         ClearScrollView();
+        if (counterStat != null)
+            counterStat.onValueChanged -= onCounterValueChanged;
         foreach (var feeder in cardsFeeders)
         {
             Destroy(feeder.gameObject);
@@ -529,11 +533,12 @@ public class UpgradeManager : MonoBehaviour
 
     /// <summary>
     /// Binds the shared plus and minus buttons and the amount label to one feeder. Old listeners
-    /// are removed first so the buttons never act on a previously selected feeder.
+    /// are removed first so the buttons and the label never follow a previously selected feeder.
     /// </summary>
     public void SetCounterDelegate(GameObject cardIcon,TextMeshProUGUI textField,bool enabled)
     {
-
+        if (counterStat != null)
+            counterStat.onValueChanged -= onCounterValueChanged;
 
 
         int effectiveCount = cardIcon.GetComponent<RewardIconUI>().resource.namedStats["Amount"].effectiveValue;
@@ -575,7 +580,8 @@ public class UpgradeManager : MonoBehaviour
                 }
                 
             };
-            cardIcon.GetComponent<RewardIconUI>().resource.namedStats["Amount"].onValueChanged +=onCounterValueChanged; 
+            counterStat = cardIcon.GetComponent<RewardIconUI>().resource.namedStats["Amount"];
+            counterStat.onValueChanged +=onCounterValueChanged; 
         }
         else
         {
