@@ -67,9 +67,8 @@ public class CardLibraryScene : BaseScene
 					}
 					
 					PopulateOnePageWithInfo(0);
-					// Integer division drops a partial last page: 25 cards in 12 holders gives 2
-					// pages, so the last card never shows.
-					PagesCount = CardsLib.Count / CardHolders.Count;
+					// A partial last page counts as a page: 25 cards in 12 holders gives 3 pages.
+					PagesCount = (CardsLib.Count + CardHolders.Count - 1) / CardHolders.Count;
 					PageText.text = "Page " + (CurrentPage+1) + " / " + PagesCount;
 				}));
 			});
@@ -87,7 +86,7 @@ public class CardLibraryScene : BaseScene
 			}
 			
 			PopulateOnePageWithInfo(0);
-			PagesCount = CardsLib.Count / CardHolders.Count;
+			PagesCount = (CardsLib.Count + CardHolders.Count - 1) / CardHolders.Count;
 			PageText.text = "Page " + (CurrentPage+1) + " / " + PagesCount;
 		}
 		NextPage.onClick.AddListener(delegate ()
@@ -117,8 +116,9 @@ public class CardLibraryScene : BaseScene
 		int CountOfCards = page * CardHolders.Count;
 		foreach (Transform Holder in CardHolders)
 		{
-			// Assumes every holder on the page has a card; with fewer cards than holders this
-			// indexes past the list.
+			// Holders past the last card stay empty.
+			if (CountOfCards >= CardsLib.Count)
+				break;
 			RuntimeCard card = CardsLib[CountOfCards];
 			GameObject go = Instantiate(CardPrefab);
 			go.transform.SetParent(Holder, false);

@@ -56,6 +56,23 @@ namespace Tests
         }
 
         [Fact]
+        public void LibraryShowsAPartialLastPage()
+        {
+            using var server = Game.Server();
+            var extra = (Newtonsoft.Json.Linq.JObject)server.Data.CardTypesJson.Last.DeepClone();
+            extra["CardTypeId"] = 13;
+            server.Data.CardTypesJson.Add(extra);
+            var game = Game.InCity(server);
+            game.Send("call CityScene.OnGalleryClick");
+            Assert.Contains("PageText \"Page 1 / 3\"", game.Send("show"));
+            game.Send("click CardLibraryScene.NextPage");
+            game.Send("click CardLibraryScene.NextPage");
+            string page = game.Send("show");
+            Assert.Contains("PageText \"Page 3 / 3\"", page);
+            Assert.Single(Regex.Matches(page, "nameText"));
+        }
+
+        [Fact]
         public void UpgradesACardWithDust()
         {
             using var server = Game.Server();
