@@ -90,5 +90,21 @@ namespace Tests
             game.Send("call IOManager.UpdatePlayerState");
             Assert.Contains("(PopupWithSkills)", game.Send("show"));
         }
+
+        [Fact]
+        public void BossesFollowAnUpdateWithoutItems()
+        {
+            using var server = Game.Server();
+            var game = Game.InCity(server, "Ylva");
+            Assert.Contains("BossesButton", game.Send("show"));
+            lock (server.Store.Sync)
+            {
+                PlayerRecord ylva = server.Store.PlayerByName("Ylva");
+                ylva.Bosses.Clear();
+                ylva.Resources.Clear();
+            }
+            game.Send("call IOManager.UpdatePlayerState");
+            Assert.DoesNotContain("BossesButton", game.Send("show"));
+        }
     }
 }

@@ -325,8 +325,6 @@ namespace CCGKit
                 }
             }
 
-            // Bosses are refreshed only inside this block, so an update with bosses but an empty
-            // inventory leaves the boss list unchanged.
             if(data.Inventory != null &&  data.Inventory.Count > 0) {
                 foreach (var cardResourceData in data.Inventory) {
                     if(Instance.namedResources.ContainsKey(cardResourceData.Type))
@@ -342,18 +340,18 @@ namespace CCGKit
                         Instance.namedResources.Add(cardResourceData.Type, new RuntimeResource(cardResourceData));
                     }
                 }
-                
-                if (data.Bosses != null)
+            }
+
+            if (data.Bosses != null)
+            {
+                // A new list replaces the old one, so anyone holding the previous reference
+                // keeps the stale bosses.
+                AvailableBosses = new List<RuntimeBoss>();
+                foreach (var boss in data.Bosses)
                 {
-                    // A new list replaces the old one, so anyone holding the previous reference
-                    // keeps the stale bosses.
-                    AvailableBosses = new List<RuntimeBoss>();
-                    foreach (var boss in data.Bosses)
-                    {
-                        AvailableBosses.Add(new RuntimeBoss(boss));
-                    }
-                    AvailableBossesChanged.Invoke();
+                    AvailableBosses.Add(new RuntimeBoss(boss));
                 }
+                AvailableBossesChanged.Invoke();
             }
             
             // Zero or negative counts mean "not sent" and leave the current limits in place.
