@@ -191,7 +191,7 @@ namespace CCGKit
 
             if (target < 0)
             {
-                armySquads.Insert(armySquads.Count-1, toMove);
+                armySquads.Add(toMove);
                 armySquads.RemoveAt(source);
                 return;
             }
