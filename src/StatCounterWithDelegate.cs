@@ -58,9 +58,9 @@ public class StatCounterWithDelegate : MonoBehaviour
         if(PlusMinusButtons){
             PlusButon.onClick.AddListener(delegate
             {
-                // Adds only when the first linked counter holds at least ChangingBy. Example:
-                // linked holds 2 and ChangingBy is 3, so nothing happens.
-                if (ConnectedStats[0].ShowValue() >= ChangingBy)
+                // Adds only when the first linked counter holds at least ChangingBy, or freely when
+                // there is none. Example: linked holds 2 and ChangingBy is 3, so nothing happens.
+                if (ConnectedStats == null || ConnectedStats.Length == 0 || ConnectedStats[0].ShowValue() >= ChangingBy)
                 {
                     ChangeValue(ChangingBy);
                     if (ConnectedStats != null)
