@@ -179,11 +179,10 @@ namespace CCGKit
             {
                 List<RuntimeCard> rare = unpackCard.FindAll(x => x.namedStats["Rarity"].baseValue == i);
                 
-                // The first sort orders by CardTypeId descending; the second sort by LEVEL
-                // descending overrides it, and List.Sort is not stable, so equal levels keep no
-                // guaranteed type order.
+                // The first sort orders by CardTypeId descending; List.Sort is not stable, so the
+                // second sort, by LEVEL descending, falls back on CardTypeId for equal levels.
                 rare.Sort((x , x1) => x1.CardTypeId.CompareTo(x.CardTypeId)); 
-                rare.Sort((x , x1) => x1.namedStats["LEVEL"].baseValue.CompareTo(x.namedStats["LEVEL"].baseValue));
+                rare.Sort((x , x1) => x1.namedStats["LEVEL"].baseValue != x.namedStats["LEVEL"].baseValue ? x1.namedStats["LEVEL"].baseValue.CompareTo(x.namedStats["LEVEL"].baseValue) : x1.CardTypeId.CompareTo(x.CardTypeId));
 
                 foreach (RuntimeCard runtimeCard in rare)
                 {
