@@ -63,9 +63,8 @@ public class PopupDisenchant : Popup
             request.cardCount = Item.currentAmount.effectiveValue;
             IOManager.Instance.SendNewRequest<EmptyResponse>("/api/DisenchantCard", request,
                 (EmptyResponse response) => {
-                    // The caller is notified before the success check, so it is also told when the
-                    // server refuses.
-                    additionalInstructions?.Invoke(true);
+                    // The caller is told whether the server accepted, before the success check.
+                    additionalInstructions?.Invoke(bool.Parse(response.Success));
                     
                     if(!bool.Parse(response.Success))
                         return;
