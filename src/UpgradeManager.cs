@@ -463,8 +463,9 @@ public class UpgradeManager : MonoBehaviour
 
 
     /// <summary>
-    /// Destroys the list icons, slotted feeders and the big card view. Slots are laid out again
-    /// afterwards so none stays active.
+    /// Destroys the list icons, slotted feeders and the big card view, giving the copies back their
+    /// owned counts and the card its own values. Slots are laid out again afterwards so none stays
+    /// active.
     /// </summary>
     public void ClearTab()
     {
@@ -473,9 +474,14 @@ public class UpgradeManager : MonoBehaviour
             counterStat.onValueChanged -= onCounterValueChanged;
         foreach (var feeder in cardsFeeders)
         {
+            feeder.GetComponent<RewardIconUI>().resource.namedStats["Amount"].modifiers.Clear();
+            feeder.GetComponent<RewardIconUI>().resource.namedStats["Amount"].AddModifier(new Modifier(0));
             Destroy(feeder.gameObject);
         }
         cardsFeeders.Clear();
+        // With no feeders the preview works out to no change.
+        if (upgradingCard != null)
+            CalcCardImprovement(cardsFeeders);
         foreach (Transform child in CardPosition.transform)
         {
             Destroy(child.gameObject);

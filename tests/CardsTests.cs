@@ -188,6 +188,22 @@ namespace Tests
         }
 
         [Fact]
+        public void LeavingTheUpgradeTabDropsItsPreview()
+        {
+            using var server = Game.Server();
+            var game = Barracks(server, "Sif", "Upgrade");
+            game.Send("click UpgradeManager.CardsScrollView/0");
+            game.Send("click " + (game.Find("Slot1") + 1));
+            game.Send("click UpgradeManager.CardsScrollView/0");
+            game.Send("click UpgradeManager.CardsScrollView/0");
+            Assert.Contains("levelText \"2\"", game.Send("show"));
+            game.Send("click " + game.Find("\"Stash\""));
+            Assert.Contains("sideText \"2\"", game.Send("show"));
+            game.Send("click " + game.Find("\"Reserve\""));
+            Assert.DoesNotContain("levelText \"2\"", game.Send("show"));
+        }
+
+        [Fact]
         public void FeedingPastTheMaxLevelStopsThere()
         {
             using var server = Game.Server();
