@@ -59,7 +59,7 @@ namespace Tests
         public void LibraryShowsAPartialLastPage()
         {
             using var server = Game.Server();
-            var extra = (Newtonsoft.Json.Linq.JObject)server.Data.CardTypesJson.Last.DeepClone();
+            var extra = server.Data.CardTypesJson.Last.DeepClone();
             extra["CardTypeId"] = 13;
             server.Data.CardTypesJson.Add(extra);
             var game = Game.InCity(server);
