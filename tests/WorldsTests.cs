@@ -1,4 +1,4 @@
-// The worlds: the map, a region, searching a location, the region's reward with its amounts added; a location that lists its card twice.
+// The worlds: the map, a region, searching a location, an offer bought there once the next location opens, the region's reward with its amounts added; a location that lists its card twice.
 using System.IO;
 using System.Linq;
 using GameServerStandIn;
@@ -34,6 +34,13 @@ namespace Tests
             lock (server.Store.Sync) Assert.Equal(26, server.Store.PlayerByName("Freya").Stat("ENDURANCE").Value);
 
             game.Send("click PopupFindCard.button");
+            game.Send("call SearchScene.OnSearchButtonClick");
+            game.Send("wait 3");
+            game.Send("click SearchScene.OfferButton");
+            game.Send("click PopupOfferInfo.BuyButton");
+            dynamic offer = ((dynamic)game.CallStatic("Game", "CCGKit.Player", "get_Instance")).AvailableRegions[0].Offers[0];
+            Assert.Equal(2, (int)offer.BuyCount);
+            game.Send("click PopupReward.OkButton");
             game.Send("call SearchScene.OnBackButtonClick");
             Assert.Contains("CardsFoundText \"1 / 1\"", game.Send("show"));
             game.Send("click SinglWorldManager.GetRewardsButton");
