@@ -74,14 +74,11 @@ namespace CCGKit
 
         private void Awake()
         {
-            // Only the first GameController sets the shared static graphics; a later copy, which is
-            // destroyed with its scene, leaves them on the persistent one.
-            if (instance == null)
-                _graphics = gameObject.GetComponent<GraphicCollection>() ?? gameObject.AddComponent<GraphicCollection>();
-
-            // Later copies stop here, without timers or DontDestroyOnLoad.
+            // Later copies stop here, without timers or DontDestroyOnLoad, and leave the shared
+            // static graphics on the persistent one, as they are destroyed with their scene.
             if (instance != null) return;
 
+            _graphics = gameObject.GetComponent<GraphicCollection>() ?? gameObject.AddComponent<GraphicCollection>();
 
             instance = this;
             DontDestroyOnLoad(instance);
@@ -131,11 +128,6 @@ namespace CCGKit
             {
                 SceneIsChanged.AddListener((loadedScene) =>
                 {
-                    if (afterLoadAction == null)
-                    {
-                        return;
-                    }
-
                     afterLoadAction(loadedScene as T);
                     SceneIsChanged.RemoveAllListeners();
                 });
