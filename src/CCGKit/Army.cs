@@ -36,9 +36,9 @@ namespace CCGKit
             get
             {
                 int attack = 0;
-                foreach (var b in armySquads)
+                foreach (var squad in armySquads)
                 {
-                    attack += b.namedStats["ATTACK"].baseValue;
+                    attack += squad.namedStats["ATTACK"].baseValue;
                 }
 
                 return attack;
@@ -50,9 +50,9 @@ namespace CCGKit
             get
             {
                 int health = 0;
-                foreach (var b in armySquads)
+                foreach (var squad in armySquads)
                 {
-                    health += b.namedStats["HEALTH"].baseValue;
+                    health += squad.namedStats["HEALTH"].baseValue;
                 }
 
                 return health;
@@ -96,9 +96,9 @@ namespace CCGKit
             }
         }
 
-        public RuntimeSquad GetSquadByNumber(int index)
+        public RuntimeSquad GetSquadByNumber(int squadNumber)
         {
-            var result = armySquads.Find(x => x.squadNumber == index);
+            var result = armySquads.Find(x => x.squadNumber == squadNumber);
 
             if (result != null)
             {
