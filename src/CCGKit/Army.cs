@@ -67,8 +67,7 @@ namespace CCGKit
             
             foreach (var squad in army.Squads)
             {
-                RuntimeSquad squad1 = new RuntimeSquad(squad);
-                armySquads.Add(squad1);
+                armySquads.Add(new RuntimeSquad(squad));
             }
 
             ManaCost = army.FatigueCost;
@@ -98,14 +97,7 @@ namespace CCGKit
 
         public RuntimeSquad GetSquadByNumber(int squadNumber)
         {
-            var result = armySquads.Find(x => x.squadNumber == squadNumber);
-
-            if (result != null)
-            {
-                return result;
-            }
-
-            return null;
+            return armySquads.Find(x => x.squadNumber == squadNumber);
         }
 
         public void UpdateArmy(ArmyData army)
