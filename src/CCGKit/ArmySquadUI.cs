@@ -78,16 +78,16 @@ namespace CCGKit
                 });
             }
             foreach (TeamAbility combo in squad.combos) {
-                GameObject Ability = Instantiate(AbilityIconPrefab);
-                Ability.transform.SetParent(AbilitiesPanel.transform, false);
-                Ability.transform.SetAsLastSibling();
-                Ability.GetComponent<Image>().enabled = false;
-                Ability.transform.localScale = new Vector2(0.7f, 0.7f);
-                Ability.GetComponent<TeamAbillityIcon>().PopulateWithInfo(combo);
+                GameObject abilityIcon = Instantiate(AbilityIconPrefab);
+                abilityIcon.transform.SetParent(AbilitiesPanel.transform, false);
+                abilityIcon.transform.SetAsLastSibling();
+                abilityIcon.GetComponent<Image>().enabled = false;
+                abilityIcon.transform.localScale = new Vector2(0.7f, 0.7f);
+                abilityIcon.GetComponent<TeamAbillityIcon>().PopulateWithInfo(combo);
                 // Turns off the first persistent listener set on the prefab's button so that only
                 // the listener below fires. This throws if the prefab has no persistent listener.
-                Ability.GetComponent<Button>().onClick.SetPersistentListenerState(0, UnityEventCallState.Off);
-                Ability.GetComponent<Button>().onClick.AddListener(() =>
+                abilityIcon.GetComponent<Button>().onClick.SetPersistentListenerState(0, UnityEventCallState.Off);
+                abilityIcon.GetComponent<Button>().onClick.AddListener(() =>
                 {
                     OpenAbillityInfo(combo);
                 });
