@@ -161,7 +161,7 @@ namespace CCGKit
 
                     // A fresh Button is added to ChangeButton on every build; the old panel is
                     // destroyed by ClearArmyInfo, so listeners do not pile up.
-                    Button squadButton = panelSquad.ChangeButton.gameObject.AddComponent<Button>() as Button;
+                    Button squadButton = panelSquad.ChangeButton.gameObject.AddComponent<Button>();
                     squadButton.onClick.AddListener(() => {
                         SwitchTabState(TabState.Reserv, panelSquad.GetComponent<ArmySquadUI>().squad.squadNumber);
                     });
@@ -185,7 +185,7 @@ namespace CCGKit
                 panelSquad.transform.SetParent(Squads[newEmptySquad.squadNumber].transform);
                 panelSquad.GetComponent<RectTransform>().localPosition = new Vector2(0f, 0f);
 
-                Button squadButton = panelSquad.ChangeButton.gameObject.AddComponent<Button>() as Button;
+                Button squadButton = panelSquad.ChangeButton.gameObject.AddComponent<Button>();
                 squadButton.onClick.AddListener(() => {
                     // The empty squad is added to the army only on click, so merely opening the
                     // overview never changes the army.
