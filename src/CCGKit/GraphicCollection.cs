@@ -173,7 +173,7 @@ namespace CCGKit
             // Caching queries are only valid once the cache system reports ready.
             while (!Caching.ready)
                 yield return null;
-            List<string> assetCachedvalues = new List<string>();
+            List<string> bundlesToDownload = new List<string>();
             // A null name list means every bundle in the manifest.
             foreach (var name in bundlesNames ?? Manifest.GetAllAssetBundles().ToList())
             {
@@ -192,11 +192,11 @@ namespace CCGKit
                     request.Dispose();
                 }
                 else 
-                    assetCachedvalues.Add(name);
+                    bundlesToDownload.Add(name);
             }
 
             // Nothing left to download, so no prompt is shown and the callback runs at once.
-            if (assetCachedvalues.Count <= 0)
+            if (bundlesToDownload.Count <= 0)
             {
                 Debug.Log(AssetBundle.GetAllLoadedAssetBundles().ToList().Count + " Assets Loaded at all");
                 Resources.UnloadUnusedAssets();
@@ -204,7 +204,7 @@ namespace CCGKit
             }
             else
             {
-                StartCoroutine(CheckFileSize(assetCachedvalues, assesSizes =>
+                StartCoroutine(CheckFileSize(bundlesToDownload, assesSizes =>
                 {
                     long size = 0;
                     foreach (var asssetsSize in assesSizes.Values)
