@@ -364,10 +364,10 @@ namespace CCGKit
                     Debug.Log("Failed to load AssetBundle!");
                 }
 
-                Sprite cardImage = bundle.LoadAsset<Sprite>(graphicName);
-                Material cardImageMaterial = bundle.LoadAsset<Material>(graphicName);
+                Sprite summonImage = bundle.LoadAsset<Sprite>(graphicName);
+                Material summonImageMaterial = bundle.LoadAsset<Material>(graphicName);
 
-                return new Tuple<Sprite, Material>(cardImage, cardImageMaterial);
+                return new Tuple<Sprite, Material>(summonImage, summonImageMaterial);
             }
             catch
             {
@@ -443,13 +443,13 @@ namespace CCGKit
                 return null;
             }
 
-            Sprite cardIcon = bundle.LoadAsset<Sprite>(ItemGraphicName);
-            if (cardIcon == null)
-                cardIcon = bundle.LoadAsset<Sprite>("hoa_icon");
+            Sprite itemIcon = bundle.LoadAsset<Sprite>(ItemGraphicName);
+            if (itemIcon == null)
+                itemIcon = bundle.LoadAsset<Sprite>("hoa_icon");
 
-            Material cardIconMaterial = bundle.LoadAsset<Material>(ItemGraphicName);
+            Material itemIconMaterial = bundle.LoadAsset<Material>(ItemGraphicName);
 
-            return new Tuple<Sprite, Material>(cardIcon, cardIconMaterial);
+            return new Tuple<Sprite, Material>(itemIcon, itemIconMaterial);
         }
 
         /// <summary>
@@ -478,17 +478,17 @@ namespace CCGKit
                     Debug.Log("Failed to load AssetBundle!");
                 }
 
-                GameObject cardImage = bundlePrefabs.LoadAsset<GameObject>(bossGraphicPart);
-                if (cardImage == null)
-                    cardImage = bundlePrefabs.LoadAsset<GameObject>("bossprefab");
+                GameObject bossPrefab = bundlePrefabs.LoadAsset<GameObject>(bossGraphicPart);
+                if (bossPrefab == null)
+                    bossPrefab = bundlePrefabs.LoadAsset<GameObject>("bossprefab");
 
-                Sprite cardSprite = bundleSprite.LoadAsset<Sprite>(bossGraphicPart) ??
+                Sprite bossSprite = bundleSprite.LoadAsset<Sprite>(bossGraphicPart) ??
                                     bundleSprite.LoadAsset<Sprite>("egill");
-                Material cardImageMaterial = bundleSprite.LoadAsset<Material>(bossGraphicPart) ??
+                Material bossMaterial = bundleSprite.LoadAsset<Material>(bossGraphicPart) ??
                                              new Material(Shader.Find("Sprites/Default"));
 
 
-                return new Tuple<GameObject, Sprite, Material>(cardImage, cardSprite, cardImageMaterial);
+                return new Tuple<GameObject, Sprite, Material>(bossPrefab, bossSprite, bossMaterial);
             }
             catch
             {
@@ -519,7 +519,7 @@ namespace CCGKit
                     Debug.Log("Failed to load AssetBundle!");
                 }
 
-                GameObject cardImage = bundle.LoadAsset<GameObject>("Comics");
+                GameObject comicsPrefab = bundle.LoadAsset<GameObject>("Comics");
                 // The text asset is tried with and then without the ".json" extension.
                 var textAsset = bundle.LoadAsset<TextAsset>("localisation.json") ??
                                 bundle.LoadAsset<TextAsset>("localisation");
@@ -531,7 +531,7 @@ namespace CCGKit
                 else
                     Debug.Log("JSON is OK");
 
-                return new Tuple<GameObject, TextAsset>(cardImage, textAsset);
+                return new Tuple<GameObject, TextAsset>(comicsPrefab, textAsset);
             }
             catch
             {
