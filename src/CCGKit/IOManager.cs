@@ -217,7 +217,7 @@ namespace CCGKit
 				var scene = GameController.Instance.scene;
 				
 
-				void ReviveTheBattleHandler(PopupLoading loading)
+				void ResendRequest(PopupLoading loading)
 				{
 						loading.text.text = "Trying to reconnect...";
 						SendNewRequest<T>(controller, requestData, (reconnected) =>
@@ -266,7 +266,7 @@ namespace CCGKit
 						{
 							scene.OpenPopup<PopupLoading>("PopupLoading", (loading) =>
 								{
-									ReviveTheBattleHandler(loading);
+									ResendRequest(loading);
 								});
 							popup.Close();
 
