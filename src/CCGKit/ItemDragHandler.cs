@@ -55,7 +55,7 @@ namespace CCGKit
             // drop landed.
             if (transform.parent.gameObject.GetComponent<DropAndSwithHandler>())
             { 
-                SlotContainer firstSlotContainer = transform.parent.gameObject.GetComponent<SlotContainer>();
+                SlotContainer dropSlotContainer = transform.parent.gameObject.GetComponent<SlotContainer>();
                 itemDraging.transform.localPosition = new Vector3(1f, 20f, 0f);
 
                 // Any other card in the target slot is moved back to the slot the drag began in,
@@ -75,11 +75,11 @@ namespace CCGKit
                     }
 
                 }
-                SlotContainer secondSlotContainer = startParent.GetComponent<SlotContainer>();
+                SlotContainer startSlotContainer = startParent.GetComponent<SlotContainer>();
                 // Both slots need a SlotContainer. The event receives the start position first and
                 // the target position second.
-                itemDraging.GetComponent<CardIconUI>()?.CardChangePosition.Invoke(secondSlotContainer.position, firstSlotContainer.position);
-                itemDraging.GetComponent<RewardIconUI>()?.CardChangePosition.Invoke(secondSlotContainer.position, firstSlotContainer.position);
+                itemDraging.GetComponent<CardIconUI>()?.CardChangePosition.Invoke(startSlotContainer.position, dropSlotContainer.position);
+                itemDraging.GetComponent<RewardIconUI>()?.CardChangePosition.Invoke(startSlotContainer.position, dropSlotContainer.position);
 
 
             }
