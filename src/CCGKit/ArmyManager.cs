@@ -507,9 +507,9 @@ namespace CCGKit
         {
             Debug.Log("UPDATING SLOTS STATE OF CURRENT SQUAD!!!!!!");
 
-            foreach (var go in saveSlots)
+            foreach (var slot in saveSlots)
             {
-                go.ActivateSlot(false);
+                slot.ActivateSlot(false);
             }
 
             // Puts squadMembers in the same order as the squad data by matching card ids; icons
