@@ -66,22 +66,22 @@ namespace CCGKit
 
         public RuntimeResource(ResourceStringData resourceData)
         {
-            // Card entries also need a resource type named "Card" in config, since act.Type is
+            // Card entries also need a resource type named "Card" in config, since definition.Type is
             // read for them below.
-            var act = Player.Instance.config.resouceTypes.Find(x => x.Type == resourceData.Type);
-            if (act != null && resourceData.Type != "Card")
+            var definition = Player.Instance.config.resouceTypes.Find(x => x.Type == resourceData.Type);
+            if (definition != null && resourceData.Type != "Card")
             {
-                this.id = act.ItemTypeId;
-                this.name = act.Name[Player.Instance.config.Localisation];
-                this.graphicPartName = act.GraphicPartName;
-                this.type = act.Type;
-                this.description = act.Description[Player.Instance.config.Localisation];
+                this.id = definition.ItemTypeId;
+                this.name = definition.Name[Player.Instance.config.Localisation];
+                this.graphicPartName = definition.GraphicPartName;
+                this.type = definition.Type;
+                this.description = definition.Description[Player.Instance.config.Localisation];
                 AddStat("Amount", int.Parse(resourceData.Count), 0, Int32.MaxValue);
             }
             else if (resourceData.Type == "Card")
             {
                 var cardType = Player.Instance.config.cardTypes.Find(x => x.CardTypeId == int.Parse(resourceData.CardTypeID));
-                this.type = act.Type;
+                this.type = definition.Type;
                 if (cardType != null)
                 {
                     this.id = cardType.CardTypeId;
@@ -100,21 +100,21 @@ namespace CCGKit
 
         public RuntimeResource(ResourceData resourceData)
         {
-            var act = Player.Instance.config.resouceTypes.Find(x => x.Type == resourceData.Type);
-            // act is dereferenced before any null test, so a type absent from config throws here.
-            if (act.ResourceType != ResourceType.CARD)
+            var definition = Player.Instance.config.resouceTypes.Find(x => x.Type == resourceData.Type);
+            // definition is dereferenced before any null test, so a type absent from config throws here.
+            if (definition.ResourceType != ResourceType.CARD)
             {
-                this.id = act.ItemTypeId;
-                this.name = act.Name[Player.Instance.config.Localisation];
-                this.graphicPartName = act.GraphicPartName;
-                this.type = act.Type;
-                this.description = act.Description[Player.Instance.config.Localisation];
-                Hidden = act.Hidden;
-                Useable = act.Usable;
-                PriceInGems = act.PriceInGems;
-                AvailableToBuy = act.AvailableToBuy;
-                this.ResourceType = act.ResourceType;
-                DustProperties = act.DustProperties;
+                this.id = definition.ItemTypeId;
+                this.name = definition.Name[Player.Instance.config.Localisation];
+                this.graphicPartName = definition.GraphicPartName;
+                this.type = definition.Type;
+                this.description = definition.Description[Player.Instance.config.Localisation];
+                Hidden = definition.Hidden;
+                Useable = definition.Usable;
+                PriceInGems = definition.PriceInGems;
+                AvailableToBuy = definition.AvailableToBuy;
+                this.ResourceType = definition.ResourceType;
+                DustProperties = definition.DustProperties;
             }
             else if (resourceData.Type == "Card")
             {
@@ -126,21 +126,21 @@ namespace CCGKit
                     this.graphicPartName = cardType.GraphicPartName;
                     this.type = resourceData.Type;
                     this.cardType = cardType;
-                    this.ResourceType = act.ResourceType;
+                    this.ResourceType = definition.ResourceType;
                 }
             }
-            else if (act != null && resourceData.Type != "Card")
+            else if (definition != null && resourceData.Type != "Card")
             {
-                this.id = act.ItemTypeId;
-                this.name = act.Name[Player.Instance.config.Localisation];
-                this.graphicPartName = act.GraphicPartName;
-                this.type = act.Type;
-                this.description = act.Description[Player.Instance.config.Localisation];
-                Hidden = act.Hidden;
-                Useable = act.Usable;
-                PriceInGems = act.PriceInGems;
-                AvailableToBuy = act.AvailableToBuy;
-                this.ResourceType = act.ResourceType;
+                this.id = definition.ItemTypeId;
+                this.name = definition.Name[Player.Instance.config.Localisation];
+                this.graphicPartName = definition.GraphicPartName;
+                this.type = definition.Type;
+                this.description = definition.Description[Player.Instance.config.Localisation];
+                Hidden = definition.Hidden;
+                Useable = definition.Usable;
+                PriceInGems = definition.PriceInGems;
+                AvailableToBuy = definition.AvailableToBuy;
+                this.ResourceType = definition.ResourceType;
             }
             // Amount is added on every path, copying the incoming base, min and max values.
             AddStat("Amount", resourceData.Amount.baseValue, resourceData.Amount.minValue, resourceData.Amount.maxValue);
