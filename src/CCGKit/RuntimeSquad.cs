@@ -59,12 +59,12 @@ namespace CCGKit
                 squadMembers.Add(runtimeCard);
             }
             combos.Clear();
-            foreach (int ability in dataSquad.Abilities)
+            foreach (int abilityId in dataSquad.Abilities)
             {
-                var act = Player.Instance.config.teamAbilities.Find(x => x.Id == ability);
-                if (act != null)
+                var combo = Player.Instance.config.teamAbilities.Find(x => x.Id == abilityId);
+                if (combo != null)
                 {
-                    combos.Add(act);
+                    combos.Add(combo);
                 }
             }
         }
@@ -205,7 +205,7 @@ namespace CCGKit
             }
             // Removals are collected first because removing from this.effects while enumerating it
             // would throw.
-            List<RuntimeEffect> removable = new List<RuntimeEffect>(); ;
+            List<RuntimeEffect> removable = new List<RuntimeEffect>();
             foreach (RuntimeEffect effect in this.effects)
             {
                 if (effects.Find(x => x.Effect == effect.effect && x.IsPermanent == effect.isPermanent) == null)
