@@ -144,7 +144,7 @@ namespace CCGKit
         /// statId is the dictionary count before insertion, so ids follow insertion order (first
         /// stat 0, second 1). Adding an existing name throws from Dictionary.Add.
         /// </summary>
-        public void AddStat(string name, int value, int minValue = 0, int maxValue = 2147483647)
+        public void AddStat(string name, int value, int minValue = 0, int maxValue = int.MaxValue)
         {
             Stat newStat = new Stat(false);
 
