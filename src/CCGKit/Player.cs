@@ -230,9 +230,9 @@ namespace CCGKit
         {
             List<RuntimeCard> reserve = new List<RuntimeCard>();
             reserve.AddRange(cardsInReserv);
-            foreach (RuntimeSquad armyArmySquad in army.armySquads)
+            foreach (RuntimeSquad squad in army.armySquads)
             {
-                foreach (RuntimeCard member in armyArmySquad.squadMembers)
+                foreach (RuntimeCard member in squad.squadMembers)
                 {
                     reserve.Remove(reserve.Find(x => x.Id == member.Id));
                 }
@@ -325,18 +325,18 @@ namespace CCGKit
             }
 
             if(data.Inventory != null &&  data.Inventory.Count > 0) {
-                foreach (var cardResourceData in data.Inventory) {
-                    if(Instance.namedResources.ContainsKey(cardResourceData.Type))
+                foreach (var resourceData in data.Inventory) {
+                    if(Instance.namedResources.ContainsKey(resourceData.Type))
                     {
-                        Debug.Log($"Updating Item : {cardResourceData.Type}");
+                        Debug.Log($"Updating Item : {resourceData.Type}");
                         
-                        Instance.namedResources[cardResourceData.Type].namedStats["Amount"].baseValue = cardResourceData.Amount.baseValue;
-                        Instance.namedResources[cardResourceData.Type].namedStats["Amount"].minValue = cardResourceData.Amount.minValue;
-                        Instance.namedResources[cardResourceData.Type].namedStats["Amount"].maxValue = cardResourceData.Amount.maxValue;
+                        Instance.namedResources[resourceData.Type].namedStats["Amount"].baseValue = resourceData.Amount.baseValue;
+                        Instance.namedResources[resourceData.Type].namedStats["Amount"].minValue = resourceData.Amount.minValue;
+                        Instance.namedResources[resourceData.Type].namedStats["Amount"].maxValue = resourceData.Amount.maxValue;
                     }
                     else
                     {
-                        Instance.namedResources.Add(cardResourceData.Type, new RuntimeResource(cardResourceData));
+                        Instance.namedResources.Add(resourceData.Type, new RuntimeResource(resourceData));
                     }
                 }
             }
