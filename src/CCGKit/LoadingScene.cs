@@ -59,11 +59,11 @@ namespace CCGKit
                         {
 
                             popup.text.text = "Loading Game Configuration...";
-                            GameController.Instance.graphics.LoadGameAssets(Player.Instance.config.MainAssetBundlesLink, loadRequestAction =>
+                            GameController.Instance.graphics.LoadGameAssets(Player.Instance.config.MainAssetBundlesLink, request =>
                             {
                                 // The P1 format shows a fraction as a percent, so a progress of
                                 // 0.4567 prints about "45.7 %".
-                                loadProgressText.text = string.Format("Downloaded {0:P1}", loadRequestAction.downloadProgress);
+                                loadProgressText.text = string.Format("Downloaded {0:P1}", request.downloadProgress);
                             }, isDone =>
                             {
                                 popup.Close();
@@ -277,12 +277,12 @@ namespace CCGKit
                 {
                     OpenPopup<PopupLoading>("PopupLoading", popup =>  //Закрытие начального окна загрузчика происходит после вызова startcoroutine, что после завершения всех словий запуска запускает прогрузку графических ассетов
                     {
-                        GameController.Instance.graphics.LoadGameAssets(Player.Instance.config.MainAssetBundlesLink, loadRequestAction =>
+                        GameController.Instance.graphics.LoadGameAssets(Player.Instance.config.MainAssetBundlesLink, request =>
                         {
-                            loadProgressText.text = string.Format("Downloaded {0:P1}", loadRequestAction.downloadProgress);
+                            loadProgressText.text = string.Format("Downloaded {0:P1}", request.downloadProgress);
                             // Integer division by 1048576 gives whole megabytes, so 5,500,000
                             // bytes shows as "5 mb".
-                            loadProgressText.text += " / " + loadRequestAction.downloadedBytes / 1048576 + " mb";
+                            loadProgressText.text += " / " + request.downloadedBytes / 1048576 + " mb";
                         }, isDone =>
                             {
                                 needComics.Invoke(true);
