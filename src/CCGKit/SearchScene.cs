@@ -106,7 +106,7 @@ namespace CCGKit
         /// </summary>
         public void CheckBosses()
         {
-            bool tomeToBuy = Player.Instance.AvailableBosses.FindAll(x => x.Available && x.Timer.TimeRemain > 0).Count > 0;
+            bool hasAvailableBosses = Player.Instance.AvailableBosses.FindAll(x => x.Available && x.Timer.TimeRemain > 0).Count > 0;
             BossesButton.onClick.RemoveAllListeners();
             BossesButton.onClick.AddListener(() => {
                 OpenPopup<PopupAvailableBosses>("PopupAvailableBosses", (popup) =>
@@ -116,7 +116,7 @@ namespace CCGKit
                     popup.PopulateWithInfo(Player.Instance.AvailableBosses.FindAll(x => x.Available && x.Timer.TimeRemain > 0));
                 }, true);
             });
-            BossesButton.gameObject.SetActive(tomeToBuy);
+            BossesButton.gameObject.SetActive(hasAvailableBosses);
         }
         /// <summary>
         /// Resolves which region and location to show, falling back to the furthest available one
@@ -338,12 +338,12 @@ namespace CCGKit
                     float angle = ((180f / (instantiatedObjects.Count + 1)) * sequenceNumber) * Mathf.PI / 180f;
                     // Radius is 500 on x and 400 on y, so rewards land on an ellipse above the
                     // start point.
-                    float xAngle = Mathf.Cos(angle) * 500f;
-                    Debug.Log("x = " + xAngle);
+                    float x = Mathf.Cos(angle) * 500f;
+                    Debug.Log("x = " + x);
                     Debug.Log("Rewards " + sequenceNumber + "Angel = 180 / " + (instantiatedObjects.Count+1) + " = " + angle + " cosinus = " + Mathf.Cos(angle));
-                    float yAngle = Mathf.Sin(angle) * 400f;
-                    Debug.Log("Y = " + yAngle);
-                    sequence.Append(reward.DOLocalJump(new Vector3(xAngle, yAngle, 0f), 3f, 1, 0.5f));
+                    float y = Mathf.Sin(angle) * 400f;
+                    Debug.Log("Y = " + y);
+                    sequence.Append(reward.DOLocalJump(new Vector3(x, y, 0f), 3f, 1, 0.5f));
                     // Growth lasts the jump plus 0.5 s, so it ends over the start of the fade.
                     sequence.Insert(0, reward.DOScale(new Vector3(1.5f, 1.5f, 1), sequence.Duration() + 0.5f));
                     sequence.Append(reward.GetComponent<CanvasGroup>().DOFade(0, 0.7f));
