@@ -126,9 +126,9 @@ namespace CCGKit
         /// </summary>
         private void ClearChat()
         {
-            foreach (GameObject gameObject in MessegesUI)
+            foreach (GameObject message in MessegesUI)
             {
-                Destroy(gameObject.gameObject);
+                Destroy(message);
             }
             MessegesUI.Clear();
         }
