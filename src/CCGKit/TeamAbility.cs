@@ -23,17 +23,17 @@ namespace CCGKit
         public List<CardType> GetListOfMembers()
         {
             List<CardType> members = new List<CardType>();
-            foreach (var member in CardTypes)
+            foreach (var cardTypeId in CardTypes)
             {
                 // Unknown type ids add null entries to the list.
-                members.Add(Player.Instance.config.cardTypes.Find(x1 => x1.CardTypeId.Equals(member)));
+                members.Add(Player.Instance.config.cardTypes.Find(x => x.CardTypeId.Equals(cardTypeId)));
             }
             return members;
         }
 
-        public RuntimeCard GetMemberByTypeId(int CardType)
+        public RuntimeCard GetMemberByTypeId(int cardTypeId)
         {
-            return new RuntimeCard(Player.Instance.config.cardTypes.Find(x1 => x1.CardTypeId.Equals(CardType)));
+            return new RuntimeCard(Player.Instance.config.cardTypes.Find(x => x.CardTypeId.Equals(cardTypeId)));
         }
 
         /// <summary>
