@@ -38,8 +38,8 @@ namespace CCGKit
             WorldsPositions.Clear();
             // One section per three regions, rounded up: 7 regions need 3 sections. Each prefab is
             // assumed to expose three positions.
-            int blocksQ = Mathf.CeilToInt(Player.Instance.AvailableRegions.Count / 3f);
-            for (int secnum = 1; secnum <= blocksQ; secnum++) {
+            int sectionCount = Mathf.CeilToInt(Player.Instance.AvailableRegions.Count / 3f);
+            for (int secnum = 1; secnum <= sectionCount; secnum++) {
                 GameObject section = Instantiate(SectionPrefab);
                 Block3worlds sectionBlock = section.GetComponent<Block3worlds>();
                 worldSections.Add(sectionBlock);
