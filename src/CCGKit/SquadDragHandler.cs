@@ -56,15 +56,15 @@ namespace CCGKit
                 if (transform.parent.GetComponent<DropAndSwithHandler>().squad != itemDraging)
                 {
                     Debug.Log("NORMPArent");
-                    var temporarySquad = transform.parent.GetComponent<DropAndSwithHandler>().squad;
-                    var firstPosition = transform.parent.GetComponent<DropAndSwithHandler>().squad.GetComponent<ArmySquadUI>().squad.squadNumber;
+                    var displacedSquad = transform.parent.GetComponent<DropAndSwithHandler>().squad;
+                    var displacedNumber = transform.parent.GetComponent<DropAndSwithHandler>().squad.GetComponent<ArmySquadUI>().squad.squadNumber;
                     // The squad already in the slot moves to the slot the drag began in.
-                    temporarySquad.transform.SetParent(startParent);
-                    temporarySquad.transform.localPosition = new Vector3(0f,0f,0f);
-                    var secondPosition = itemDraging.GetComponent<ArmySquadUI>().squad.squadNumber;
+                    displacedSquad.transform.SetParent(startParent);
+                    displacedSquad.transform.localPosition = new Vector3(0f,0f,0f);
+                    var draggedNumber = itemDraging.GetComponent<ArmySquadUI>().squad.squadNumber;
                     // The arguments are the dragged squad's number and then the displaced squad's
                     // number. Both are read before anything is renumbered.
-                    itemDraging.GetComponent<ArmySquadUI>()?.SquadChangePosition.Invoke(secondPosition, firstPosition);
+                    itemDraging.GetComponent<ArmySquadUI>()?.SquadChangePosition.Invoke(draggedNumber, displacedNumber);
 
                 }
                 else
