@@ -37,10 +37,10 @@ namespace Priririo_Main.Scripts.GUI
                     // CanvasGroup is added at runtime here; the prefab is not assumed to carry
                     // one.
                     squadPanelNew.AddComponent<CanvasGroup>();
-                    var armySqud = squadPanelNew.GetComponent<ArmySquadUI>();
-                    armySqud.PopulateWithSquadInfo(squad, false);
+                    var squadUI = squadPanelNew.GetComponent<ArmySquadUI>();
+                    squadUI.PopulateWithSquadInfo(squad, false);
                     // The change button is always hidden here, whatever isPlayerArmy is.
-                    armySqud.ChangeButton.SetActive(false);
+                    squadUI.ChangeButton.SetActive(false);
                 }
             }
         }
@@ -52,13 +52,13 @@ namespace Priririo_Main.Scripts.GUI
         /// </summary>
         public void ClearSquads()
         {
-            foreach (var squad in Squads)
+            foreach (var slot in Squads)
             {
-                var squads = squad.gameObject.GetComponentsInChildren<ArmySquadUI>();
+                var squads = slot.gameObject.GetComponentsInChildren<ArmySquadUI>();
 
-                foreach (var destroyMe in squads)
+                foreach (var squadUI in squads)
                 {
-                    Destroy(destroyMe.gameObject);
+                    Destroy(squadUI.gameObject);
                 }
             }
         }
