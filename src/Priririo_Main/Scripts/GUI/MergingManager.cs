@@ -94,8 +94,8 @@ namespace Priririo_Main.Scripts.GUI
             // A fresh money icon is added to Slot on each check; callers clear Slot first so icons
             // do not pile up.
             var moneyObject = Instantiate(ResourcesPrefab, Slot, false);
-            var script = moneyObject.GetComponent<RewardIconUI>();
-            script.PopulateWithInfo(money);
+            var moneyIcon = moneyObject.GetComponent<RewardIconUI>();
+            moneyIcon.PopulateWithInfo(money);
 
             // Compared against baseValue of Amount, not effectiveValue.
             bool IsMoneyEnough = cost <= money.namedStats["Amount"].baseValue;
@@ -200,11 +200,11 @@ namespace Priririo_Main.Scripts.GUI
 
                                 // The reserve copy is found by the Id set above, so the view shows
                                 // the refreshed server data.
-                                RuntimeCard check = Player.Instance.cardsInReserv.Find(x => x.Id == MainCard.Id);
+                                RuntimeCard reserveCard = Player.Instance.cardsInReserv.Find(x => x.Id == MainCard.Id);
 
-                                if (check != null)
+                                if (reserveCard != null)
                                 {
-                                    this.card.PopulateWithInfo(check);
+                                    this.card.PopulateWithInfo(reserveCard);
                                 }
                             }
                             popupLoad.Close();
