@@ -22,7 +22,7 @@ namespace CCGKit
         public bool IsPermanent()
         {
             // True only when duration equals 0.
-            return duration == PERMANENT ? true : false;
+            return duration == PERMANENT;
         }
 	}
 }

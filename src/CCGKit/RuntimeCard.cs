@@ -161,7 +161,7 @@ namespace CCGKit
         public RuntimeCard(RuntimeResource card)
         {
             Name = card.name;
-            CardTypeId = (card.cardType.CardTypeId);
+            CardTypeId = card.cardType.CardTypeId;
             Description = card.cardType.Description[Player.Instance.config.Localisation];
             graphicPartName = card.cardType.GraphicPartName;
             AbilityName = card.cardType.AbilityName[Player.Instance.config.Localisation];
