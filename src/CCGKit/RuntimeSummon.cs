@@ -38,14 +38,14 @@ namespace CCGKit
             ImageUrl = data.ImageUrl;
             // Pool entries use the string data path, so unknown card types still appear with
             // Amount 1.
-            foreach (ResourceStringData rstring in data.Cards)
+            foreach (ResourceStringData card in data.Cards)
             {
-                RecrtuitmentTypes.Add(new RuntimeResource(rstring));
+                RecrtuitmentTypes.Add(new RuntimeResource(card));
             }
-            foreach (ResourceData res in data.Prices)
+            foreach (ResourceData price in data.Prices)
             {
                 // Prices must name resource types in config, or construction throws.
-                Prices.Add(new RuntimeResource(res));
+                Prices.Add(new RuntimeResource(price));
             }
         }
     }
