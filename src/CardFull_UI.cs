@@ -250,34 +250,34 @@ public class CardFull_UI : MonoBehaviour
     /// </summary>
     protected virtual void RearrangeStars(List<GameObject> Stars)
     {
-        float starZize = 0;
-        float ingridientSpace = -1f;
-        foreach (GameObject s in Stars)
+        float rowWidth = 0;
+        float paddingBetweenStars = -1f;
+        foreach (GameObject star in Stars)
         {
-            starZize += Star.GetComponent<SpriteRenderer>().bounds.size.x;
-            starZize += ingridientSpace;
+            rowWidth += Star.GetComponent<SpriteRenderer>().bounds.size.x;
+            rowWidth += paddingBetweenStars;
         }
         // Removes the trailing gap added after the last star.
-        starZize -= ingridientSpace;
+        rowWidth -= paddingBetweenStars;
         Vector2 position = (transform.Find("DefaultCard").transform).position; ;
-        float ingridientAngle = -20f;
+        float fullArc = -20f;
         // A single star stays unrotated; otherwise the fan spans 20 degrees from +10 to -10.
-        if (Stars.Count == 1) { ingridientAngle = 0; }
-        float singleIngridientAngle = ingridientAngle / Stars.Count;
-        float Fulingridientangle = -1f * (ingridientAngle / 2f);
-        float upGradientPower = 0.06f;
+        if (Stars.Count == 1) { fullArc = 0; }
+        float anglePerStar = fullArc / Stars.Count;
+        float beginAngle = -1f * (fullArc / 2f);
+        float curvature = 0.06f;
 
         for (int i = 0; i < Stars.Count; i++)
         {
-            GameObject Ingrid = Stars[i];
-            var ang = Fulingridientangle + i * singleIngridientAngle;
-            var absAngle = Mathf.Abs(ang);
+            GameObject star = Stars[i];
+            var angle = beginAngle + i * anglePerStar;
+            var yAxisOffset = Mathf.Abs(angle);
             // Stars farther from the centre sit higher, raised 0.06 per degree, e.g. 10 degrees
             // gives 0.6.
-            absAngle *= upGradientPower;
-            Ingrid.transform.position = new Vector2(position.x - (starZize / 2), position.y + absAngle);
-            Ingrid.transform.rotation = Quaternion.Euler(0f, 0f, -ang);
-            position.x += starZize / Stars.Count;
+            yAxisOffset *= curvature;
+            star.transform.position = new Vector2(position.x - (rowWidth / 2), position.y + yAxisOffset);
+            star.transform.rotation = Quaternion.Euler(0f, 0f, -angle);
+            position.x += rowWidth / Stars.Count;
         }
     }
 
