@@ -232,17 +232,17 @@ public class CardView : MonoBehaviour
     }
     protected virtual void RearrangeStars(List<GameObject> Stars)
     {
-        float height = 0f; ;
+        float rowWidth = 0f; ;
         // Spacing is negative, so stars overlap by one unit; it is subtracted once after the loop
         // because n stars have n-1 gaps.
         float paddingBetweenStars = -1;
         foreach (var star in Stars)
         {
             // Every star is measured with the Star prefab's width, not its own.
-            height += Star.GetComponent<SpriteRenderer>().bounds.size.x;
-            height += paddingBetweenStars;
+            rowWidth += Star.GetComponent<SpriteRenderer>().bounds.size.x;
+            rowWidth += paddingBetweenStars;
         }
-        height -= paddingBetweenStars;
+        rowWidth -= paddingBetweenStars;
         Vector2 pos = transform.Find("DefaultCard").transform.position;
 
         // Arc angle
@@ -267,9 +267,9 @@ public class CardView : MonoBehaviour
             // Offset grows with distance from the centre, e.g. a 10 degree star is raised 0.6
             // units.
             yAxisOffset *= curvature;
-            star.transform.position = new Vector2(pos.x - height / 2, pos.y + yAxisOffset);
+            star.transform.position = new Vector2(pos.x - rowWidth / 2, pos.y + yAxisOffset);
             star.transform.rotation = Quaternion.Euler(0, 0, -1 * angle);
-            pos.x += height / Stars.Count;
+            pos.x += rowWidth / Stars.Count;
         }
     }
 
