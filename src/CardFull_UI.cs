@@ -259,7 +259,7 @@ public class CardFull_UI : MonoBehaviour
         }
         // Removes the trailing gap added after the last star.
         rowWidth -= paddingBetweenStars;
-        Vector2 position = (transform.Find("DefaultCard").transform).position; ;
+        Vector2 position = transform.Find("DefaultCard").position;
         float fullArc = -20f;
         // A single star stays unrotated; otherwise the fan spans 20 degrees from +10 to -10.
         if (Stars.Count == 1) { fullArc = 0; }

@@ -232,7 +232,7 @@ public class CardView : MonoBehaviour
     }
     protected virtual void RearrangeStars(List<GameObject> Stars)
     {
-        float rowWidth = 0f; ;
+        float rowWidth = 0f;
         // Spacing is negative, so stars overlap by one unit; it is subtracted once after the loop
         // because n stars have n-1 gaps.
         float paddingBetweenStars = -1;
@@ -243,7 +243,7 @@ public class CardView : MonoBehaviour
             rowWidth += paddingBetweenStars;
         }
         rowWidth -= paddingBetweenStars;
-        Vector2 pos = transform.Find("DefaultCard").transform.position;
+        Vector2 pos = transform.Find("DefaultCard").position;
 
         // Arc angle
         float fullArc = -20;
