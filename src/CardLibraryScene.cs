@@ -113,13 +113,13 @@ public class CardLibraryScene : BaseScene
 	public void PopulateOnePageWithInfo(int page)
 	{
 		// Index of the first card on this page: page 2 with 12 holders starts at card 24.
-		int CountOfCards = page * CardHolders.Count;
+		int cardIndex = page * CardHolders.Count;
 		foreach (Transform Holder in CardHolders)
 		{
 			// Holders past the last card stay empty.
-			if (CountOfCards >= CardsLib.Count)
+			if (cardIndex >= CardsLib.Count)
 				break;
-			RuntimeCard card = CardsLib[CountOfCards];
+			RuntimeCard card = CardsLib[cardIndex];
 			GameObject go = Instantiate(CardPrefab);
 			go.transform.SetParent(Holder, false);
 			go.transform.position = go.transform.parent.position;
@@ -133,7 +133,7 @@ public class CardLibraryScene : BaseScene
 					popup.LoadCardInfo(card, null);
 				});
 			});
-			CountOfCards++;
+			cardIndex++;
 		}
 	}
 	private void CleanUpCardHolders()
