@@ -210,7 +210,7 @@ public class CityScene : BaseScene
 	}
 	public void OnShopClick()
 	{
-		OpenPopup<PopupShop>("PopupShop", delegate (PopupShop popupDB)
+		OpenPopup<PopupShop>("PopupShop", delegate (PopupShop popup)
 		{
 
 		});
