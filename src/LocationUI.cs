@@ -27,25 +27,25 @@ public class LocationUI : MonoBehaviour
         // Existing cards in cardsBar are not removed before adding these.
         foreach(var card in Location.Cards)
         {
-            GameObject _card = Instantiate(CardPrefab);
-            _card.transform.SetParent(cardsBar.transform, false);
-            _card.transform.localScale = new Vector3(1.4f, 1.4f);
+            GameObject cardGO = Instantiate(CardPrefab);
+            cardGO.transform.SetParent(cardsBar.transform, false);
+            cardGO.transform.localScale = new Vector3(1.4f, 1.4f);
 
-            var icon = _card.GetComponent<RoundIconUI>().icon;
+            var icon = cardGO.GetComponent<RoundIconUI>().icon;
 
             // Only obtained cards whose type is found in the config get their art; the rest keep
             // the prefab icon.
             if (icon != null && card.Obtained)
             {
-                var c = CCGKit.Player.Instance.config.cardTypes.Find(x => x.CardTypeId == card.TypeID);
+                var cardType = CCGKit.Player.Instance.config.cardTypes.Find(x => x.CardTypeId == card.TypeID);
                 
-                if (c != null)
+                if (cardType != null)
                 {
-                    var _icon = GameController.Instance.graphics.GetCardIcon(c.GraphicPartName);
-                    if (_icon != null)
+                    var iconGraphics = GameController.Instance.graphics.GetCardIcon(cardType.GraphicPartName);
+                    if (iconGraphics != null)
                     {
-                        icon.sprite = _icon.Item1;
-                        icon.material = _icon.Item2;
+                        icon.sprite = iconGraphics.Item1;
+                        icon.material = iconGraphics.Item2;
                     }
                 }
                     
