@@ -39,7 +39,7 @@ public class CardSelection : MonoBehaviour
         SifBlock.SetActive(true);
         // The prompt types out over the same total time as all card entrances.
         SifText.DOText("Choose a hero for your journey", EnteringDuration * ShowCardIDs.Count);
-        Sequence Hold = DOTween.Sequence();
+        Sequence entrance = DOTween.Sequence();
 
         // CardPlaces must hold at least as many entries as ShowCardIDs.
         for (int i = 0; i < ShowCardIDs.Count; i++)
@@ -47,7 +47,7 @@ public class CardSelection : MonoBehaviour
             Cards.Add(Instantiate(CardPrefab, CardPlaces[i].GetComponent<Transform>(), false));
             CardPlaces[i].GetComponent<CardBlock>().ShowingCard = Cards[i];
             CardType cardType =
-                Player.Instance.config.cardTypes.Find(x1 => x1.CardTypeId == ShowCardIDs[i]);
+                Player.Instance.config.cardTypes.Find(type => type.CardTypeId == ShowCardIDs[i]);
             // An unknown id leaves the card unpopulated but still animated.
             if (cardType != null)
             {
@@ -55,13 +55,13 @@ public class CardSelection : MonoBehaviour
                 Cards[i].GetComponent<CardView>().PopulateWithInfo(rCard);
             }
             // Appended, so cards grow one after another, each over EnteringDuration.
-            Hold.Append(Cards[i].GetComponent<Transform>().DOScale(CardNormalScale, EnteringDuration));
+            entrance.Append(Cards[i].GetComponent<Transform>().DOScale(CardNormalScale, EnteringDuration));
             Cards[i].GetComponent<CardView>().SetBasePreview(false);
             // Scale is reset after the tween is built; the tween reads its start value when it
             // first plays.
             Cards[i].GetComponent<Transform>().localScale = CardStartScale;//scale cards
         }
-        Hold.Play();
+        entrance.Play();
     }
     
 }
