@@ -169,28 +169,28 @@ public class BaseScene : MonoBehaviour
 			}
 			// Every popup in existPopups must carry a CanvasGroup; GetComponent is not
 			// null-checked here.
-			foreach (var ep in existPopups)
+			foreach (var existing in existPopups)
 			{
-				CanvasGroup epcg = ep.GetComponent<CanvasGroup>();
-				epcg.interactable = false;
-				epcg.blocksRaycasts = false;
-				epcg.DOKill();
+				CanvasGroup existingGroup = existing.GetComponent<CanvasGroup>();
+				existingGroup.interactable = false;
+				existingGroup.blocksRaycasts = false;
+				existingGroup.DOKill();
 				// DOKill first so a fade still running from an earlier close does not fight this
 				// one.
-				epcg.DOFade(0.7f, 0.5f);
+				existingGroup.DOFade(0.7f, 0.5f);
 			}
-			var o = Instantiate(request.asset) as GameObject;
+			var popupObject = Instantiate(request.asset) as GameObject;
 			// The new popup is not added to existPopups; it is picked up on the next open, when
 			// FindObjectsOfType finds it.
-			currentPopup = o.GetComponent<T>();
-			if (o.transform)
+			currentPopup = popupObject.GetComponent<T>();
+			if (popupObject.transform)
 			{
-				o.transform.SetParent(canvas.transform, false);
+				popupObject.transform.SetParent(canvas.transform, false);
 			}
-			var cg = o.GetComponent<CanvasGroup>();
+			var cg = popupObject.GetComponent<CanvasGroup>();
 			if (cg == null)
 			{
-				cg = o.gameObject.AddComponent<CanvasGroup>();
+				cg = popupObject.gameObject.AddComponent<CanvasGroup>();
 			}
 			cg.interactable = true;
 			cg.blocksRaycasts = true;
@@ -208,7 +208,7 @@ public class BaseScene : MonoBehaviour
 			isPopupOpeningNow = false;
 			if (onOpened != null)
 			{
-				onOpened(o.GetComponent<T>());
+				onOpened(popupObject.GetComponent<T>());
 			}
 		}
 		else
