@@ -190,7 +190,7 @@ public class BaseScene : MonoBehaviour
 			var cg = popupObject.GetComponent<CanvasGroup>();
 			if (cg == null)
 			{
-				cg = popupObject.gameObject.AddComponent<CanvasGroup>();
+				cg = popupObject.AddComponent<CanvasGroup>();
 			}
 			cg.interactable = true;
 			cg.blocksRaycasts = true;

@@ -388,7 +388,7 @@ public class BattleScene : BaseScene
 
                 s.AppendCallback(delegate
                     {
-                        UnityEngine.Object.DestroyImmediate(bullet.gameObject);
+                        UnityEngine.Object.DestroyImmediate(bullet);
 
                         // Null when the effect prefab for this effect type could not be loaded. In
                         // that case only the projectile shows.

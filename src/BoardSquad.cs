@@ -227,7 +227,7 @@ public class BoardSquad : MonoBehaviour
             // handling.
             if (EffectsIcons.ContainsKey(effect) == false) return;
 
-            var go = EffectsIcons[effect].gameObject;
+            var go = EffectsIcons[effect];
 
             EffectsIcons.Remove(effect);
 
