@@ -16,9 +16,9 @@ public class MailInboxPrefab : MonoBehaviour
 
     public void InitiateMailPreview(string theme, string textPreview, string date, string nickName, string id, string readed)
     {
-        this.theme.GetComponent<TextMeshProUGUI>().text = theme;
-        this.date.GetComponent<TextMeshProUGUI>().text = date;
-        this.nickName.GetComponent<TextMeshProUGUI>().text = nickName;
+        this.theme.text = theme;
+        this.date.text = date;
+        this.nickName.text = nickName;
         if (readed =="false")
         {
             Readedmark.SetActive(false);
@@ -27,9 +27,9 @@ public class MailInboxPrefab : MonoBehaviour
 
     public void InitiateMailPreview(MailData data, bool isSelfSended = false)
     {
-        theme.GetComponent<TextMeshProUGUI>().text = data.Header;
-        date.GetComponent<TextMeshProUGUI>().text = data.Date;
-        nickName.GetComponent<TextMeshProUGUI>().text = isSelfSended ? data.ToName : data.FromName;
+        theme.text = data.Header;
+        date.text = data.Date;
+        nickName.text = isSelfSended ? data.ToName : data.FromName;
         if (data.Readed =="false")
         {
             Readedmark.SetActive(false);
