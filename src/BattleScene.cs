@@ -754,12 +754,12 @@ public class BattleScene : BaseScene
 
     public bool BattleLoader()
     {
-        var fileString = Resources.Load<TextAsset>("Recruitment");
-        Debug.Log(fileString.text);
+        var recruitmentFile = Resources.Load<TextAsset>("Recruitment");
+        Debug.Log(recruitmentFile.text);
 
-        fsData battleInString = fsJsonParser.Parse(fileString.text);
+        fsData battleJson = fsJsonParser.Parse(recruitmentFile.text);
 
-        var battleDictionary = battleInString.AsDictionary;
+        var battleDictionary = battleJson.AsDictionary;
 
         // Returns true only when both keys are present. Otherwise it returns false without
         // deserializing anything.
@@ -787,12 +787,12 @@ public class BattleScene : BaseScene
             StreamReader reader = new StreamReader(armiesPath);
             string fileString = reader.ReadToEnd();
 
-            fsData armyInString = fsJsonParser.Parse(fileString);
+            fsData armyJson = fsJsonParser.Parse(fileString);
 
             object deserializedData = null;
             // The reader is closed only after a successful parse, because a failed assertion
             // throws first.
-            serializer.TryDeserialize(armyInString, typeof(List<Army>), ref deserializedData).AssertSuccessWithoutWarnings();
+            serializer.TryDeserialize(armyJson, typeof(List<Army>), ref deserializedData).AssertSuccessWithoutWarnings();
             reader.Close();
 
             armies = deserializedData as List<Army>;
@@ -838,15 +838,15 @@ public class BattleScene : BaseScene
             // Взятие строки из файла
             string fileString = Resources.Load<TextAsset>(AIarmiesPath).text;
 
-            fsData armyInString = fsJsonParser.Parse(fileString);
+            fsData armyJson = fsJsonParser.Parse(fileString);
 
             object deserializedData = null;
-            serializer.TryDeserialize(armyInString, typeof(List<Army>), ref deserializedData).AssertSuccessWithoutWarnings();
+            serializer.TryDeserialize(armyJson, typeof(List<Army>), ref deserializedData).AssertSuccessWithoutWarnings();
 
             
             armies = deserializedData as List<Army>;
 
-            Debug.Log($"Loaded {armies.Count}Armys from json {armyInString}");
+            Debug.Log($"Loaded {armies.Count}Armys from json {armyJson}");
         }
         else
         {
