@@ -264,21 +264,21 @@ public class BattleScene : BaseScene
                 BoardSquad squad = GetSquad(action.Source);
                 // If the squad has no combo with this ability id, the animation is skipped but the
                 // stats below are still updated.
-                var target = squad.Combos.Find(x =>
+                var comboIcon = squad.Combos.Find(x =>
                 {
                     return x.Abillity.Id == action.AbilityID;
                 });
 
-                target?.OnAbilityUsing();
+                comboIcon?.OnAbilityUsing();
 
                 UpdateSquadParameters(action.Source);
 
 
                 foreach (var targetEffect in action.AbilityEffects)
                 {
-                    foreach (var target1 in targetEffect.Targets)
+                    foreach (var target in targetEffect.Targets)
                     {
-                        UpdateSquadParameters(target1);
+                        UpdateSquadParameters(target);
                     }
                 }
 
@@ -286,9 +286,9 @@ public class BattleScene : BaseScene
 
             case BattleAction.SQUAD_ATTACK:
 
-                foreach (var target1 in action.Targets)
+                foreach (var target in action.Targets)
                 {
-                    SquadUnderAttack(action.Source, target1);
+                    SquadUnderAttack(action.Source, target);
                 }
 
                 break;
