@@ -165,22 +165,22 @@ public class BoardSquad : MonoBehaviour
             // Combos beyond the available slots get no icon.
             if (i < Combo.Count)
             {
-                var t = Instantiate(AbilityIconPrefab, Combo[i].transform, false);
+                var abilityIcon = Instantiate(AbilityIconPrefab, Combo[i].transform, false);
 
-                t.transform.localPosition = Vector3.zero;
+                abilityIcon.transform.localPosition = Vector3.zero;
 
                 // The background Image is hidden and click listeners removed, so on the board the
                 // icon is display-only.
-                t.GetComponent<Image>().enabled = false;
+                abilityIcon.GetComponent<Image>().enabled = false;
 
-                t.transform.localScale = new Vector3(0.7f, 0.7f, 1f);
+                abilityIcon.transform.localScale = new Vector3(0.7f, 0.7f, 1f);
 
-                TeamAbillityIcon teamAb = t.GetComponent<TeamAbillityIcon>();
+                TeamAbillityIcon teamAb = abilityIcon.GetComponent<TeamAbillityIcon>();
 
                 teamAb.AbillityIconPicture.transform.localScale = new Vector3(0.7f, 0.7f, 1f);
                 
                 teamAb.PopulateWithInfo(Squad.combos[i]);
-                t.GetComponent<Button>().onClick.RemoveAllListeners();
+                abilityIcon.GetComponent<Button>().onClick.RemoveAllListeners();
                 Combos.Add(teamAb);
                 
             }
