@@ -52,17 +52,17 @@ public class ArenaScene : BaseScene
                           {
                               // An arena is matched by both id and past flag, so the same id in
                               // past and current form is kept as two entries.
-                              var ArenaSearch = Player.Instance.AvailableArenas.Find(x => x.ArenaID == arena.ArenaID && x.isPast == arena.IsPast);
-                              if (ArenaSearch == null)
+                              var knownArena = Player.Instance.AvailableArenas.Find(x => x.ArenaID == arena.ArenaID && x.isPast == arena.IsPast);
+                              if (knownArena == null)
                               {
                                   Player.Instance.AvailableArenas.Add(new RuntimeArena(arena));
                                   NewArenasIDs.Add(arena.ArenaID);
                               }
                               else
                               {
-                                  Debug.Log("Duplicated Arena " + ArenaSearch.ArenaName);
+                                  Debug.Log("Duplicated Arena " + knownArena.ArenaName);
                                   // Known arenas are updated in place and are not counted as new.
-                                  ArenaSearch.UpdateArenaData(arena, false);
+                                  knownArena.UpdateArenaData(arena, false);
                               }
                           }
                       }
