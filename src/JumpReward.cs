@@ -8,16 +8,15 @@ public class JumpReward : MonoBehaviour
     public TextMeshProUGUI Text;
     public Image img;
     /// <summary>
-    /// img is a resource type id. An unknown type or graphic leaves the old sprite beside the new
-    /// amount.
+    /// An unknown resource type or graphic leaves the old sprite beside the new amount.
     /// </summary>
-    public void PopulateWithInfo(string Amount, string img)
+    public void PopulateWithInfo(string Amount, string resourceType)
     {
         Text.text = Amount;
-        var icon = Player.Instance.config.resouceTypes.Find(x => x.Type == img);
-        if (icon == null)
+        var resource = Player.Instance.config.resouceTypes.Find(x => x.Type == resourceType);
+        if (resource == null)
             return;
-        var resourceGraphics = GameController.Instance.graphics.GetItemIconUI(icon.GraphicPartName);
+        var resourceGraphics = GameController.Instance.graphics.GetItemIconUI(resource.GraphicPartName);
         if (resourceGraphics == null)
             return;
         this.img.sprite = resourceGraphics.Item1;
