@@ -163,8 +163,8 @@ public class ComicsScene : BaseScene
         comicsText = new ComicsText();
         var dataFS = fsJsonParser.Parse(dataAsJson);
         Debug.Log("FSData- " + dataFS);
-        fsSerializer fsSerializer = new fsSerializer();
-        fsSerializer.TryDeserialize(dataFS, ref comicsText);
+        fsSerializer serializer = new fsSerializer();
+        serializer.TryDeserialize(dataFS, ref comicsText);
         Debug.Log(comicsText.FullText);
         // The JSON must include the current config Localisation key, or this lookup throws.
         Text = comicsText.FullText[CCGKit.Player.Instance.config.Localisation];
