@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class ComicsSceneLoader : MonoBehaviour
 {
-    private GameObject go;
+    private GameObject comicsObject;
     private void Start()
     {
         // Item1 is the comic prefab and Item2 the localisation passed to the scene.
@@ -12,13 +12,13 @@ public class ComicsSceneLoader : MonoBehaviour
         var cScene = comicsScene.GetComponentInChildren<ComicsScene>();
         cScene.Localisation = sceneAndLoc.Item2;
         cScene.StartComics();
-        go = comicsScene;
+        comicsObject = comicsScene;
     }
 
     private void OnDestroy()
     {
         // The comic is parented to this object's parent, so it is destroyed here explicitly.
-        Destroy(go);
+        Destroy(comicsObject);
     }
 
     void Update()
