@@ -44,11 +44,11 @@ public class ComboSlotUI : MonoBehaviour
             GameObject go = Instantiate(memberPrefab, membersContent, false); 
             // Reserve cards of this member type; when none are owned the member is shown faded to
             // half alpha.
-            List<RuntimeCard> reservCard = Player.Instance.cardsInReserv.FindAll(x => x.CardTypeId == member);
-            if (reservCard.Count > 0)
+            List<RuntimeCard> reserveCards = Player.Instance.cardsInReserv.FindAll(x => x.CardTypeId == member);
+            if (reserveCards.Count > 0)
             {
                 // Sorts ascending by effective attack, so index 0 below is the weakest owned copy.
-                reservCard.Sort((x, x1) => x.namedStats["ATTACK"].effectiveValue.CompareTo(x1.namedStats["ATTACK"].effectiveValue));
+                reserveCards.Sort((x, x1) => x.namedStats["ATTACK"].effectiveValue.CompareTo(x1.namedStats["ATTACK"].effectiveValue));
                 go.SetActive(true);
             }
             else
@@ -57,7 +57,7 @@ public class ComboSlotUI : MonoBehaviour
             }
 
             // Falls back to the combo's own member card when the player owns no card of this type.
-            RuntimeCard card = (reservCard.Count > 0 ? reservCard[0] : null) ?? combo.GetMemberByTypeId(member);
+            RuntimeCard card = (reserveCards.Count > 0 ? reserveCards[0] : null) ?? combo.GetMemberByTypeId(member);
             go.GetComponent<CardIconUI>().PopulateWithInfo(card);
             go.transform.localScale = Vector3.one;
             go.transform.localPosition = Vector3.zero;
