@@ -24,11 +24,11 @@ public class PopupDailyBonuses : Popup
     {
         if (data.DailyBonuses != null)
         {
-            GameObject obj_1 = Instantiate(DailyTaskPrefab);
-            obj_1.transform.SetParent(Content,false);
-            obj_1.transform.localScale = Vector3.one;
-            obj_1.transform.localPosition = Vector3.zero;
-            DailyTaskUI taskInst = obj_1.GetComponent<DailyTaskUI>();
+            GameObject row = Instantiate(DailyTaskPrefab);
+            row.transform.SetParent(Content,false);
+            row.transform.localScale = Vector3.one;
+            row.transform.localPosition = Vector3.zero;
+            DailyTaskUI taskInst = row.GetComponent<DailyTaskUI>();
             taskInst.Name.text = "Daily Bonus";
             taskInst.Description.text = "Play game Avery day and receive Rewards for it ";
             taskInst.AdditionalText.text = $"Day {data.DailyBonuses.dayNumber}";
@@ -38,14 +38,14 @@ public class PopupDailyBonuses : Popup
                 false);
             foreach (ResourceStringData reward in data.DailyBonuses.Rewards)
             {
-                GameObject obj_3 = Instantiate(taskInst.RewardPrefab);
-                obj_3.transform.SetParent(taskInst.RewardPosition,false);
+                GameObject rewardIcon = Instantiate(taskInst.RewardPrefab);
+                rewardIcon.transform.SetParent(taskInst.RewardPosition,false);
                 // Each reward is moved to the first sibling, so rewards show in reverse order of
                 // the list.
-                obj_3.transform.SetAsFirstSibling();
-                obj_3.transform.localScale = new Vector3(1.2f, 1.2f, 1f);
-                obj_3.transform.localPosition = Vector3.zero;
-                obj_3.GetComponent<RewardIconUI>().PopulateWithInfo(new RuntimeResource(reward));
+                rewardIcon.transform.SetAsFirstSibling();
+                rewardIcon.transform.localScale = new Vector3(1.2f, 1.2f, 1f);
+                rewardIcon.transform.localPosition = Vector3.zero;
+                rewardIcon.GetComponent<RewardIconUI>().PopulateWithInfo(new RuntimeResource(reward));
             }
 			// A collected bonus loses all listeners, so pressing the button again sends no
 			// request.
@@ -63,11 +63,11 @@ public class PopupDailyBonuses : Popup
 				// taps before the reply each send a request.
 				taskInst.ActionButton.onClick.AddListener(()=>
 				{
-					ObtainBonusesRequest obj = new ObtainBonusesRequest();
+					ObtainBonusesRequest request = new ObtainBonusesRequest();
                     // The daily bonus always asks for type "B"; the premium row sends the type the
                     // server gave it.
-                    obj.typeOfDailyBonus = "B";
-					IOManager.Instance.SendNewRequest<EmptyResponseOld>("ObtainDailyBonus.do",obj,(EmptyResponseOld response)=>{
+                    request.typeOfDailyBonus = "B";
+					IOManager.Instance.SendNewRequest<EmptyResponseOld>("ObtainDailyBonus.do",request,(EmptyResponseOld response)=>{
 						taskInst.ActionButton.image.sprite = EmptyButton;
                 taskInst.ActionButtonText.text = "COLLECTED";
                 taskInst.ActionButton.onClick.RemoveAllListeners();
@@ -78,11 +78,11 @@ public class PopupDailyBonuses : Popup
 
         if (data.PremiumBonuses != null)
         {
-            GameObject obj_1 = Instantiate(DailyTaskPrefab);
-            obj_1.transform.SetParent(Content,false);
-            obj_1.transform.localScale = Vector3.one;
-            obj_1.transform.localPosition = Vector3.zero;
-            DailyTaskUI taskPremInst = obj_1.GetComponent<DailyTaskUI>();
+            GameObject row = Instantiate(DailyTaskPrefab);
+            row.transform.SetParent(Content,false);
+            row.transform.localScale = Vector3.one;
+            row.transform.localPosition = Vector3.zero;
+            DailyTaskUI taskPremInst = row.GetComponent<DailyTaskUI>();
             taskPremInst.Name.text = "Premium Bonus";
             taskPremInst.Description.text = "Pay once and receive Gems avery day, just for entrance the game";
             taskPremInst.InfoButton.gameObject.SetActive(false);
@@ -96,13 +96,13 @@ public class PopupDailyBonuses : Popup
             // preview reward and an ACTIVATE button that opens the shop.
             if (data.PremiumBonuses.ObtainedRewards == null)
             {
-				GameObject obj_2 = Instantiate(taskPremInst.RewardPrefab);
-                obj_2.transform.SetParent(taskPremInst.RewardPosition,false);
-                obj_2.transform.SetAsFirstSibling();
-                obj_2.transform.localScale = new Vector3(1.2f, 1.2f, 1f);
-                obj_2.transform.localPosition = Vector3.zero;
+				GameObject rewardIcon = Instantiate(taskPremInst.RewardPrefab);
+                rewardIcon.transform.SetParent(taskPremInst.RewardPosition,false);
+                rewardIcon.transform.SetAsFirstSibling();
+                rewardIcon.transform.localScale = new Vector3(1.2f, 1.2f, 1f);
+                rewardIcon.transform.localPosition = Vector3.zero;
                 // This preview amount of 500 is fixed here and not read from the response.
-                obj_2.GetComponent<RewardIconUI>().PopulateWithResourceInfo(new RuntimeResource("Premium money",500,0,int.MaxValue));
+                rewardIcon.GetComponent<RewardIconUI>().PopulateWithResourceInfo(new RuntimeResource("Premium money",500,0,int.MaxValue));
 				taskPremInst.ActionButton.image.sprite = GreenButton;
                 taskPremInst.ActionButtonText.text = "ACTIVATE";
                 taskPremInst.ActionButton.onClick.RemoveAllListeners();
@@ -123,12 +123,12 @@ public class PopupDailyBonuses : Popup
                 taskPremInst.AdditionalText.text = $"{data.DailyBonuses?.daysLeft} Days left";
                 foreach(ResourceStringData reward in data.PremiumBonuses.ObtainedRewards)
                 {
-                    GameObject obj = Instantiate(taskPremInst.RewardPrefab);
-                    obj.transform.SetParent(taskPremInst.RewardPosition,false);
-                    obj.transform.SetAsFirstSibling();
-                    obj.transform.localScale = new Vector3(1.2f,1.2f,1f);
-                    obj.transform.localPosition = Vector3.zero;
-                    obj.GetComponent<RewardIconUI>().PopulateWithInfo(new RuntimeResource(reward));
+                    GameObject rewardIcon = Instantiate(taskPremInst.RewardPrefab);
+                    rewardIcon.transform.SetParent(taskPremInst.RewardPosition,false);
+                    rewardIcon.transform.SetAsFirstSibling();
+                    rewardIcon.transform.localScale = new Vector3(1.2f,1.2f,1f);
+                    rewardIcon.transform.localPosition = Vector3.zero;
+                    rewardIcon.GetComponent<RewardIconUI>().PopulateWithInfo(new RuntimeResource(reward));
                 }
                 if (bool.Parse(data.PremiumBonuses.obtained))
                 {
@@ -142,9 +142,9 @@ public class PopupDailyBonuses : Popup
                     taskPremInst.ActionButtonText.text = "COLLECT";
                     taskPremInst.ActionButton.onClick.AddListener(() =>
                     {
-                        ObtainBonusesRequest obj = new ObtainBonusesRequest();
-                        obj.typeOfDailyBonus = data.PremiumBonuses.typeOfDailyBonus;
-                        IOManager.Instance.SendNewRequest<EmptyResponseOld>("ObtainDailyBonus.do", obj, (EmptyResponseOld response) =>
+                        ObtainBonusesRequest request = new ObtainBonusesRequest();
+                        request.typeOfDailyBonus = data.PremiumBonuses.typeOfDailyBonus;
+                        IOManager.Instance.SendNewRequest<EmptyResponseOld>("ObtainDailyBonus.do", request, (EmptyResponseOld response) =>
                         {
                             taskPremInst.ActionButton.image.sprite = EmptyButton;
                             taskPremInst.ActionButtonText.text = "COLLECTED";
@@ -159,11 +159,11 @@ public class PopupDailyBonuses : Popup
         {
             foreach (DailyTaskString task in data.Tasks)
             {
-                GameObject obj_1 = Instantiate(DailyTaskPrefab);
-                obj_1.transform.SetParent(Content,false);
-                obj_1.transform.localScale = Vector3.one;
-                obj_1.transform.localPosition = Vector3.zero;
-                DailyTaskUI taskInst = obj_1.GetComponent<DailyTaskUI>();
+                GameObject row = Instantiate(DailyTaskPrefab);
+                row.transform.SetParent(Content,false);
+                row.transform.localScale = Vector3.one;
+                row.transform.localPosition = Vector3.zero;
+                DailyTaskUI taskInst = row.GetComponent<DailyTaskUI>();
 
                 taskInst.Name.text = task.name;
                 taskInst.Description.text = task.description;
@@ -175,12 +175,12 @@ public class PopupDailyBonuses : Popup
                     false);
                     foreach (ResourceStringData reward in task.Rewards)
                     {
-                        GameObject obj_3 = Instantiate(taskInst.RewardPrefab);
-                        obj_3.transform.SetParent(taskInst.RewardPosition,false);
-                        obj_3.transform.SetAsFirstSibling();
-                        obj_3.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
-                        obj_3.transform.localPosition = Vector3.zero;
-                        obj_3.GetComponent<RewardIconUI>().PopulateWithInfo(new RuntimeResource(reward));
+                        GameObject rewardIcon = Instantiate(taskInst.RewardPrefab);
+                        rewardIcon.transform.SetParent(taskInst.RewardPosition,false);
+                        rewardIcon.transform.SetAsFirstSibling();
+                        rewardIcon.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
+                        rewardIcon.transform.localPosition = Vector3.zero;
+                        rewardIcon.GetComponent<RewardIconUI>().PopulateWithInfo(new RuntimeResource(reward));
                     }
 
                 // Both branches hide ProgressText; progress is written onto the button label
@@ -204,9 +204,9 @@ public class PopupDailyBonuses : Popup
                     taskInst.ActionButton.onClick.RemoveAllListeners();
                     taskInst.ActionButton.onClick.AddListener(() =>
                     {
-                        ObtainBonusesRequest obj = new ObtainBonusesRequest();
-                        obj.taskID = task.id;
-                        IOManager.Instance.SendNewRequest<EmptyResponseOld>("ObtainDailyTaskReward.do", obj,
+                        ObtainBonusesRequest request = new ObtainBonusesRequest();
+                        request.taskID = task.id;
+                        IOManager.Instance.SendNewRequest<EmptyResponseOld>("ObtainDailyTaskReward.do", request,
                             (EmptyResponseOld response) =>
                             {
                                 taskInst.ActionButton.image.sprite = EmptyButton;
