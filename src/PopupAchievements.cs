@@ -38,8 +38,8 @@ public class PopupAchievements : Popup
         }
         foreach (RuntimeAchievement achievement in Player.Instance.Achievments)
         {
-            var oject = Instantiate(SinglAcievmentPrefab, Content,false);
-            AchievementUI ach = oject.GetComponent<AchievementUI>();
+            var row = Instantiate(SinglAcievmentPrefab, Content,false);
+            AchievementUI ach = row.GetComponent<AchievementUI>();
             ach.PopulateWithInfo(achievement);
             if (achievement.Collected)
             {
@@ -106,8 +106,8 @@ public class PopupAchievements : Popup
        
         foreach (RuntimeAchievement achievement in rchain)
         {
-            var oject = Instantiate(SinglAcievmentPrefab, Content, false);
-            AchievementUI ach = oject.GetComponent<AchievementUI>();
+            var row = Instantiate(SinglAcievmentPrefab, Content, false);
+            AchievementUI ach = row.GetComponent<AchievementUI>();
             ach.PopulateWithInfo(achievement);
            
             ach.SeeAllButton.gameObject.SetActive(false);
@@ -149,7 +149,7 @@ public class PopupAchievements : Popup
     /// <summary>
     /// Same reload and reopen sequence as the claim callback in PopulateWithInfo.
     /// </summary>
-    void sc(EmptyResponseOld response)
+    void OnAchievementRewardObtained(EmptyResponseOld response)
     {
         IOManager.Instance.SendNewRequest<AchievementsResponse>("ShowAchievements.do",
                                                 new SimpleData(), (response2) =>
