@@ -93,21 +93,21 @@ public class PopupFullCardInfo : Popup
 		// and this throws.
 		UpgradeCard upg = tabController.ContentTabs.Find(x=>x.GetComponent<UpgradeCard>() != null ).GetComponent<UpgradeCard>();
 		UpgradeButton = tabController.GetTabButtonFromContent(upg.gameObject,true);
-		UnityEvent a1 = new UnityEvent();
-		a1.AddListener(OnUpgradeButtonClick);
-		tabController.SetSimpleClickEvent(UpgradeButton.gameObject,a1);
+		UnityEvent upgradeClick = new UnityEvent();
+		upgradeClick.AddListener(OnUpgradeButtonClick);
+		tabController.SetSimpleClickEvent(UpgradeButton.gameObject,upgradeClick);
 		
 		MergingManager merg = tabController.ContentTabs.Find(x=>x.GetComponent<MergingManager>() != null ).GetComponent<MergingManager>();
 		MergeButton = tabController.GetTabButtonFromContent(merg.gameObject,false);
-		UnityEvent a2 = new UnityEvent();
-		a2.AddListener(OnMergeButtonClick);
-		tabController.SetSimpleClickEvent(MergeButton.gameObject,a2);
+		UnityEvent mergeClick = new UnityEvent();
+		mergeClick.AddListener(OnMergeButtonClick);
+		tabController.SetSimpleClickEvent(MergeButton.gameObject,mergeClick);
 
 		// The combo tab must be the second key of TabsDictionary, and the default tab the first.
 		ComboButton = tabController.TabsDictionary.Keys.ToList()[1].GetComponent<Button>();
-		UnityEvent a3 = new UnityEvent();
-		a3.AddListener(()=> LoadAbilityInfo(currentCombo));
-		tabController.SetSimpleClickEvent(ComboButton.gameObject,a3);
+		UnityEvent comboClick = new UnityEvent();
+		comboClick.AddListener(()=> LoadAbilityInfo(currentCombo));
+		tabController.SetSimpleClickEvent(ComboButton.gameObject,comboClick);
 		
 		if (currentCombo != null)
 		{
@@ -139,12 +139,12 @@ public class PopupFullCardInfo : Popup
 
 		foreach (var combo in card.GetCombos())
 		{
-			var obj = Instantiate(AbilitySlotPrefab, AbilityInfoContent.transform, false);
-			obj.GetComponent<ComboSlotUI>().PopulateWithInfo(combo, this);
+			var comboSlot = Instantiate(AbilitySlotPrefab, AbilityInfoContent.transform, false);
+			comboSlot.GetComponent<ComboSlotUI>().PopulateWithInfo(combo, this);
 			// The combo that opened the popup is moved to the top of the list.
 			if (currentCombo != null && combo.Id == currentCombo.Id)
 			{
-				obj.transform.SetAsFirstSibling();
+				comboSlot.transform.SetAsFirstSibling();
 			}
 		}
      
