@@ -21,14 +21,14 @@ public class ReserveUI : MonoBehaviour
 
         foreach (var card in _runtimeCards)
         {
-            var newCardTransform = Instantiate(CardPrefab, CardsScrollView.transform, false);
-            CardFull_UI newCardInfo = newCardTransform.GetComponent<CardFull_UI>();
+            var newCardObject = Instantiate(CardPrefab, CardsScrollView.transform, false);
+            CardFull_UI newCardInfo = newCardObject.GetComponent<CardFull_UI>();
             newCardInfo.PopulateWithInfo(card);
-            newCardTransform.transform.localScale = Vector3.one;
+            newCardObject.transform.localScale = Vector3.one;
 
             // Reuses the prefab's button if set, else adds one. Stale listeners are cleared before
             // wiring.
-            var button = newCardInfo.button ? newCardInfo.button : newCardTransform.AddComponent<Button>();
+            var button = newCardInfo.button ? newCardInfo.button : newCardObject.AddComponent<Button>();
             button.onClick.RemoveAllListeners();
             // Each lambda captures its own card, so every button opens the card it was built for.
             button.onClick.AddListener(() => {
