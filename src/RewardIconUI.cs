@@ -124,7 +124,7 @@ public class RewardIconUI : MonoBehaviour
         // Like the item path, this adds another Button component on each call.
         gameObject.AddComponent<Button>().onClick.AddListener(() =>
             {
-                var MyScene = GameObject.FindObjectOfType<BaseScene>() as BaseScene;
+                var MyScene = GameObject.FindObjectOfType<BaseScene>();
                 if (MyScene)
                 {
                     MyScene.OpenPopup<PopupFullCardInfo>("PopupCardInfo", popup =>
@@ -181,7 +181,7 @@ public class RewardIconUI : MonoBehaviour
 
         gameObject.AddComponent<Button>().onClick.AddListener(() =>
         {
-            var MyScene = GameObject.FindObjectOfType<BaseScene>() as BaseScene;
+            var MyScene = GameObject.FindObjectOfType<BaseScene>();
             if (MyScene)
             {
                 MyScene.OpenPopup<PopupUseItem>("PopupUSeItem", popup =>
