@@ -46,16 +46,15 @@ public class PopupShop : Popup
                     Close();
                     return;
                 }
-                var shopResponse = response;
 
                 // Gem lots are added without clearing first, while special offers are cleared, so
                 // the offers list matches the latest response.
-                foreach (ShopLotStrings gemLot in shopResponse.Premiums)
+                foreach (ShopLotStrings gemLot in response.Premiums)
                 {
                     Player.Instance.config.AddGemsLot(gemLot);
                 }
                 Player.Instance.config.SpecialOffersLots.Clear();
-                foreach (ShopLotStrings shopLot in shopResponse.SpecialOffers)
+                foreach (ShopLotStrings shopLot in response.SpecialOffers)
                 {
                     Player.Instance.config.AddOfferLot(shopLot);
                 }
