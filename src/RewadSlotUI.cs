@@ -71,7 +71,7 @@ public class RewadSlotUI : MonoBehaviour
 
         // Icons are appended without clearing Content first, so calling this twice on one slot
         // lists the resources twice.
-        foreach (var reward1 in reward.Rewards)
+        foreach (var resourceData in reward.Rewards)
         {
             GameObject newReward = Instantiate(RewardPrefab);
 
@@ -79,7 +79,7 @@ public class RewadSlotUI : MonoBehaviour
             newReward.transform.localPosition = Vector3.zero;
             newReward.transform.localScale = new Vector3(1, 1, 1);
 
-            newReward.GetComponent<RewardIconUI>().PopulateWithInfo(new CCGKit.RuntimeResource(reward1));
+            newReward.GetComponent<RewardIconUI>().PopulateWithInfo(new CCGKit.RuntimeResource(resourceData));
         }
     }
 }
