@@ -78,9 +78,9 @@ public class LoginData : RequestData
 
     public string CalculateMD5Hash(string s)
     {
-        var hashstring = new MD5CryptoServiceProvider().ComputeHash(Encoding.GetEncoding("ISO-8859-1").GetBytes(s));
+        var hashBytes = new MD5CryptoServiceProvider().ComputeHash(Encoding.GetEncoding("ISO-8859-1").GetBytes(s));
 
-        return ToHex(hashstring);
+        return ToHex(hashBytes);
     }
 
     static string ToHex(byte[] data)
