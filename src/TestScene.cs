@@ -24,7 +24,7 @@ public class TestScene : BaseScene
 
     public List<GameObject> BattleEffects;
 
-    private int i = 0;
+    private int effectIndex = 0;
     [Space]
     public Transform DamagePoint;
 
@@ -51,13 +51,13 @@ public class TestScene : BaseScene
     {
         // Advances the index after spawning, so each call plays the next effect; there is no
         // bounds check, so calling past the last effect throws.
-        GameObject effect = Instantiate(BattleEffects[i++],DamagePoint);
+        GameObject effect = Instantiate(BattleEffects[effectIndex++],DamagePoint);
         
     }
     public void Repeat()
     {
         // Replays the last effect shown by NextEffect (the first one before any was shown).
-        GameObject effect = Instantiate(BattleEffects[i > 0 ? i - 1 : 0],DamagePoint);
+        GameObject effect = Instantiate(BattleEffects[effectIndex > 0 ? effectIndex - 1 : 0],DamagePoint);
 
     }
 
