@@ -51,13 +51,13 @@ public class TestScene : BaseScene
     {
         // Advances the index after spawning, so each call plays the next effect; there is no
         // bounds check, so calling past the last effect throws.
-        GameObject effect = Instantiate(BattleEffects[effectIndex++],DamagePoint);
+        Instantiate(BattleEffects[effectIndex++],DamagePoint);
         
     }
     public void Repeat()
     {
         // Replays the last effect shown by NextEffect (the first one before any was shown).
-        GameObject effect = Instantiate(BattleEffects[effectIndex > 0 ? effectIndex - 1 : 0],DamagePoint);
+        Instantiate(BattleEffects[effectIndex > 0 ? effectIndex - 1 : 0],DamagePoint);
 
     }
 
