@@ -24,13 +24,13 @@ public class ShipManager : MonoBehaviour
 
         // Parented two levels up so the popup sits outside the grid and is not laid out as a ship
         // card.
-        GameObject ShipInfoPopupPopup = Instantiate(ShipInfoPopup, transform.parent.parent, false);
-        ShipInfoPopupPopup.GetComponent<ShipFullInfoPopup>().shipName.text
+        GameObject shipInfoPopup = Instantiate(ShipInfoPopup, transform.parent.parent, false);
+        shipInfoPopup.GetComponent<ShipFullInfoPopup>().shipName.text
              = shipName.GetComponent<TextMeshProUGUI>().text;
         
-        ShipInfoPopupPopup.GetComponent<ShipFullInfoPopup>().shipInfoDescription.text
+        shipInfoPopup.GetComponent<ShipFullInfoPopup>().shipInfoDescription.text
             = shipInfoDesc; 
-        ShipInfoPopupPopup.GetComponent<ShipFullInfoPopup>().shipHint.text = "Ololo azazaaza hahaha";
+        shipInfoPopup.GetComponent<ShipFullInfoPopup>().shipHint.text = "Ololo azazaaza hahaha";
     }
     /// <summary>
     /// Every target object must have a TextMeshProUGUI, otherwise GetComponent returns null and the
