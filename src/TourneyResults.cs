@@ -236,7 +236,7 @@ public class TourneyResults : MonoBehaviour
                     {
                         continue;
                     }
-                    GameObject resultPrefab = Instantiate(TourneyResultPrefab) as GameObject;
+                    GameObject resultPrefab = Instantiate(TourneyResultPrefab);
                     resultPrefab.transform.SetParent(GridParent, false);
                     var battle = answer.Battles[i];
 

@@ -218,7 +218,7 @@ public class TourneySchedule : MonoBehaviour
                         // skips indices 0 and 1.
                         if (myOnly && i + 1 > TourneyManager.Instance.Round)
                         {
-                            GameObject scheduleprefab = Instantiate(TourneySchedulePrefab) as GameObject;
+                            GameObject scheduleprefab = Instantiate(TourneySchedulePrefab);
                             scheduleprefab.transform.SetParent(GridParent, false);
                             // The name carries the index within the answer, for example
                             // TourneySheduleMatch3.
@@ -241,7 +241,7 @@ public class TourneySchedule : MonoBehaviour
 
                         if (!myOnly)
                         {
-                            GameObject scheduleprefab = Instantiate(TourneySchedulePrefab) as GameObject;
+                            GameObject scheduleprefab = Instantiate(TourneySchedulePrefab);
                             scheduleprefab.transform.SetParent(GridParent, false);
                             scheduleprefab.name = "TourneySheduleMatch" + i;
                             var battle = answer.Battles[i];
