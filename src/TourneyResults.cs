@@ -236,8 +236,8 @@ public class TourneyResults : MonoBehaviour
                     {
                         continue;
                     }
-                    GameObject resultPrefab = Instantiate(TourneyResultPrefab);
-                    resultPrefab.transform.SetParent(GridParent, false);
+                    GameObject resultRow = Instantiate(TourneyResultPrefab);
+                    resultRow.transform.SetParent(GridParent, false);
                     var battle = answer.Battles[i];
 
                     // WIN_FIRST paints the first result green and the second red. WIN_SECOND does
@@ -248,7 +248,7 @@ public class TourneyResults : MonoBehaviour
                         result2 = "Поражение";
                         Color color = Color.green;
                         Color color2 = Color.red;
-                        resultPrefab.GetComponent<TourneyResultManager>().SetColor(color, color2);
+                        resultRow.GetComponent<TourneyResultManager>().SetColor(color, color2);
                     }
                     else if (answer.Battles[i].State == "WIN_SECOND")
                     {
@@ -256,9 +256,9 @@ public class TourneyResults : MonoBehaviour
                         result2 = "Победа";
                         Color color = Color.red;
                         Color color2 = Color.green;
-                        resultPrefab.GetComponent<TourneyResultManager>().SetColor(color, color2);
+                        resultRow.GetComponent<TourneyResultManager>().SetColor(color, color2);
                     }
-                    resultPrefab.GetComponent<TourneyResultManager>()
+                    resultRow.GetComponent<TourneyResultManager>()
                         .SetResults(battle.EnemyFirstMember.ToString(), battle.EnemySecondMember.ToString(), result1, result2);
                     // Runs for each new row so that rows follow the current checkbox state.
                     ShowResultCheckBox();

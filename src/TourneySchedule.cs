@@ -218,40 +218,40 @@ public class TourneySchedule : MonoBehaviour
                         // skips indices 0 and 1.
                         if (myOnly && i + 1 > TourneyManager.Instance.Round)
                         {
-                            GameObject scheduleprefab = Instantiate(TourneySchedulePrefab);
-                            scheduleprefab.transform.SetParent(GridParent, false);
+                            GameObject scheduleRow = Instantiate(TourneySchedulePrefab);
+                            scheduleRow.transform.SetParent(GridParent, false);
                             // The name carries the index within the answer, for example
                             // TourneySheduleMatch3.
-                            scheduleprefab.name = "TourneySheduleMatch" + i;
+                            scheduleRow.name = "TourneySheduleMatch" + i;
                             var battle = answer.Battles[i];
                             // Day and month are joined without zero padding.
                             string date = answer.Battles[i].Date.dayOfMonth + "." + answer.Battles[i].Date.monthValue + "." +
                                           answer.Battles[i].Date.year;
-                            scheduleprefab.GetComponent<TourneyScheduleList>()
+                            scheduleRow.GetComponent<TourneyScheduleList>()
                                 .SetSchedule(battle.EnemyFirstMember.ToString(), battle.EnemySecondMember.ToString(),
                                     date.ToString());
                             // SquadSelect must run first, because the value set next indexes the
                             // options it builds.
-                            scheduleprefab.GetComponent<TourneyScheduleList>().SquadSelect();
-                            scheduleprefab.GetComponent<TourneyScheduleList>()
+                            scheduleRow.GetComponent<TourneyScheduleList>().SquadSelect();
+                            scheduleRow.GetComponent<TourneyScheduleList>()
                                 .SquadSelecterSetValue(answer.Battles[i].Army);
                             // Stores the battle's round so that this row's SendArmy reports it.
-                            scheduleprefab.GetComponent<TourneyScheduleList>().getGroupID(answer.Battles[i].Round);
+                            scheduleRow.GetComponent<TourneyScheduleList>().getGroupID(answer.Battles[i].Round);
                         }
 
                         if (!myOnly)
                         {
-                            GameObject scheduleprefab = Instantiate(TourneySchedulePrefab);
-                            scheduleprefab.transform.SetParent(GridParent, false);
-                            scheduleprefab.name = "TourneySheduleMatch" + i;
+                            GameObject scheduleRow = Instantiate(TourneySchedulePrefab);
+                            scheduleRow.transform.SetParent(GridParent, false);
+                            scheduleRow.name = "TourneySheduleMatch" + i;
                             var battle = answer.Battles[i];
                             string date = answer.Battles[i].Date.dayOfMonth + "." + answer.Battles[i].Date.monthValue + "." +
                                           answer.Battles[i].Date.year;
-                            scheduleprefab.GetComponent<TourneyScheduleList>()
+                            scheduleRow.GetComponent<TourneyScheduleList>()
                                 .SetSchedule(battle.EnemyFirstMember.ToString(), battle.EnemySecondMember.ToString(),
                                     date.ToString());
                             // Rows in the full view get no army picker.
-                            scheduleprefab.GetComponent<TourneyScheduleList>().HideDropdown();
+                            scheduleRow.GetComponent<TourneyScheduleList>().HideDropdown();
                         }
                     }
                 }
