@@ -246,17 +246,13 @@ public class TourneyResults : MonoBehaviour
                     {
                         result1 = "Победа";
                         result2 = "Поражение";
-                        Color color = Color.green;
-                        Color color2 = Color.red;
-                        resultRow.GetComponent<TourneyResultManager>().SetColor(color, color2);
+                        resultRow.GetComponent<TourneyResultManager>().SetColor(Color.green, Color.red);
                     }
                     else if (answer.Battles[i].State == "WIN_SECOND")
                     {
                         result1 = "Поражение";
                         result2 = "Победа";
-                        Color color = Color.red;
-                        Color color2 = Color.green;
-                        resultRow.GetComponent<TourneyResultManager>().SetColor(color, color2);
+                        resultRow.GetComponent<TourneyResultManager>().SetColor(Color.red, Color.green);
                     }
                     resultRow.GetComponent<TourneyResultManager>()
                         .SetResults(battle.EnemyFirstMember.ToString(), battle.EnemySecondMember.ToString(), result1, result2);
