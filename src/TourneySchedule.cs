@@ -229,7 +229,7 @@ public class TourneySchedule : MonoBehaviour
                                           answer.Battles[i].Date.year;
                             scheduleRow.GetComponent<TourneyScheduleList>()
                                 .SetSchedule(battle.EnemyFirstMember.ToString(), battle.EnemySecondMember.ToString(),
-                                    date.ToString());
+                                    date);
                             // SquadSelect must run first, because the value set next indexes the
                             // options it builds.
                             scheduleRow.GetComponent<TourneyScheduleList>().SquadSelect();
@@ -249,7 +249,7 @@ public class TourneySchedule : MonoBehaviour
                                           answer.Battles[i].Date.year;
                             scheduleRow.GetComponent<TourneyScheduleList>()
                                 .SetSchedule(battle.EnemyFirstMember.ToString(), battle.EnemySecondMember.ToString(),
-                                    date.ToString());
+                                    date);
                             // Rows in the full view get no army picker.
                             scheduleRow.GetComponent<TourneyScheduleList>().HideDropdown();
                         }
