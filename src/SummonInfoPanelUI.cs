@@ -112,15 +112,15 @@ public class SummonInfoPanelUI : MonoBehaviour
     /// </summary>
     private void cardsPrewievAnimation(List<RuntimeResource> cards)
     {
-        List<RuntimeCard> PrewiewCard = new List<RuntimeCard>();
+        List<RuntimeCard> previewCards = new List<RuntimeCard>();
         foreach (RuntimeResource card in cards)
         {
-            PrewiewCard.Add(new RuntimeCard(card));
+            previewCards.Add(new RuntimeCard(card));
         }
         // An empty card list makes Range(0, 0) return 0 and the index throws.
-        RuntimeCard kard = PrewiewCard[UnityEngine.Random.Range(0, cards.Count)];
+        RuntimeCard shownCard = previewCards[UnityEngine.Random.Range(0, cards.Count)];
         var cardview = CardPrefab.GetComponent<CardView>();
-        cardview.PopulateWithInfo(kard);
+        cardview.PopulateWithInfo(shownCard);
         var rot = CardPrefab.transform.rotation.eulerAngles;
         rot = new Vector3(rot.x, rot.y + 180f, rot.z);
         Vector3 backDir = new Vector3(0, -10f, 2f);
@@ -132,8 +132,8 @@ public class SummonInfoPanelUI : MonoBehaviour
         sequence.Append(CardPrefab.transform.DORotateQuaternion(Quaternion.Euler(-rot), 1f));
         sequence.AppendCallback(() =>
         {
-            kard = PrewiewCard[UnityEngine.Random.Range(0, cards.Count)];
-            cardview.PopulateWithInfo(kard);
+            shownCard = previewCards[UnityEngine.Random.Range(0, cards.Count)];
+            cardview.PopulateWithInfo(shownCard);
         });
         // -1 loops without end; OnDisable kills the sequence so it stops when the panel closes.
         sequence.SetLoops(-1);
