@@ -123,23 +123,23 @@ public class UpgradeManager : MonoBehaviour
         //first calc all feeders
 
         //without modificator(increse)
-        foreach (GameObject t in feeders)
+        foreach (GameObject feeder in feeders)
         {
 
             // A feeder with a positive GiveLevel grants whole levels per copy. Any other feeder
             // adds its ExpCost per copy as experience.
-            if (t.GetComponent<RewardIconUI>().resource.namedStats["GiveLevel"]?.baseValue>0) {
+            if (feeder.GetComponent<RewardIconUI>().resource.namedStats["GiveLevel"]?.baseValue>0) {
 
-                givenLevels += t.GetComponent<RewardIconUI>().resource.namedStats["GiveLevel"].baseValue * t.GetComponent<RewardIconUI>().resource.namedStats["Amount"].effectiveValue;
+                givenLevels += feeder.GetComponent<RewardIconUI>().resource.namedStats["GiveLevel"].baseValue * feeder.GetComponent<RewardIconUI>().resource.namedStats["Amount"].effectiveValue;
                 }
             else {
-                appendedExp += t.GetComponent<RewardIconUI>().resource.cardType.ExpCost * t.GetComponent<RewardIconUI>().resource.namedStats["Amount"].effectiveValue;
-                Debug.Log("Exp cost " + t.GetComponent<RewardIconUI>().resource.cardType.ExpCost);
+                appendedExp += feeder.GetComponent<RewardIconUI>().resource.cardType.ExpCost * feeder.GetComponent<RewardIconUI>().resource.namedStats["Amount"].effectiveValue;
+                Debug.Log("Exp cost " + feeder.GetComponent<RewardIconUI>().resource.cardType.ExpCost);
             }
 
             // Price = ExpCost × count × card rarity. For example, ExpCost 10, 3 copies and rarity
             // 2 give 60.
-            price += t.GetComponent<RewardIconUI>().resource.cardType.ExpCost * t.GetComponent<RewardIconUI>().resource.namedStats["Amount"].effectiveValue*upgradingCard.namedStats["Rarity"].effectiveValue;
+            price += feeder.GetComponent<RewardIconUI>().resource.cardType.ExpCost * feeder.GetComponent<RewardIconUI>().resource.namedStats["Amount"].effectiveValue*upgradingCard.namedStats["Rarity"].effectiveValue;
         }
 
         
@@ -186,7 +186,7 @@ public class UpgradeManager : MonoBehaviour
             // gives two levels with 30 left over.
             int loopCurentLvl = upgradingCard.namedStats["LEVEL"].baseValue;
             while (loopCurentLvl < upgradingCard.namedStats["LEVEL"].maxValue && appendedExp >= expToLevelDictionary.rarity[upgradingCard.namedStats["Rarity"].baseValue.ToString()][loopCurentLvl.ToString()].expToLevel){
-                var iithExpToLevel = expToLevelDictionary.rarity[upgradingCard.namedStats["Rarity"].baseValue.ToString()][loopCurentLvl.ToString()].expToLevel;
+                var expToNextLevel = expToLevelDictionary.rarity[upgradingCard.namedStats["Rarity"].baseValue.ToString()][loopCurentLvl.ToString()].expToLevel;
                 
                 levelAppended++;
                 // Growth compounds per level and rounds down each step. For example, attack 10
@@ -194,7 +194,7 @@ public class UpgradeManager : MonoBehaviour
                 attackInc = Mathf.FloorToInt(attackInc * expToLevelDictionary.rarity[upgradingCard.namedStats["Rarity"].baseValue.ToString()][loopCurentLvl.ToString()].modAttack);
                 healthInc = Mathf.FloorToInt(healthInc * expToLevelDictionary.rarity[upgradingCard.namedStats["Rarity"].baseValue.ToString()][loopCurentLvl.ToString()].modHealth);
                 
-                appendedExp -= iithExpToLevel;
+                appendedExp -= expToNextLevel;
                 Debug.Log("Summ exp after level =" + appendedExp);
                 loopCurentLvl++;
             }
@@ -279,7 +279,7 @@ public class UpgradeManager : MonoBehaviour
         // Sorting reorders the caller's list in place, so the stash list passed in comes back
         // ordered by rarity, lowest first.
         stashCards.Sort((RuntimeResource x, RuntimeResource x1) => { return x.cardType.Rarity.CompareTo(x1.cardType.Rarity); });
-        foreach (RuntimeResource t in stashCards) {
+        foreach (RuntimeResource stashCard in stashCards) {
 
 
 
@@ -288,7 +288,7 @@ public class UpgradeManager : MonoBehaviour
             // none.
             GameObject cardIcon = Instantiate(stashCardPrefab);
             cardIcon.transform.SetParent(CardsScrollView.transform);
-            cardIcon.GetComponent<RewardIconUI>().PopulateWithCardInfo(t);
+            cardIcon.GetComponent<RewardIconUI>().PopulateWithCardInfo(stashCard);
             cardIcon.transform.localScale = Vector3.one;
 
             Button btn = cardIcon.GetComponent<Button>(); 
@@ -609,13 +609,13 @@ public class UpgradeManager : MonoBehaviour
         data.improvedCardID = upgradingCard.Id;
 
 
-        foreach (GameObject card in cardsFeeders)
+        foreach (GameObject feeder in cardsFeeders)
         {
            
-            SpendedCards t = new SpendedCards();
-            t.cardTypeID = card.GetComponent<RewardIconUI>().resource.cardType.CardTypeId; 
-            t.count= (card.GetComponent<RewardIconUI>().resource.namedStats["Amount"].effectiveValue);
-            data.spendedCards.Add(t);
+            SpendedCards spendedCard = new SpendedCards();
+            spendedCard.cardTypeID = feeder.GetComponent<RewardIconUI>().resource.cardType.CardTypeId; 
+            spendedCard.count= (feeder.GetComponent<RewardIconUI>().resource.namedStats["Amount"].effectiveValue);
+            data.spendedCards.Add(spendedCard);
            
         }
 
@@ -651,16 +651,16 @@ public class UpgradeManager : MonoBehaviour
 
                         // Clears every preview modifier so effective values equal the
                         // server-confirmed base values.
-                        foreach (Stat t in upgradingCard.namedStats.Values)
+                        foreach (Stat stat in upgradingCard.namedStats.Values)
                         {
-                            t.modifiers.Clear();
-                            t.AddModifier(new Modifier(0));
+                            stat.modifiers.Clear();
+                            stat.AddModifier(new Modifier(0));
 
                         }
 
                         //Remove feeders cards
-                        foreach (GameObject g in cardsFeeders){
-                            Destroy(g.gameObject);
+                        foreach (GameObject feeder in cardsFeeders){
+                            Destroy(feeder.gameObject);
                         }
                         cardsFeeders.Clear();
                         UpdateSlotsState();
@@ -736,8 +736,8 @@ public class UpgradeManager : MonoBehaviour
         Amount.text = "";
       
 
-        foreach (GameObject t in Slots){
-            t.GetComponent<CCGKit.GUI.SlotContainer>().ActivateSlot(false);
+        foreach (GameObject slot in Slots){
+            slot.GetComponent<CCGKit.GUI.SlotContainer>().ActivateSlot(false);
         }
             for (int i = 0; i < cardsFeeders.Count; i++)
             {
