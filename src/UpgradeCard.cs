@@ -114,10 +114,10 @@ public class UpgradeCard : MonoBehaviour
             Destroy(t.gameObject);
         }
 
-        foreach (var feder in feederCards.Values)
+        foreach (var feeder in feederCards.Values)
         {
-            feder.stat.modifiers.Clear();
-            feder.stat.AddModifier(new Modifier(0,0));
+            feeder.stat.modifiers.Clear();
+            feeder.stat.AddModifier(new Modifier(0,0));
         }
             // Only dust whose Evolutions list holds the card's current Evolution can feed it.
             var dustResources = Player.Instance.namedResources.Values.ToList().FindAll(x =>
@@ -148,10 +148,10 @@ public class UpgradeCard : MonoBehaviour
     private bool CalcResources(Dictionary<RuntimeResource, IndicatingBar> feeders, int toLevel)
     {
         AmountOfMoney.modifiers.Clear();
-        foreach (var feder in feeders.Values)
+        foreach (var feeder in feeders.Values)
         {
-            feder.stat.modifiers.Clear();
-            feder.stat.AddModifier(new Modifier(0,0));
+            feeder.stat.modifiers.Clear();
+            feeder.stat.AddModifier(new Modifier(0,0));
         }
             if (toLevel <= upgradingCard.namedStats["LEVEL"].baseValue)
             {
@@ -274,10 +274,10 @@ public class UpgradeCard : MonoBehaviour
                 WowEffect.gameObject.SetActive(Boolean.Parse(answer.Success));
                 if (answer.Success == "true")
                 {
-                    foreach(var cards in answer.Card.Stats){
+                    foreach(var serverStat in answer.Card.Stats){
                         // Only base values the server sends are copied; stats it leaves out keep
                         // their local values.
-                        upgradingCard.namedStats[cards.Key].baseValue = cards.Value.baseValue;
+                        upgradingCard.namedStats[serverStat.Key].baseValue = serverStat.Value.baseValue;
                     }
                     foreach (var stat in upgradingCard.namedStats.Values)
                     {
