@@ -59,7 +59,7 @@ public class SingleArenaManager : MonoBehaviour
     private void OnDestroy()
     {
         // The arena outlives this view, so the view stops listening when it goes.
-        Arena?.PlayerState.StateChanged.RemoveListener(Call);
+        Arena?.PlayerState.StateChanged.RemoveListener(OnStateChanged);
     }
     public void PopulateWithInfo(RuntimeArena arena)
     {
@@ -68,9 +68,9 @@ public class SingleArenaManager : MonoBehaviour
         ArenaName.text = Arena.ArenaName;
         ArenaRemainingTime.PopulateWithInfo(arena.RemainingTime, false);
 
-        // Call removes this listener before repopulating, which adds it again, so each state
+        // OnStateChanged removes this listener before repopulating, which adds it again, so each state
         // change triggers one rebuild and listeners do not pile up.
-        Arena.PlayerState.StateChanged.AddListener(Call);
+        Arena.PlayerState.StateChanged.AddListener(OnStateChanged);
 
         NearestCount.text = Arena.PlayerState.NearestReward.Count.ToString();
 
@@ -217,9 +217,9 @@ public class SingleArenaManager : MonoBehaviour
         scene.HomeButton.onClick.AddListener(OnHomeClick);
     }
 
-    void Call()
+    void OnStateChanged()
     {
-        Arena.PlayerState.StateChanged.RemoveListener(Call);
+        Arena.PlayerState.StateChanged.RemoveListener(OnStateChanged);
 
         PopulateWithInfo(Arena);
     }
