@@ -292,13 +292,13 @@ public class SingleArenaManager : MonoBehaviour
 
     public void AddSeriaBonusButtonOnClick()
     {
-        var bless = Player.Instance.namedResources["Seria bonus"];
+        var seriaBonus = Player.Instance.namedResources["Seria bonus"];
 
         scene.OpenPopup<PopupUseItem>("PopupUseItem", popup =>
         {
-            popup.PopulateWithInfo(bless, bless.description, "");
-            popup.Title.text = bless.name;
-            popup.Message.text = bless.description + " Use it to activate Bonus!";
+            popup.PopulateWithInfo(seriaBonus, seriaBonus.description, "");
+            popup.Title.text = seriaBonus.name;
+            popup.Message.text = seriaBonus.description + " Use it to activate Bonus!";
 
             if (ArenaBonusTimerUi.Timer != null)
             {
@@ -309,13 +309,13 @@ public class SingleArenaManager : MonoBehaviour
 
     public void RestoreBonusButtonOnClick()
     {
-        var bless = Player.Instance.namedResources["Restore seria bonus"];
+        var restoreBonus = Player.Instance.namedResources["Restore seria bonus"];
 
         scene.OpenPopup<PopupUseItem>("PopupUseItem", popup =>
         {
-            popup.PopulateWithInfo(bless, bless.description, "");
-            popup.Title.text = bless.name;
-            popup.Message.text = bless.description + " Use it to Restore your Bonus!";
+            popup.PopulateWithInfo(restoreBonus, restoreBonus.description, "");
+            popup.Title.text = restoreBonus.name;
+            popup.Message.text = restoreBonus.description + " Use it to Restore your Bonus!";
         }, true);
     }
 }
