@@ -86,31 +86,31 @@ public class Tourney : Popup
             Debug.Log(answer);
             for (int i = 0; i < answer.Members.Count; i++)
             {
-                var GameObj = Instantiate(TourneyPlayerPrefab);
+                var playerRow = Instantiate(TourneyPlayerPrefab);
                 // Icons are placed by looking this path up by name, so the object name set below
                 // and the Grid path must match it.
-                string BlockText = $"Grid/TourneyPlayer{i}/PlayerSerie";
+                string seriesPath = $"Grid/TourneyPlayer{i}/PlayerSerie";
 
-                GameObj.transform.SetParent(GridParent, false);
-                GameObj.name = $"TourneyPlayer{i}";
+                playerRow.transform.SetParent(GridParent, false);
+                playerRow.name = $"TourneyPlayer{i}";
                 var member = answer.Members[i];
 
                 int Position = i + 1;
                 // The score shown is the number of matches played, for example 4 wins and 2
                 // defeats give 6.
                 int Score = answer.Members[i].Wins + answer.Members[i].Defeats;
-                GameObj.GetComponent<TourneyPlayersList>().SetPlayer(Position.ToString(), Score.ToString(), member.Name, member.Wins.ToString(), member.Defeats.ToString());
+                playerRow.GetComponent<TourneyPlayersList>().SetPlayer(Position.ToString(), Score.ToString(), member.Name, member.Wins.ToString(), member.Defeats.ToString());
                 for (int k = 0; k < member.Series.Length; k++)
                 {
                     // Series entries of 1 add a win icon and 0 a loss icon; any other value adds
                     // nothing.
                     if (member.Series[k] == 1)
                     {
-                        Instantiate(winIcon, transform).transform.parent = GameObject.Find(BlockText).transform;
+                        Instantiate(winIcon, transform).transform.parent = GameObject.Find(seriesPath).transform;
                     }
                     else if (member.Series[k] == 0)
                     {
-                        Instantiate(loseIcon, transform).transform.parent = GameObject.Find(BlockText).transform;
+                        Instantiate(loseIcon, transform).transform.parent = GameObject.Find(seriesPath).transform;
                     }
                 }
             }
