@@ -59,22 +59,22 @@ public class SummonInfoPanelUI : MonoBehaviour
         bool firstButtonActive = summon.Prices[0] != null;
         if (firstButtonActive)
         {
-            var resourceType = Player.Instance.namedResources[summon.Prices[0].type];
-            var button = BuyForItemOneButton.GetComponent<IndicatingBar>();
+            var ownedResource = Player.Instance.namedResources[summon.Prices[0].type];
+            var priceBar = BuyForItemOneButton.GetComponent<IndicatingBar>();
 
-            button.PopulateWithCustomResourceInfo(summon.Prices[0]);
-            ItemOneIndicator.PopulateWithCustomResourceInfo(resourceType);
+            priceBar.PopulateWithCustomResourceInfo(summon.Prices[0]);
+            ItemOneIndicator.PopulateWithCustomResourceInfo(ownedResource);
             // Equal amounts count as affordable, so a balance of 100 can pay a price of 100.
-            var IsCanPay = resourceType.namedStats["Amount"].effectiveValue >= summon.Prices[0].namedStats["Amount"].effectiveValue;
-            BuyForItemOneButton.interactable = IsCanPay;
-            if (!IsCanPay)
+            var canPay = ownedResource.namedStats["Amount"].effectiveValue >= summon.Prices[0].namedStats["Amount"].effectiveValue;
+            BuyForItemOneButton.interactable = canPay;
+            if (!canPay)
             {
-                button.ProgressText.color = Color.red;
+                priceBar.ProgressText.color = Color.red;
                 ItemOneIndicator.ProgressText.color = Color.red;
             }
             else
             {
-                 button.ProgressText.color = Color.white;
+                 priceBar.ProgressText.color = Color.white;
                 ItemOneIndicator.ProgressText.color = Color.white;
             }
         }
@@ -84,21 +84,21 @@ public class SummonInfoPanelUI : MonoBehaviour
         bool secondButtonActive = summon.Prices[1] != null;
         if (secondButtonActive)
         {
-            var resourceType = Player.Instance.namedResources[summon.Prices[1].type];
-            var button = BuyForItemTwoButton.GetComponent<IndicatingBar>();
+            var ownedResource = Player.Instance.namedResources[summon.Prices[1].type];
+            var priceBar = BuyForItemTwoButton.GetComponent<IndicatingBar>();
 
-            button.PopulateWithCustomResourceInfo(summon.Prices[1]);
-            ItemTwoIndicator.PopulateWithCustomResourceInfo(resourceType);
-            var IsCanPay = resourceType.namedStats["Amount"].effectiveValue >= summon.Prices[1].namedStats["Amount"].effectiveValue;
-            BuyForItemTwoButton.interactable = IsCanPay;
-            if (!IsCanPay)
+            priceBar.PopulateWithCustomResourceInfo(summon.Prices[1]);
+            ItemTwoIndicator.PopulateWithCustomResourceInfo(ownedResource);
+            var canPay = ownedResource.namedStats["Amount"].effectiveValue >= summon.Prices[1].namedStats["Amount"].effectiveValue;
+            BuyForItemTwoButton.interactable = canPay;
+            if (!canPay)
             {
-                button.ProgressText.color = Color.red;
+                priceBar.ProgressText.color = Color.red;
                 ItemTwoIndicator.ProgressText.color = Color.red;
             }
             else
             {
-                button.ProgressText.color = Color.white;
+                priceBar.ProgressText.color = Color.white;
                 ItemTwoIndicator.ProgressText.color = Color.white;
             }
         }
