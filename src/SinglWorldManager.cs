@@ -88,17 +88,17 @@ public class SinglWorldManager : MonoBehaviour
         if (world.FinalBoss != null && world.FinalBoss.Available)
         {
             GameObject currentBossGO = Instantiate(FinalBossPrefab, LocationsScrollView.transform, false);
-            var section = currentBossGO.GetComponent<FinalBossUI>();
+            var bossUI = currentBossGO.GetComponent<FinalBossUI>();
 
-            section.PopulateWithInfo(world.FinalBoss);
+            bossUI.PopulateWithInfo(world.FinalBoss);
 
-            section.transform.SetAsFirstSibling();
+            bossUI.transform.SetAsFirstSibling();
 
             Button bossButton = currentBossGO.AddComponent<Button>();
             bossButton.onClick.AddListener(() => {
                 BattleRequest data = new BattleRequest();
                 data.armyIndex = Player.Instance.defaultArmy.armyId;
-                data.enemyID = section.boss.ID;
+                data.enemyID = bossUI.boss.ID;
                 data.enemyType = "FB";
 
 
