@@ -112,7 +112,7 @@ public class SingleArenaManager : MonoBehaviour
         {
             GameObject currentEnemyGameObject = Instantiate(EnemyPrefab);
             currentEnemyGameObject.transform.SetParent(EnemyHolders[i], false);
-            currentEnemyGameObject.transform.localScale = new Vector3(1, 1, 1);
+            currentEnemyGameObject.transform.localScale = Vector3.one;
 
             ArenaEnemyUI enemyUI = currentEnemyGameObject.GetComponent<ArenaEnemyUI>();
             // Captured per iteration so each fight button sends its own enemy's data.

@@ -85,7 +85,7 @@ public class StashManager : MonoBehaviour
                 GameObject cardIcon = Instantiate(CardIconPrefab, ContentPanel, false);
                 RewardIconUI rewardIconUi = cardIcon.GetComponent<RewardIconUI>();
                 rewardIconUi.PopulateWithInfo(card);
-                cardIcon.transform.localScale = new Vector3(1,1,1);
+                cardIcon.transform.localScale = Vector3.one;
                 cardIcon.GetComponent<Button>().onClick.RemoveAllListeners();
                 cardIcon.GetComponent<Button>().onClick.AddListener(delegate
                 {

@@ -102,7 +102,7 @@ public class StatCounterWithDelegate : MonoBehaviour
         // change.
         Sequence sequence = DOTween.Sequence();
         sequence.Append(ValueTextField.transform.DOScale(new Vector3(1.4f, 1.4f, 1f), 0.2f ));
-        sequence.Append(ValueTextField.transform.DOScale(new Vector3(1, 1, 1), 0.1f ));
+        sequence.Append(ValueTextField.transform.DOScale(Vector3.one, 0.1f ));
         sequence.Play();
     }
 
